@@ -1,0 +1,9 @@
+namespace melvoza.Controls;
+
+public class SafeScrollView : ScrollView
+{
+    public SafeScrollView()
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace melvoza
+{
+    public class Resource : global::_Microsoft.Android.Resource.Designer.ResourceConstant
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace melvoza.Controls
+{
+    public class NavBar : Grid
+    {
+        public NavBar()
+        {
+        }
+    }
+}

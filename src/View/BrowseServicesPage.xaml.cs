@@ -1,0 +1,71 @@
+using melvoza.Views.PopUps;
+using Microsoft.Maui.Controls.Shapes;
+using Mopups.Services;
+using System;
+using System.Threading.Tasks;
+using melvoza.Controls;
+using melvoza.Models;
+using melvoza.ViewModels;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Controls.Internals;
+using System.Diagnostics.CodeAnalysis;
+using CommunityToolkit.Maui.Behaviors;
+using FFImageLoading.Maui;
+using Microsoft.Maui.ApplicationModel;
+
+namespace melvoza.Views;
+
+public partial class BrowseServicesPage : BasePage
+{
+
+    public BrowseServicesPage(EXAppViewModel appViewModel)
+    {
+        this.InitializeComponent();
+    }
+
+    // Opens the services of the tapped category
+    private async Task OpenCategoryAsync(EXAppViewModel appViewModel, ServiceCategory category, Label label)
+    {
+        await label.ScaleTo(0.96, 65, Easing.CubicInOut);
+        await label.ScaleTo(1, 65, Easing.CubicInOut);
+        await Navigation.PushAsync(new ServicesPage(appViewModel, new BoolPlusString
+        {
+            Success = true,
+            Message = category.CategoryName
+        }));
+    }
+
+    // Opens the services of the tapped team member, or offers to call the salon
+    private async Task OpenTeamMemberAsync(EXAppViewModel appViewModel, TeamMember tm, Label label)
+    {
+        await label.ScaleTo(0.96, 65, Easing.CubicInOut);
+        await label.ScaleTo(1, 65, Easing.CubicInOut);
+
+        bool mustCall = false;
+        if (tm.Disablenewclientbookingonline && !(appViewModel.Client.IsLoggedIn && !appViewModel.Client.IsNewClient))
+        {
+            mustCall = true;
+            ConfirmPopUp popUp = new ConfirmPopUp("To book an appointment with " + tm.NickName, "Yes, call the salon", "Cancel");
+            popUp.Confirmed += async (se, ea) => await CallSalonAsync(appViewModel);
+            await MopupService.Instance.PushAsync(popUp, true);
+        }
+
+        if (!mustCall)
+        {
+            await Navigation.PushAsync(new ServicesPage(appViewModel, new BoolPlusString
+            {
+                Success = false,
+                Message = tm.TeamMemberID
+            }));
+        }
+    }
+
+    private static async Task CallSalonAsync(EXAppViewModel appViewModel)
+    {
+        await Launcher.OpenAsync(string.Format("tel:{0}", appViewModel.CoreData.HomeSalon.Salon.PhoneNumber.Replace(" ", "")));
+    }
+
+}

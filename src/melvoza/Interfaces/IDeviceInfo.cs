@@ -1,0 +1,9 @@
+using melvoza.Models;
+
+namespace melvoza.Interfaces
+{
+	public interface IDeviceInfo
+	{
+		DeviceDetails GetDeviceDetails();
+	}
+}

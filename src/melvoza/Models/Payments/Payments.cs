@@ -1,0 +1,6 @@
+namespace melvoza.Models
+{
+    public class Payments
+    {
+    }
+}

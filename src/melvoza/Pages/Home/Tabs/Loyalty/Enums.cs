@@ -1,0 +1,10 @@
+namespace melvoza.Views
+{
+    #region Loyalty Page
+    public enum LoyaltyPageType
+    {
+        LOYALTY,
+        POINTS
+    }
+    #endregion
+}

@@ -1,0 +1,9 @@
+namespace melvoza.Controls
+{
+    public enum RoundedSingleItemDataType
+    {
+        GIFTCARD,
+        COURSE,
+        ERROR
+    }
+}
