@@ -4,7 +4,7 @@ using System.Net;
 
 namespace melvoza.Services
 {
-    public static class Constants
+    namespace Constants
     {
         public static class DEBUG
         {

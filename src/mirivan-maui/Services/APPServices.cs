@@ -257,21 +257,21 @@ public static class APPServices
     public static string GetURL()
     {
 		if(App.AccountCode.ToLower() == "dem001")
-            return "https://demohub.bookinghub.example/BookingApp/";
+            return OnThisMachine("https://demohub.bookinghub.example/BookingApp/");
         if(App.AccountCode.ToLower() == "grt001")
-            return "https://testhub.bookinghub.example/BookingApp/";
+            return OnThisMachine("https://testhub.bookinghub.example/BookingApp/");
 
-        return "https://hub.bookinghub.example/BookingApp/";
+        return OnThisMachine("https://hub.bookinghub.example/BookingApp/");
     }
 
     public static string GetCheckoutDomainURL()
 	{
 		if(App.AccountCode.ToLower() == "dem001")
-            return "https://demohub.bookinghub.example/Checkout/ExternalPayment?te=" + GetTokenID() + "&data=";
+            return OnThisMachine("https://demohub.bookinghub.example/Checkout/ExternalPayment?te=" + GetTokenID() + "&data=");
         if(App.AccountCode.ToLower() == "grt001")
-            return "https://testhub.bookinghub.example/Checkout/ExternalPayment?te=" + GetTokenID() + "&data=";
+            return OnThisMachine("https://testhub.bookinghub.example/Checkout/ExternalPayment?te=" + GetTokenID() + "&data=");
 
-        return "https://hub.bookinghub.example/Checkout/ExternalPayment?te=" + GetTokenID() + "&data=";
+        return OnThisMachine("https://hub.bookinghub.example/Checkout/ExternalPayment?te=" + GetTokenID() + "&data=");
 	}
 
 	public static string GetImageUploadURL(string clientID)
@@ -279,11 +279,18 @@ public static class APPServices
 		string subPath = $"UploadHUBImage?APITokenID={GetTokenID()}&URL=/Client/ClientImageUpload?ClientID={clientID}";
 
 		if(App.AccountCode.ToLower() == "dem001")
-            return "https://demohub.bookinghub.example/hubapp/" + subPath;
+            return OnThisMachine("https://demohub.bookinghub.example/hubapp/" + subPath);
         if(App.AccountCode.ToLower() == "grt001")
-            return "https://testhub.bookinghub.example/hubapp/" + subPath;
+            return OnThisMachine("https://testhub.bookinghub.example/hubapp/" + subPath);
 
-        return "https://hub.bookinghub.example/hubapp/" + subPath;
+        return OnThisMachine("https://hub.bookinghub.example/hubapp/" + subPath);
+	}
+
+	// BOOKINGHUB_URL (e.g. http://127.0.0.1:5080/) points the app at a hub on this machine.
+	private static string OnThisMachine(string url)
+	{
+		var local = Environment.GetEnvironmentVariable("BOOKINGHUB_URL");
+		return string.IsNullOrEmpty(local) ? url : System.Text.RegularExpressions.Regex.Replace(url, @"^https://[a-z]+\.bookinghub\.example/", local.TrimEnd('/') + "/");
 	}
     #endregion
 

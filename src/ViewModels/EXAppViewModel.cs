@@ -1,0 +1,6 @@
+namespace melvoza.ViewModels
+{
+    public class EXAppViewModel
+    {
+    }
+}

@@ -1,0 +1,119 @@
+// Replacement of the salon platform's server ("the hub"): serves the BookingApp API that the app's API clients post to,
+// from the tenants in hub.json, and keeps what the app changes (clients, bookings, orders ...) in memory.
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
+
+namespace BookingHub
+{
+    public static partial class HubServer
+    {
+        /// <summary>Builds the hub on <paramref name="url"/> (e.g. http://127.0.0.1:0 for a free port); call StartAsync or Run.</summary>
+        public static WebApplication Create(string url, string dataFile)
+        {
+            var builder = WebApplication.CreateSlimBuilder();
+            builder.Logging.ClearProviders();
+            builder.WebHost.UseUrls(url);
+            var app = builder.Build();
+            var data = new HubData(JsonNode.Parse(File.ReadAllText(dataFile)).AsObject());
+
+            app.MapPost("/BookingApp/{method}", async (string method, HttpRequest request) =>
+            {
+                var form = request.HasFormContentType ? await request.ReadFormAsync() : null;
+                var call = new HubCall(data, form);
+                lock (data)
+                {
+                    if (call.Tenant == null)
+                        return Results.Json(Fail("Invalid token"));
+                    return Endpoints.TryGetValue(method, out var endpoint)
+                        ? Results.Text(endpoint(call).ToJsonString(), "application/json")
+                        : Results.NotFound();
+                }
+            });
+            return app;
+        }
+
+        /// <summary>Starts a hub on a free loopback port and returns it with its base URL ("http://127.0.0.1:PORT/").</summary>
+        public static async Task<(WebApplication App, string Url)> StartOnFreePortAsync(string dataFile)
+        {
+            var app = Create("http://127.0.0.1:0", dataFile);
+            await app.StartAsync();
+            return (app, app.Urls.First().TrimEnd('/') + "/");
+        }
+
+        public static string DefaultDataFile => Path.Combine(AppContext.BaseDirectory, "hub.json");
+
+        /// <summary>The endpoints of /BookingApp/, by method name as the app posts it.</summary>
+        static readonly Dictionary<string, Func<HubCall, JsonObject>> Endpoints = new(StringComparer.OrdinalIgnoreCase)
+        {
+            ["getLastUpdatedDate"] = c => Ok(new JsonObject { ["RefreshedOn"] = (string)c.Tenant["refreshedOn"], ["RefreshedOnString"] = (string)c.Tenant["refreshedOn"] }),
+            ["GetSettings"] = c => Ok(c.Tenant["settings"].DeepClone()),
+            ["GetSalonListLite"] = c => Ok(new JsonObject
+            {
+                ["Salons"] = new JsonArray(c.Salons.Select(s => (JsonNode)new JsonObject
+                {
+                    ["SalonID"] = (string)s["SalonID"], ["Name"] = (string)s["Name"], ["ImageLink"] = (string)s["ImageLink"],
+                    ["GeocodeLatitude"] = (double)s["GeocodeLatitude"], ["GeocodeLongitude"] = (double)s["GeocodeLongitude"],
+                }).ToArray())
+            }),
+            ["GetSalonTeamForSalonID"] = c => Ok(new JsonObject
+            {
+                ["Salons"] = new JsonArray(c.Salons.Where(s => string.IsNullOrEmpty(c["salonid"]) || (string)s["SalonID"] == c["salonid"])
+                    .Select(s => Without(s, "Services", "Courses", "Sundries", "Questions", "KlarnaCourse")).ToArray())
+            }),
+            ["GetServices"] = c => c.Salon == null ? Fail("Unknown salon") : Ok(new JsonObject
+            {
+                ["SalonID"] = c["salonid"], ["Services"] = c.Salon["Services"].DeepClone(), ["Questions"] = c.Salon["Questions"]?.DeepClone() ?? new JsonArray()
+            }),
+            ["GetCourses"] = c => c.Salon == null ? Fail("Unknown salon") : Ok(new JsonObject
+            {
+                ["KlarnaCourse"] = (bool?)c.Salon["KlarnaCourse"] ?? false, ["Spid"] = (string)c.Salon["spid"], ["Courses"] = c.Salon["Courses"]?.DeepClone() ?? new JsonArray()
+            }),
+            ["GetSundriesforSalon"] = c => c.Salon == null ? Fail("Unknown salon") : Ok(new JsonObject { ["Sundries"] = c.Salon["Sundries"]?.DeepClone() ?? new JsonArray() }),
+            ["GetSundriesCategories"] = c => Ok(new JsonObject { ["SundriesCategories"] = c.Tenant["sundriesCategories"]?.DeepClone() ?? new JsonArray() }),
+            ["GetMyDenominations"] = c => Ok(c.Tenant["giftCards"].DeepClone()),
+        };
+
+        static JsonObject Ok(JsonNode data, string message = "success") =>
+            new() { ["Status"] = "success", ["Message"] = message, ["Type"] = 0, ["Data"] = data };
+
+        /// <summary>A refused request as the platform answers it: no data, the reason in Message.</summary>
+        static JsonObject Fail(string message) =>
+            new() { ["Status"] = "failed", ["Message"] = message, ["Type"] = 1, ["Data"] = null };
+
+        static JsonNode Without(JsonNode node, params string[] keys)
+        {
+            var copy = node.DeepClone().AsObject();
+            foreach (var key in keys) copy.Remove(key);
+            return copy;
+        }
+    }
+
+    /// <summary>The hub's state: the data file's tenants, changed in memory as the app works.</summary>
+    public class HubData
+    {
+        public HubData(JsonObject root) => Tenants = root["tenants"].AsArray().Select(t => t.AsObject()).ToList();
+        public List<JsonObject> Tenants { get; }
+    }
+
+    /// <summary>One request: its form fields and the tenant its token picks.</summary>
+    public class HubCall
+    {
+        readonly IFormCollection form;
+
+        public HubCall(HubData data, IFormCollection form)
+        {
+            this.form = form;
+            Data = data;
+            Tenant = data.Tenants.FirstOrDefault(t => (string)t["token"] == this["tokenid"] && !string.IsNullOrEmpty(this["tokenid"]));
+        }
+
+        public HubData Data { get; }
+        public JsonObject Tenant { get; }
+        public string this[string field] => form != null && form.TryGetValue(field, out var v) ? v.ToString() : null;
+        public IEnumerable<JsonObject> Salons => Tenant["salons"].AsArray().Select(s => s.AsObject());
+        public JsonObject Salon => Salons.FirstOrDefault(s => (string)s["SalonID"] == this["salonid"]);
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for MAUI's Microsoft.Maui.Controls.Shapes.
+namespace Microsoft.Maui.Controls.Shapes
+{
+    public class RoundRectangle
+    {
+    }
+}
