@@ -6,6 +6,9 @@ namespace Microsoft.Maui.StandIn
 {
     public static class PhoneHost
     {
+        /// <summary>The phone's screen, which every page is given when it is shown.</summary>
+        public const double ScreenWidth = 390, ScreenHeight = 844;
+
         /// <summary>Folder that holds the app's Preferences and SecureStorage files.</summary>
         public static string DataDirectory { get; set; } =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "melvoza");

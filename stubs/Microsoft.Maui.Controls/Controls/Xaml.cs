@@ -1,5 +1,11 @@
-// Stand-in for MAUI's value converter and markup extension contracts.
+// Stand-in for MAUI's value converter and markup extension contracts, and the XAML namespace mappings.
 using System.Globalization;
+
+[assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui.Controls")]
+[assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui.Controls.Shapes")]
+[assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui.Layouts")]
+[assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui")]
+
 
 namespace Microsoft.Maui.Controls
 {
@@ -15,5 +21,18 @@ namespace Microsoft.Maui.Controls.Xaml
     public interface IMarkupExtension
     {
         object ProvideValue(IServiceProvider serviceProvider);
+    }
+}
+
+namespace Microsoft.Maui.Controls
+{
+    /// <summary>Maps a XAML namespace URI to a CLR namespace (read by the XAML loader).</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class XmlnsDefinitionAttribute : Attribute
+    {
+        public XmlnsDefinitionAttribute(string xmlNamespace, string target) { XmlNamespace = xmlNamespace; Target = target; }
+        public string XmlNamespace { get; }
+        public string Target { get; }
+        public string AssemblyName { get; set; }
     }
 }

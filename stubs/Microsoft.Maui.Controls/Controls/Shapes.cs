@@ -1,7 +1,0 @@
-// Stand-in for MAUI's Microsoft.Maui.Controls.Shapes.
-namespace Microsoft.Maui.Controls.Shapes
-{
-    public class RoundRectangle
-    {
-    }
-}
