@@ -183,7 +183,7 @@ public class Basket
         Data = data != null ? data : new BasketData("");
     }
 
-    private async void Init(string clientID)
+    internal async void Init(string clientID)
     {
         var currData = await LocalStorageService.BasketDataStorage.Get();
 

@@ -1,6 +1,139 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using melvoza.Models;
+using melvoza.Services;
+
 namespace melvoza.ViewModels
 {
-    public class EXAppViewModel
+    /// <summary>The app-wide view model handed from page to page: the salon's data, the client and the basket.</summary>
+    public class EXAppViewModel : INotifyPropertyChanged
     {
+        public EventHandler SalonChanged;
+
+        public event EventHandler ClientInitiated;
+        public event EventHandler ClientChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public EXAppViewModel(bool fromQRScan)
+        {
+            FromQRScan = fromQRScan;
+            CoreData = new CoreDataModel();
+            _Client = new APIClient { IsLoggedIn = false };
+
+            Basket = new Basket(LocalStorageService.BasketDataStorage.Get().Result);
+            Basket.BasketChanged += (s, count) => BasketCount = count;
+            _BasketCount = Basket.GetCount();
+
+            AnyTeamMember = new TeamMember
+            {
+                TeamMemberID = "0",
+                FirstName = "Any team member",
+                LastName = "",
+                Imageurl = ""
+            };
+        }
+
+        // the directory build's "scan a salon's code" start
+        public bool FromQRScan { get; }
+
+        public CoreDataModel CoreData { get; set; }
+
+        public Basket Basket { get; }
+
+        public ClientBookings ClientBookings { get; set; }
+
+        public TeamMember AnyTeamMember { get; }
+
+        public double PageWidth { get; set; }
+
+        APIClient _Client;
+        public APIClient Client
+        {
+            get
+            {
+                return _Client;
+            }
+            set
+            {
+                _Client = value ?? new APIClient { IsLoggedIn = false };
+                Basket.Init(_Client.IsLoggedIn ? _Client.Cid : "");
+                BasketCount = Basket.GetCount();
+                ClientImage = _Client.IsLoggedIn ? _Client.Clientimage : null;
+                OnPropertyChanged();
+                ClientInitiated?.Invoke(this, EventArgs.Empty);
+                ClientChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        string _ClientImage;
+        public string ClientImage
+        {
+            get
+            {
+                return _ClientImage;
+            }
+            set
+            {
+                _ClientImage = value;
+                OnPropertyChanged();
+                OnPropertyChanged(nameof(HasClientImage));
+            }
+        }
+
+        public bool HasClientImage => !string.IsNullOrEmpty(ClientImage) && !ClientImage.ToLower().Contains("noimage");
+
+        int _BasketCount;
+        public int BasketCount
+        {
+            get
+            {
+                return _BasketCount;
+            }
+            set
+            {
+                if (_BasketCount != value)
+                {
+                    _BasketCount = value;
+                    OnPropertyChanged();
+                }
+            }
+        }
+
+        int _AccountNotification;
+        public int AccountNotification
+        {
+            get
+            {
+                return _AccountNotification;
+            }
+            set
+            {
+                if (_AccountNotification != value)
+                {
+                    _AccountNotification = value;
+                    OnPropertyChanged();
+                }
+            }
+        }
+
+        public APIService GetServiceForID(string serviceID)
+        {
+            foreach (var category in CoreData?.HomeSalon?.CategorisedServices ?? new List<ServiceCategory>())
+                foreach (var service in category.Services)
+                    if (service.ServiceId == serviceID)
+                        return service;
+
+            return new APIService();
+        }
+
+        public TeamMember GetTeamMemberForID(string teamMemberID)
+        {
+            return CoreData?.HomeSalon?.Salon?.Team?.FirstOrDefault(x => x.TeamMemberID == teamMemberID) ?? AnyTeamMember;
+        }
+
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
     }
 }
