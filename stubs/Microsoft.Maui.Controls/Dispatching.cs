@@ -83,6 +83,9 @@ namespace Microsoft.Maui.Dispatching
             SynchronizationContext.SetSynchronizationContext(context);
         }
 
+        /// <summary>The host gives the main thread up: work runs where it is called again, as before Attach.</summary>
+        public static void Detach() => loopThread = null;
+
         /// <summary>Runs queued work on the main thread until <paramref name="stop"/> says so, waiting at most <paramref name="timeout"/> for each item.</summary>
         public static void RunUntil(Func<bool> stop, TimeSpan timeout)
         {

@@ -1,0 +1,62 @@
+// The phone host: sets a brand's build values, starts the hub replacement and the app as the phone OS does, then plays
+// the phone on the console. `dotnet run --project stubs/Phone -- [--account CODE] [--directory] [--menu] [--location LAT,LON] [--data DIR]`
+using System.Globalization;
+using BookingHub;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Devices.Sensors;
+using Microsoft.Maui.Hosting;
+using Microsoft.Maui.StandIn;
+using Phone;
+
+for (var i = 0; i < args.Length; i++)
+{
+    switch (args[i])
+    {
+        case "--account" when i + 1 < args.Length: melvoza.App.AccountCode = args[++i]; break;
+        case "--directory": melvoza.App.IsJALMETRAApp = true; break;
+        case "--menu": melvoza.App.mainPageType = melvoza.App.MainPageType.MENU; break;
+        case "--location" when i + 1 < args.Length && ParseLocation(args[++i]) is { } location: PhoneHost.Location = location; break;
+        case "--data" when i + 1 < args.Length: PhoneHost.DataDirectory = args[++i]; break;
+        default:
+            Console.Error.WriteLine("usage: dotnet run --project stubs/Phone -- [--account CODE] [--directory] [--menu] [--location LAT,LON] [--data DIR]");
+            return 2;
+    }
+}
+
+Microsoft.AspNetCore.Builder.WebApplication hub = null;
+if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("BOOKINGHUB_URL")))
+{
+    (hub, var url) = HubServer.StartOnFreePortAsync(HubServer.DefaultDataFile).GetAwaiter().GetResult();
+    Environment.SetEnvironmentVariable("BOOKINGHUB_URL", url);
+    Console.WriteLine($"[hub] BookingHub on {url}");
+}
+
+var createApp = MauiProgramCreateApp();
+if (createApp == null)
+    Console.Error.WriteLine("melvoza.MauiProgram is not in the app's build (src/melvoza.csproj leaves src/melvoza-main/MauiProgram.cs out): no app to start.");
+else
+{
+    using var phone = new PhoneSession(Console.Out);
+    phone.Start(createApp);
+    phone.Run(Console.In);
+}
+hub?.StopAsync().GetAwaiter().GetResult();
+hub?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+return createApp == null ? 1 : 0;
+
+// MauiProgram.CreateMauiApp() then CreateApplication(), as the OS does. MauiProgram is not in the app's build yet, so it is
+// reached by reflection; once it is, this becomes `() => melvoza.MauiProgram.CreateMauiApp().CreateApplication()`.
+static Func<Application> MauiProgramCreateApp()
+{
+    var create = typeof(melvoza.App).Assembly.GetType("melvoza.MauiProgram")?.GetMethod("CreateMauiApp", Type.EmptyTypes);
+    if (create == null || !create.IsStatic) return null;
+    var createMauiApp = create.CreateDelegate<Func<MauiApp>>();
+    return () => createMauiApp().CreateApplication();
+}
+
+static Location ParseLocation(string text)
+{
+    var parts = text.Split(',');
+    return parts.Length == 2 && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
+        && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lon) ? new Location(lat, lon) : null;
+}
