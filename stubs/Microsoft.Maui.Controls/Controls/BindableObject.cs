@@ -107,7 +107,12 @@ namespace Microsoft.Maui.Controls
 
         public bool IsSet(BindableProperty property) => layers.Any(l => l.ContainsKey(property));
 
-        public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, ValueLayer.Local, fromBinding: false);
+        /// <summary>A value set here replaces the property's DynamicResource, as in MAUI.</summary>
+        public void SetValue(BindableProperty property, object value)
+        {
+            DynamicResources.Remove(property);
+            SetValueCore(property, value, ValueLayer.Local, fromBinding: false);
+        }
 
         public void ClearValue(BindableProperty property) => ClearValueCore(property, ValueLayer.Local);
 

@@ -40,8 +40,7 @@ namespace Microsoft.Maui.Controls
                 if (ReferenceEquals(parent, value)) return;
                 parent = value;
                 SetInheritedBindingContext(value?.BindingContext);
-                ApplyDynamicResources();
-                ApplyImplicitStyle();
+                ResourcesChanged();
                 OnParentSet();
                 ParentChanged?.Invoke(this, EventArgs.Empty);
             }
@@ -84,6 +83,14 @@ namespace Microsoft.Maui.Controls
         }
 
         internal virtual void ApplyImplicitStyle() { }
+
+        /// <summary>The element and those below it look their resources up again (a subtree built first and then added).</summary>
+        void ResourcesChanged()
+        {
+            ApplyDynamicResources();
+            ApplyImplicitStyle();
+            foreach (var child in LogicalChildren) child.ResourcesChanged();
+        }
 
         // ---- name scope (x:Name) ----
         public void RegisterName(string name, object scopedElement) => names[name] = scopedElement;
@@ -339,6 +346,7 @@ namespace Microsoft.Maui.Controls
         public string TargetName { get; set; }
     }
 
+    [ContentProperty(nameof(Setters))]
     public sealed class Style
     {
         public Style() { }
@@ -364,6 +372,7 @@ namespace Microsoft.Maui.Controls
         }
     }
 
+    [ContentProperty(nameof(Setters))]
     public abstract class TriggerBase : BindableObject
     {
         protected TriggerBase(Type targetType) => TargetType = targetType;

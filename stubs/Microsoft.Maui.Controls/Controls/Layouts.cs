@@ -6,6 +6,7 @@ using Microsoft.Maui.Controls.Shapes;
 
 namespace Microsoft.Maui.Controls
 {
+    [ContentProperty(nameof(Children))]
     public abstract class Layout : View, IPadding
     {
         public static readonly BindableProperty PaddingProperty = BindableProperty.Of<Layout, Thickness>(nameof(Padding));
@@ -152,6 +153,7 @@ namespace Microsoft.Maui.Controls
         }
     }
 
+    [ContentProperty(nameof(Content))]
     public class ContentView : View, IPadding
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Of<ContentView, View>(nameof(Content), null, (v, o, n) => v.ContentChanged(o, n));
@@ -162,6 +164,7 @@ namespace Microsoft.Maui.Controls
         void ContentChanged(View old, View now) { ReleaseChild(old); AdoptChild(now); }
     }
 
+    [ContentProperty(nameof(Content))]
     public class Border : View, IPadding
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Of<Border, View>(nameof(Content), null, (v, o, n) => { v.ReleaseChild(o); v.AdoptChild(n); });
@@ -194,6 +197,7 @@ namespace Microsoft.Maui.Controls
         public double ScrollY { get; }
     }
 
+    [ContentProperty(nameof(Content))]
     public class ScrollView : View, IPadding
     {
         public static readonly BindableProperty PaddingProperty = BindableProperty.Of<ScrollView, Thickness>(nameof(Padding));

@@ -87,6 +87,7 @@ namespace Microsoft.Maui.Controls
             => new Microsoft.Maui.Controls.PlatformConfiguration.PlatformElementConfiguration<T, Page>(this);
     }
 
+    [ContentProperty(nameof(Content))]
     public class ContentPage : Page
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Of<ContentPage, View>(nameof(Content), null, (p, o, n) => { p.ReleaseChild(o); p.AdoptChild(n); });

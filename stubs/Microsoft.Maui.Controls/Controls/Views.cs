@@ -6,6 +6,7 @@ namespace Microsoft.Maui.Controls
 {
     public interface IFontElement { }
 
+    [ContentProperty(nameof(Text))]
     public class Label : View, IPadding, IFontElement
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Of<Label, string>(nameof(Text));
@@ -43,6 +44,7 @@ namespace Microsoft.Maui.Controls
         public override IEnumerable<Element> ContentChildren => FormattedText == null ? Enumerable.Empty<Element>() : new[] { FormattedText };
     }
 
+    [ContentProperty(nameof(Spans))]
     public class FormattedString : Element
     {
         public FormattedString() => Spans = new ElementChildren<Span>(this);
@@ -51,6 +53,7 @@ namespace Microsoft.Maui.Controls
         public override string ToString() => string.Concat(Spans.Select(s => s.Text));
     }
 
+    [ContentProperty(nameof(Text))]
     public class Span : Element
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Of<Span, string>(nameof(Text));

@@ -1,10 +1,11 @@
-// Stand-in for MAUI's value converter and markup extension contracts, and the XAML namespace mappings.
+// Stand-in for MAUI's value converter and markup extension contracts, the XAML namespace mappings and content properties.
 using System.Globalization;
 
 [assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui.Controls")]
 [assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui.Controls.Shapes")]
 [assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui.Layouts")]
 [assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui")]
+[assembly: Microsoft.Maui.Controls.XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "Microsoft.Maui.Graphics", AssemblyName = "Microsoft.Maui.Graphics")]
 
 
 namespace Microsoft.Maui.Controls
@@ -34,5 +35,13 @@ namespace Microsoft.Maui.Controls
         public string XmlNamespace { get; }
         public string Target { get; }
         public string AssemblyName { get; set; }
+    }
+
+    /// <summary>The property that a XAML element's children without property-element syntax go to.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ContentPropertyAttribute : Attribute
+    {
+        public ContentPropertyAttribute(string name) => Name = name;
+        public string Name { get; }
     }
 }
