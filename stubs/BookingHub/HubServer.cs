@@ -27,11 +27,13 @@ namespace BookingHub
                 {
                     if (call.Tenant == null)
                         return Results.Json(Fail("Invalid token"));
-                    return Endpoints.TryGetValue(method, out var endpoint)
+                    var endpoint = new[] { Endpoints, ClientEndpoints, BookingEndpoints }.Select(e => e.GetValueOrDefault(method)).FirstOrDefault(e => e != null);
+                    return endpoint != null
                         ? Results.Text(endpoint(call).ToJsonString(), "application/json")
                         : Results.NotFound();
                 }
             });
+            MapClientRoutes(app, data);
             return app;
         }
 
@@ -94,8 +96,16 @@ namespace BookingHub
     /// <summary>The hub's state: the data file's tenants, changed in memory as the app works.</summary>
     public class HubData
     {
-        public HubData(JsonObject root) => Tenants = root["tenants"].AsArray().Select(t => t.AsObject()).ToList();
+        public HubData(JsonObject root)
+        {
+            Root = root;
+            Tenants = root["tenants"].AsArray().Select(t => t.AsObject()).ToList();
+        }
+
+        public JsonObject Root { get; }
         public List<JsonObject> Tenants { get; }
+        /// <summary>Uploaded client photos by file name, served under /hubapp/ClientImages/.</summary>
+        public Dictionary<string, byte[]> Images { get; } = new();
     }
 
     /// <summary>One request: its form fields and the tenant its token picks.</summary>

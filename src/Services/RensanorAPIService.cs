@@ -1,0 +1,357 @@
+using melvoza.Models;
+using melvoza.Services.SiQAPIService;
+using Newtonsoft.Json;
+
+namespace melvoza.Services;
+
+/// <summary>The booking API of the salon platform: time slots, bookings, deposits and refreshment orders.</summary>
+public static class RensanorAPIService
+{
+    /// <summary>The booking options on request.FirstDate ("dd/MM/yyyy"), or with nextAvailability on the first day that has one.</summary>
+    public static async Task<API_FindAppointments_Data> API_FindAppointments(APIREQUEST_FindAppointments request, bool nextAvailability)
+    {
+        try
+        {
+            API_FindAppointments_Data result = new API_FindAppointments_Data();
+            result.Error = "not ready";
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"data", JsonConvert.SerializeObject(request)},
+                        {"nextavailability", nextAvailability ? "true" : "false"}
+                    });
+
+                var response = await BaseAPIService.Post("FindAppointments", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_FindAppointments_Response>(o); });
+
+                    if (data.Data != null && data.Data.Slots != null)
+                    {
+                        API_FindAppointments_Data myResult = data.Data;
+                        myResult.Error = String.Empty;
+                        return myResult;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new API_FindAppointments_Data { Error = ex.Message };
+        }
+    }
+
+    /// <summary>The client's bookings, past and future, and their refreshment orders.</summary>
+    public static async Task<API_GetMyBookings_Data> API_GetMyBookings(string clientID)
+    {
+        try
+        {
+            API_GetMyBookings_Data result = new API_GetMyBookings_Data();
+            result.Error = "not ready";
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"clientid", clientID}
+                    });
+
+                var response = await BaseAPIService.Post("GetMyBookings", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_GetMyBookings_Response>(o); });
+
+                    if (data.Data != null && data.Data.Bookings != null)
+                    {
+                        API_GetMyBookings_Data myResult = data.Data;
+                        myResult.Error = String.Empty;
+                        return myResult;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new API_GetMyBookings_Data { Error = ex.Message };
+        }
+    }
+
+    /// <summary>The services that a team member of the salon does.</summary>
+    public static async Task<API_GetServices_Data> API_GetServicesForTeamMembers(string salonID, string teamMemberID)
+    {
+        try
+        {
+            API_GetServices_Data result = new API_GetServices_Data();
+            result.Error = "not ready";
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"salonid", salonID},
+                        {"teammemberid", teamMemberID}
+                    });
+
+                var response = await BaseAPIService.Post("GetServicesForTeamMember", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_GetServices_Response>(o); });
+
+                    if (data.Data != null && data.Data.Services != null)
+                    {
+                        API_GetServices_Data myResult = data.Data;
+                        myResult.Error = String.Empty;
+                        return myResult;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new API_GetServices_Data { Error = ex.Message };
+        }
+    }
+
+    /// <summary>The deposit and full price of the basket's services.</summary>
+    public static async Task<DepositData> API_GetDepositAmountExpress(APIRequest_GetDepositAmountExpress_Obj request)
+    {
+        try
+        {
+            DepositData result = new DepositData();
+            result.Error = "not ready";
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"data", JsonConvert.SerializeObject(request)}
+                    });
+
+                var response = await BaseAPIService.Post("GetDepositAmountExpress", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_GetDepositAmount_Response>(o); });
+
+                    if (data.Data != null && data.Status.ToLower() == "success")
+                    {
+                        DepositData myResult = data.Data;
+                        myResult.Error = String.Empty;
+                        return myResult;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new DepositData { Error = ex.Message };
+        }
+    }
+
+    /// <summary>Books the chosen options if they are still free; Message is the new booking ID.</summary>
+    public static async Task<BoolPlusString> API_MakeBooking(APIRequest_MakeBooking_Obj request, string memo)
+    {
+        try
+        {
+            BoolPlusString result = new BoolPlusString { Success = false, Message = "not ready" };
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"data", JsonConvert.SerializeObject(request)},
+                        {"memo", memo ?? ""}
+                    });
+
+                var response = await BaseAPIService.Post("MakeBooking", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_MakeBookingResponse>(o); });
+
+                    if (data.Data != null && data.Status.ToLower() == "success")
+                    {
+                        result.Success = true;
+                        result.Message = data.Data.Result;
+                        return result;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new BoolPlusString { Success = false, Message = ex.Message };
+        }
+    }
+
+    /// <summary>Orders refreshments (items: their SundriesIDs, comma-separated, one a unit); Message is the order ID.</summary>
+    public static async Task<BoolPlusString> API_MakeSundriesOrder(string salonID, string clientID, string items)
+    {
+        try
+        {
+            BoolPlusString result = new BoolPlusString { Success = false, Message = "not ready" };
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"salonid", salonID},
+                        {"clientid", clientID},
+                        {"items", items}
+                    });
+
+                var response = await BaseAPIService.Post("MakeSundriesOrder", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_Generic_Response>(o); });
+
+                    if (data.Data != null && data.Status.ToLower() == "success")
+                    {
+                        result.Success = true;
+                        result.Message = data.Data.Message;
+                        return result;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new BoolPlusString { Success = false, Message = ex.Message };
+        }
+    }
+
+    /// <summary>Adds refreshments (as for API_MakeSundriesOrder) to an order.</summary>
+    public static async Task<BoolPlusString> API_AddSundriesToOrder(string orderID, string salonID, string clientID, string items)
+    {
+        try
+        {
+            BoolPlusString result = new BoolPlusString { Success = false, Message = "not ready" };
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"orderid", orderID},
+                        {"salonid", salonID},
+                        {"clientid", clientID},
+                        {"items", items}
+                    });
+
+                var response = await BaseAPIService.Post("AddSundriesToOrder", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_Generic_Response>(o); });
+
+                    if (data.Data != null && data.Status.ToLower() == "success")
+                    {
+                        result.Success = true;
+                        result.Message = data.Data.Message;
+                        return result;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new BoolPlusString { Success = false, Message = ex.Message };
+        }
+    }
+}
