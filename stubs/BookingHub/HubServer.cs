@@ -25,6 +25,8 @@ namespace BookingHub
                 var call = new HubCall(data, form);
                 lock (data)
                 {
+                    if (DirectoryEndpoints.TryGetValue(method, out var directory) && call["tokenid"] == (string)data.Root["directory"]?["token"])
+                        return Results.Text(directory(call).ToJsonString(), "application/json");
                     if (call.Tenant == null)
                         return Results.Json(Fail("Invalid token"));
                     var endpoint = new[] { Endpoints, ClientEndpoints, BookingEndpoints }.Select(e => e.GetValueOrDefault(method)).FirstOrDefault(e => e != null);
