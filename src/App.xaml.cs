@@ -1,3 +1,6 @@
+using melvoza.ViewModels;
+using melvoza.Views;
+
 namespace melvoza
 {
     public partial class App : Application
@@ -18,6 +21,35 @@ namespace melvoza
 
         public App()
         {
+            InitializeComponent();
+
+            MainPage = new NavigationPage(GetFirstPage());
+        }
+
+        // the home of the build: the salon directory, the menu or the tiles
+        static Page GetFirstPage()
+        {
+            if (IsJALMETRAApp)
+                return new JALMETRAHomePage();
+
+            if (mainPageType == MainPageType.MENU)
+                return new MainPage3(new EXAppViewModel(false));
+
+            return new MainPage2(new EXAppViewModel(false));
+        }
+
+        // the home page could not load: back to the salon directory, or start the home page again
+        public static async void TryNavigateBack()
+        {
+            if (IsJALMETRAApp)
+                await Current.MainPage.Navigation.PopToRootAsync();
+            else
+                Current.MainPage = new NavigationPage(GetFirstPage());
+        }
+
+        public static Task PushPage(Page page)
+        {
+            return Current.MainPage.Navigation.PushAsync(page);
         }
     }
 }

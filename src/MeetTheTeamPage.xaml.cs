@@ -1,9 +1,7 @@
 using melvoza.Controls;
-using melvoza.ControlsXam;
 using melvoza.Models;
 using melvoza.Services;
 using melvoza.Services.Constants;
-using melvoza.Services.ViewModels.AppViewModels;
 using melvoza.ViewModels;
 using melvoza.Views.PopUps;
 using FFImageLoading.Maui;
@@ -11,7 +9,6 @@ using FFImageLoading.Transformations;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Graphics.Text;
 using Mopups.Services;
-using Plugin.LocalNotification.EventArgs;
 using FavouriteStylistStorage = melvoza.Services.LocalStorageService.FavouriteStylistStorage;
 using Label = Microsoft.Maui.Controls.Label;
 using StackLayout = Microsoft.Maui.Controls.StackLayout;

@@ -1,7 +1,6 @@
 using melvoza.Models;
 using melvoza.Services;
 using melvoza.ViewModels;
-using melvoza.Views.Contacts;
 using melvoza.Views.PopUps;
 
 namespace melvoza.Views;

@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Layouts;
 using melvoza.Services.Constants;
 using static melvoza.Controls.TintedImage;
-using static melvoza.Controls.MultiPageGoogleMaps;
 using melvoza.Models;
 
 namespace melvoza.Controls;

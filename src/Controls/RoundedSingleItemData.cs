@@ -69,7 +69,7 @@ public class RoundedSingleItemData
             Value = course.Description;
             ImageSrc = App.AccountCode == "mlh002" ? "course_item" : "courses";
             if (App.AccountCode == "sak003")
-                ImageSrc = course.SakCourseImage;
+                ImageSrc = course.SyvirexCourseImage;
 
             Description = course.DetailedDescription;
         }

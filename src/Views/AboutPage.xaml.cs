@@ -1,4 +1,3 @@
-using melvoza.Common;
 using melvoza.Controls;
 using melvoza.Models;
 using melvoza.ViewModels;

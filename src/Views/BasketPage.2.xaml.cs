@@ -12,11 +12,6 @@ namespace melvoza.Views
 {
 	public partial class BasketPage : BasePage
 	{
-		public BasketPage(BasePopUpVM newViewModel)
-			:base(newViewModel)
-		{
-			InitializeComponent();
-		}
 
 		private async void OnCardItemChanged(object se, BoolPlusString ea)
 		{
@@ -77,26 +72,6 @@ namespace melvoza.Views
 			bodyScrollview.ScrollTo(creditCardView, ScrollToPosition.Start, animated: true);
 		}
 
-		public async Task GetDeposit()
-		{
-			try
-			{
-				if (AppVM.Base.Basket.Data.Appointments.State > PayButtonState.DepositRequired
-				&& AppVM.Base.Client.IsLoggedIn)
-				{
-					await SetPayAndBookBtn();
-				}
-				else
-				{
-					SetBottomStk();
-				}
-			}
-			catch (Exception ex)
-			{
-				LogException("GetDeposit", ex);
-		
-			}
-		}
 
 		private async void OnSundryOrder(object se, EventArgs ea)
 		{

@@ -1,6 +1,5 @@
 using melvoza.Controls;
 using melvoza.Models;
-using melvoza.Resources.Languages;
 using melvoza.Services;
 using melvoza.Services.Constants;
 using melvoza.ViewModels;
@@ -128,7 +127,7 @@ public partial class CoursesPage : BasePage
                         {
                             count = 1;
                         }
-                        course.SakCourseImage = "course" + count.ToString();
+                        course.SyvirexCourseImage = "course" + count.ToString();
                     }
 
                     var singleTile = new RoundedSingleItemView(new RoundedSingleItemData(null, course), ViewModel.PageWidth - 30, true);

@@ -3,7 +3,6 @@ using melvoza.Models;
 using melvoza.Services;
 using melvoza.Services.Constants;
 using melvoza.ViewModels;
-using melvoza.Views.JALMETRA_Views;
 using melvoza.Views.PopUps;
 using CommunityToolkit.Maui.Core;
 using FFImageLoading.Maui;

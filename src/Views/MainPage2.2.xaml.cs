@@ -1,5 +1,4 @@
 using melvoza.Controls;
-using melvoza.Helpers;
 using melvoza.Interfaces;
 using melvoza.Models;
 using melvoza.Services;

@@ -1,5 +1,4 @@
 using melvoza.Views.PopUps;
-using melvoza.Views.PopUps.LPopUps;
 using CommunityToolkit.Maui.Views;
 using static Microsoft.Maui.ApplicationModel.Permissions;
 using melvoza.Models;

@@ -1,4 +1,3 @@
-using Android.Telecom;
 using melvoza.Models;
 using melvoza.Services;
 using melvoza.Views.PopUps;

@@ -4,7 +4,6 @@ using melvoza.Services.Constants;
 using FFImageLoading.Maui;
 using Mopups.Services;
 using Plugin.LocalNotification;
-using ViewModel.Base;
 using ZXing.Net.Maui;
 using ZXing.Net.Maui.Controls;
 

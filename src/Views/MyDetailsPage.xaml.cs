@@ -1,4 +1,3 @@
-using melvoza.Helpers;
 using melvoza.Models;
 using melvoza.ViewModels;
 using melvoza.Views.PopUps;

@@ -2,7 +2,7 @@ using melvoza.Controls;
 using melvoza.Models;
 using melvoza.Services;
 using melvoza.Services.Constants;
-using melvoza.Services.LocalStorageService;
+using static melvoza.Services.LocalStorageService;
 using melvoza.Services.SiQAPIService;
 using melvoza.ViewModels;
 using Microsoft.Maui.Controls.Shapes;

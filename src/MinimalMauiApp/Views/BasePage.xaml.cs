@@ -6,7 +6,6 @@ using Mopups.Services;
 using melvoza.Controls;
 using melvoza.Converters;
 using melvoza.Models;
-using melvoza.Models.API;
 using melvoza.Services;
 using melvoza.ViewModels;
 using melvoza.Views.PopUps;

@@ -2,7 +2,6 @@ using Mopups.Interfaces;
 using Mopups.Pages;
 using Microsoft.Maui.Controls;
 using System;
-using melvoza.TransactionWindows.Communication;
 
 namespace melvoza.Views.PopUps
 {

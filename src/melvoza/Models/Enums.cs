@@ -110,7 +110,9 @@ namespace melvoza.Models
 
         AppointmentOrder = 4,
         GiftCard = 5,
-        Courses = 6
+        Courses = 6,
+        Payment = 7,
+        Booking = 8
     }
 
     public enum GiftCardType

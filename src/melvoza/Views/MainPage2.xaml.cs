@@ -1,7 +1,6 @@
-using AsyncAwaitBestPractices;
 using Mopups.Pages;
 using Mopups.Services;
-using melvoza.Controls.MainPageTile;
+using static melvoza.Controls.MainPageTile;
 
 namespace melvoza.Views;
 

@@ -110,7 +110,7 @@ namespace Microsoft.Maui.Controls
         public double RowSpacing { get => (double)GetValue(RowSpacingProperty); set => SetValue(RowSpacingProperty, value); }
         public double ColumnSpacing { get => (double)GetValue(ColumnSpacingProperty); set => SetValue(ColumnSpacingProperty, value); }
 
-        public void Add(IView view, int column, int row = 0)
+        public void Add(IView view, int column = 0, int row = 0)
         {
             if (view is BindableObject b) { SetColumn(b, column); SetRow(b, row); }
             Children.Add(view);
@@ -202,6 +202,8 @@ namespace Microsoft.Maui.Controls
     {
         public static readonly BindableProperty PaddingProperty = BindableProperty.Of<ScrollView, Thickness>(nameof(Padding));
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
+        public static readonly BindableProperty IsClippedToBoundsProperty = BindableProperty.Of<ScrollView, bool>(nameof(IsClippedToBounds));
+        public bool IsClippedToBounds { get => (bool)GetValue(IsClippedToBoundsProperty); set => SetValue(IsClippedToBoundsProperty, value); }
         public static readonly BindableProperty ContentProperty = BindableProperty.Of<ScrollView, View>(nameof(Content), null, (v, o, n) => { v.ReleaseChild(o); v.AdoptChild(n); });
         public static readonly BindableProperty OrientationProperty = BindableProperty.Of<ScrollView, ScrollOrientation>(nameof(Orientation));
         public static readonly BindableProperty HorizontalScrollBarVisibilityProperty = BindableProperty.Of<ScrollView, ScrollBarVisibility>(nameof(HorizontalScrollBarVisibility));

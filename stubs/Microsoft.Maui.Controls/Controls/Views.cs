@@ -51,6 +51,7 @@ namespace Microsoft.Maui.Controls
         public IList<Span> Spans { get; }
         public override IReadOnlyList<Element> LogicalChildren => Spans.ToList();
         public override string ToString() => string.Concat(Spans.Select(s => s.Text));
+        public static implicit operator FormattedString(string text) => new() { Spans = { new Span { Text = text } } };
     }
 
     [ContentProperty(nameof(Text))]

@@ -1,8 +1,5 @@
 using melvoza.Services;
-using melvoza.Services.API.API_GiroPay;
 using melvoza.Services.Constants;
-using melvoza.Themes;
-using Java.Lang;
 using Mopups.Pages;
 using Mopups.Services;
 using Button = Microsoft.Maui.Controls.Button;

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Platform;
-using melvoza.Themes;
 using Mopups.Pages;
 using Mopups.Services;
 using melvoza.Views.PopUps;

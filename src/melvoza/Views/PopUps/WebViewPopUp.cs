@@ -1,6 +1,5 @@
 using melvoza.Controls;
 using melvoza.Services.Constants;
-using melvoza.Utilities;
 using Microsoft.Maui.Controls.Shapes;
 using Mopups.Animations;
 using Mopups.Pages;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using melvoza.Commands;
 using melvoza.Controls;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
@@ -11,7 +10,6 @@ using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Graphics;
 using melvoza.Models;
 using melvoza.Services.Constants;
-using melvoza.Services.Extensions;
 using melvoza.ViewModels;
 using melvoza.Views.PopUps;
 using FFImageLoading.Maui;
