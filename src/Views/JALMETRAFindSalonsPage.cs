@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls.Xaml;
 using melvoza.Models;
 using melvoza.Services;
+using SiQAPIService = melvoza.Services.SiQAPIService;
 
 namespace melvoza.Views;
 

@@ -10,7 +10,7 @@ namespace melvoza.ViewModels
         public AccountPopUpViewModel(EXAppViewModel basePageViewModel, bool isMainLoading = false) : base(basePageViewModel) 
         {
             MultiSite = App.IsJALMETRAApp || Base.CoreData.HomeSalon.IsMultiSite;
-            SellGiftCard = Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED;
+            SellGiftCard = Base.CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED;
 
             Base.ClientChanged += GetData;
 
