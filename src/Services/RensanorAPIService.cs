@@ -354,4 +354,205 @@ public static class RensanorAPIService
             return new BoolPlusString { Success = false, Message = ex.Message };
         }
     }
+
+    /// <summary>Cancels a booking of the client; the salon's notice period applies.</summary>
+    public static async Task<BoolPlusString> API_CancelBooking(string bookingID, string clientID)
+    {
+        try
+        {
+            BoolPlusString result = new BoolPlusString { Success = false, Message = "not ready" };
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"bookingid", bookingID},
+                        {"clientid", clientID}
+                    });
+
+                var response = await BaseAPIService.Post("CancelBooking", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_Generic_Response>(o); });
+
+                    if (data.Data != null && data.Status.ToLower() == "success")
+                    {
+                        result.Success = true;
+                        result.Message = data.Data.Message;
+                        return result;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new BoolPlusString { Success = false, Message = ex.Message };
+        }
+    }
+
+    /// <summary>The services and team members of a booking of the client, to book them again or to move the booking.</summary>
+    public static async Task<API_Rebook_Data> API_GetRebookData(string bookingID, string clientID)
+    {
+        try
+        {
+            API_Rebook_Data result = new API_Rebook_Data();
+            result.Error = "not ready";
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"bookingid", bookingID},
+                        {"clientid", clientID}
+                    });
+
+                var response = await BaseAPIService.Post("GetRebookData", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_Rebook_Response>(o); });
+
+                    if (data.Data != null && data.Data.Services != null)
+                    {
+                        API_Rebook_Data myResult = data.Data;
+                        myResult.Error = String.Empty;
+                        return myResult;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new API_Rebook_Data { Error = ex.Message };
+        }
+    }
+
+    /// <summary>Checks the client in for their booking today at the salon, from distanceMetres away; OrderID is the visit's order.</summary>
+    public static async Task<API_CheckIn_Data> API_CheckIn(string salonID, string clientID, double distanceMetres)
+    {
+        try
+        {
+            API_CheckIn_Data result = new API_CheckIn_Data();
+            result.Error = "not ready";
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"salonid", salonID},
+                        {"clientid", clientID},
+                        {"distance", distanceMetres.ToString(System.Globalization.CultureInfo.InvariantCulture)}
+                    });
+
+                var response = await BaseAPIService.Post("CheckIn", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_CheckIn_Response>(o); });
+
+                    if (data.Data != null && data.Status.ToLower() == "success")
+                    {
+                        API_CheckIn_Data myResult = data.Data;
+                        myResult.Error = String.Empty;
+                        return myResult;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new API_CheckIn_Data { Error = ex.Message };
+        }
+    }
+
+    /// <summary>Sends the client's rating (1 to 5) and comments on their visit to the salon.</summary>
+    public static async Task<BoolPlusString> API_LeaveFeedback(string salonID, string clientID, int rating, string feedback)
+    {
+        try
+        {
+            BoolPlusString result = new BoolPlusString { Success = false, Message = "not ready" };
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"salonid", salonID},
+                        {"clientid", clientID},
+                        {"rating", rating.ToString()},
+                        {"feedback", feedback ?? ""}
+                    });
+
+                var response = await BaseAPIService.Post("LeaveFeedback", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_Generic_Response>(o); });
+
+                    if (data.Data != null && data.Status.ToLower() == "success")
+                    {
+                        result.Success = true;
+                        result.Message = data.Data.Message;
+                        return result;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new BoolPlusString { Success = false, Message = ex.Message };
+        }
+    }
 }

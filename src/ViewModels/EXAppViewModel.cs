@@ -131,6 +131,12 @@ namespace melvoza.ViewModels
             return CoreData?.HomeSalon?.Salon?.Team?.FirstOrDefault(x => x.TeamMemberID == teamMemberID) ?? AnyTeamMember;
         }
 
+        // the client's rating (1 to 5) and comments on their visit, sent to the salon
+        public Task<BoolPlusString> LeaveFeedback(int rating, string text)
+        {
+            return RensanorAPIService.API_LeaveFeedback(CoreData.HomeSalon.Salon.SalonID, Client.Cid, rating, text);
+        }
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
