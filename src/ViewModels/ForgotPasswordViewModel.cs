@@ -1,4 +1,6 @@
 using melvoza.Models;
+using melvoza.Services;
+using melvoza.Services.SiQAPIService;
 using System.Windows.Input;
 
 namespace melvoza.ViewModels
@@ -7,6 +9,7 @@ namespace melvoza.ViewModels
     {
         public ForgotPasswordViewModel(EXAppViewModel basePageViewModel) : base(basePageViewModel)
         {
+            ForgotPasswordCommand = new Command(async () => await ProcessForgotPassword());
         }
 
         public EventHandler<LoginFormActionArgs> Action;
@@ -25,6 +28,20 @@ namespace melvoza.ViewModels
             }
         }
 
-        public Task ProcessForgotPassword() => throw new NotImplementedException();
+        public async Task ProcessForgotPassword()
+        {
+            if (!APPServices.IsValidEmail(Username?.Trim()))
+            {
+                Action?.Invoke(this, new LoginFormActionArgs { Success = false, Message = "Please enter a valid email address", FieldType = LoginFormFieldType.Username });
+                return;
+            }
+
+            Loading = true;
+
+            var result = await ClientDataAPIService.API_ForgotPassword(Username.Trim());
+            Action?.Invoke(this, new LoginFormActionArgs { Success = result.Success, Message = result.Message });
+
+            Loading = false;
+        }
     }
 }
