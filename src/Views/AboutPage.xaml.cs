@@ -17,6 +17,7 @@ public partial class AboutPage : BasePage
     })
     {
         InitializeComponent();
+        ViewModel = basePageViewModel;
         HeaderGrid.BindingContext = ViewModel;
         CopyLabel.Text = "Fabrikam Apps " + DateTime.Today.Year;
         PrivacyBtn.Clicked += async (s, e) => await Launcher.OpenAsync("https://fabrikam.example/privacy/");

@@ -44,6 +44,7 @@ namespace melvoza.Views
 
             BindingContext = ViewModel = new MyDetailsViewModel(basePageViewModel);
             HeaderGrid.BindingContext = ViewModel.Base;
+            DobPicker.DateSelected += DobSelected;
 
             CheckImage();
 

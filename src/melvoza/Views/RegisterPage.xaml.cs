@@ -94,6 +94,11 @@ namespace melvoza.Views
                 {
                     await Navigation.PopToRootAsync();
                 }
+                else if (FromLogin)
+                {
+                    await Navigation.PopAsync();
+                    Completed?.Invoke(this, new LogInCompletedArgs { Message = args.Message, Username = ViewModel.Username });
+                }
                 else
                 {
                     DisplayMessage(args.Message);
