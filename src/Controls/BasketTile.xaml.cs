@@ -1,6 +1,7 @@
 using melvoza.Models;
 using melvoza.Services;
 using melvoza.Services.Constants;
+using melvoza.ViewModels;
 using melvoza.Views;
 using System;
 using System.Linq;
@@ -12,6 +13,10 @@ public partial class BasketTile : ContentView
 {
     public EventHandler OnAddMoreFilled;
 
+    public BasketViewModel ViewModel { get; set; }
+
+    public bool IsTappable { get; set; }
+
     public BasketTile()
 	{
 		InitializeComponent();
@@ -22,7 +27,6 @@ public partial class BasketTile : ContentView
         AppFonts fonts = AppConstants.GetFonts();
         AppColors colors = AppConstants.GetColors();
         LabelFontSizes fontSizes = AppConstants.GetLabelFontSizes();
-        APPServices services  = new APPServices();
 
         string menuItemImage = "";
 
@@ -40,7 +44,7 @@ public partial class BasketTile : ContentView
         {
             OtherRow.Height = GridLength.Auto;
             IsTappable = true;
-            myImage.Source = @$"{APIServices.ApiBaseUrl}Content/Images/{menuItemImage}";
+            myImage.Source = @$"{APPServices.GetURL()}Content/Images/{menuItemImage}";
         }
         else
         {
@@ -53,7 +57,7 @@ public partial class BasketTile : ContentView
         double totalPrice = 0;
         double totalPayNow = 0;
         double totalDiscount = 0;
-        bool fromPriceEnabledOnline = ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline.HasValue ? ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline.Value : false;
+        bool fromPriceEnabledOnline = ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline;
 
         //Clear
         ItemCount.Text = "0";
@@ -120,9 +124,9 @@ public partial class BasketTile : ContentView
         }
 
         ItemCount.Text = totalItems.ToString();
-        if (APIServices.Instance.PerformingAddMore && ((ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.AutoHeal && totalItems > 0) || (ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.AllSet && totalItems > 0)))
+        if (App.FromAddMore && ((ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.AutoHeal && totalItems > 0) || (ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.AllSet && totalItems > 0)))
         {
-            APIServices.Instance.PerformingAddMore = false;
+            App.FromAddMore = false;
             OnAddMoreFilled?.Invoke(this, EventArgs.Empty);
         }
 
@@ -166,8 +170,8 @@ public partial class BasketTile : ContentView
                 dateString = $"{fonts.Regular}:||{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}:,,,{fonts.Regular}:||{fontSizes.Small}:{fonts.Light}:{colors.TextOnBackground}";
                 if (ViewModel.Base.Basket.Data.Appointments.ApptItems.Count > 0)
                 {
-                    startString = services.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.First().StartTimeString, dateString);
-                    endString = services.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
+                    startString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.First().StartTimeString, dateString);
+                    endString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
                     BasketText.Text = $"Your appointment on ,,,|<0>~|{startString}|~|</0>| until |<1>~|{endString}|~|</1>";
                     
                     PayNowStk.IsVisible = false;
@@ -186,8 +190,8 @@ public partial class BasketTile : ContentView
                 {
                     if (!fromPriceEnabledOnline)
                     {
-                        startString = services.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.First().StartTimeString, dateString);
-                        endString = services.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
+                        startString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.First().StartTimeString, dateString);
+                        endString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
                         BasketText.Text = $"Appointment from ,,,|<0>~||</0> until ||<1>~||</1>";
                         DateGrid.IsVisible = true;
                     }
@@ -221,12 +225,12 @@ public partial class BasketTile : ContentView
                         {
                             dateString = $"{fonts.Bold}:{fonts.Regular}:||{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}:,,,{fonts.Bold}:{fonts.Bold}:||{fontSizes.Small}:{fonts.Regular}:{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}";
                             startString = $"Finishing from |<0>~||</0>|~|";
-                            endString = services.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
+                            endString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
                             BasketText.Text = $"{startString} until ||<0>~||</0>";
                         }
                         else
                         {
-                            startString = services.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems[0].StartTimeString, $"{fonts.Bold}:{fonts.Regular}:||{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}");
+                            startString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems[0].StartTimeString, $"{fonts.Bold}:{fonts.Regular}:||{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}");
                             BasketText.Text = $"{startString}";
                         }
                     }
@@ -277,7 +281,7 @@ public partial class BasketTile : ContentView
                 toAdd = 0;
                 foreach (var item in ViewModel.Base.Basket.Data.Appointments.ApptItems)
                 {
-                    BookableService service = ViewModel.Base.GetServiceForID(item.ServiceID);
+                    APIService service = ViewModel.Base.GetServiceForID(item.ServiceID);
                     if (service != null)
                     {
                         perService = service.IsDepositPerService(out toAddString);

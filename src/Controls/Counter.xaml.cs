@@ -8,7 +8,7 @@ using melvoza.Models;
 
 namespace melvoza.Controls;
 
-public partial class Counter : Grid
+public partial class Counter : ContentView
 {
 	public static readonly BindableProperty QuantityProperty = BindableProperty.Create(nameof(Quantity), typeof(int), typeof(Counter));
     public static readonly BindableProperty ParentQuantityProperty = BindableProperty.Create(nameof(ParentQuantity), typeof(int), typeof(Counter), propertyChanged: ParentQuantityChanged);

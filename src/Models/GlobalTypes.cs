@@ -162,6 +162,9 @@ public class AppFonts
     public string Button = (string)Application.Current.Resources["ButtonFont"];
 
     public string CounterButton = (string)Application.Current.Resources["CounterFont"];
+
+    // the brands have no light font: the regular one
+    public string Light = (string)Application.Current.Resources["RegFont"];
 }
 
 public class LabelFontSizes
@@ -287,6 +290,12 @@ public class Basket
 
         Changed();
     }
+    public void ChangeSundriesQuantity(Basket_SundriesItem sundriesItem, int quantity)
+    {
+        sundriesItem.Quantity = quantity;
+        Changed();
+    }
+
     public void Add(Basket_GiftCard giftCard)
     {
         if (Data.Type != Basket_Type.GiftCard)
@@ -488,6 +497,11 @@ public class BasketData
 
     }
 
+    public bool IsMandatoryService(string serviceID)
+    {
+        return Appointments.ApptItems.Any(x => x.ServiceID == serviceID && !string.IsNullOrEmpty(x.MandatoryServiceFor));
+    }
+
     public void ResetBasketData(Basket_Type type)
     {
         Appointments = new Basket_Appointments();
@@ -517,6 +531,12 @@ public class Basket_Appointments
     public string Memo { get; set; }
 
     public string Promocode { get; set; }
+
+    public bool CanGoBackAndAddMore { get; set; }
+
+    public double RunningDiscount { get; set; }
+
+    public bool IsDepositCalculationOnlySummingUpItems { get; set; }
 
     public Basket_Appointments()
     {
@@ -567,6 +587,8 @@ public class Basket_SundriesItem
     public string SundriesID { get; set; }
     public string Image { get; set; }
     public int Quantity { get; set; }
+
+    public double Total => RRP * Quantity;
 
     public string FormattedPrice
     {
@@ -647,6 +669,14 @@ public class Basket_AppoointmentItem
     public string MandatoryServiceFor { get; set; }
 
     public List<string> UpgradeServiceIDs {  get; set; }    
+
+    public double Deposit { get; set; }
+
+    public int Duration { get; set; }
+
+    public int DurationM5 { get; set; }
+
+    public DateTime StartTime { get; set; }
 
     public int ProcessingTime
     {

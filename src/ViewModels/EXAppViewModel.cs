@@ -131,6 +131,25 @@ namespace melvoza.ViewModels
             return CoreData?.HomeSalon?.Salon?.Team?.FirstOrDefault(x => x.TeamMemberID == teamMemberID) ?? AnyTeamMember;
         }
 
+        // the client again from the hub (after a booking or an order), keeping the basket as it is now
+        public async Task SetClient()
+        {
+            await LocalStorageService.BasketDataStorage.Save(Basket.Data);
+            Client = await ClientDataService.GetClient(true);
+        }
+
+        // the free time slots for the basket's services from fromDate (with nextAvailability: from its first day that has one)
+        public Task<TimeSlots> GetTimeSlots(bool nextAvailability, DateTime fromDate)
+        {
+            var request = new APIREQUEST_FindAppointments
+            {
+                SalonID = CoreData.HomeSalon.Salon.SalonID,
+                FirstDate = fromDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                Items = Basket.Data.Appointments.ApptItems.Select(x => new APIRESQUEST_FindAppointmentItem { ServiceID = x.ServiceID, TeammemberID = x.TeamMemberID, RoomID = x.RoomID }).ToList()
+            };
+            return DataServices.GetTimeSlots(request, nextAvailability);
+        }
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -25,54 +25,6 @@ namespace melvoza.Views
 			}
 		}
 
-		private void OnRewardsBtnClick(object se, EventArgs ea)
-		{
-			AppVM.Base.TransitionForward(DataRefType.RewardsDropDownInBasket, ViewModel.OnRewardBtnClick);
-		}
-
-		private async void OnRezgoDropDownEnd(object sender, EventArgs e)
-		{
-			SetBottomStk();
-		} 
-
-		private async void OnAppDropDownEnd(object sender, EventArgs e)
-		{
-			SetBottomStk();
-		} 
-
-
-
-		private async void OnPromoCodeCancel(object se, EventArgs ea)
-		{
-			SetBottomStk();
-		}
-
-		private async void OnContinueForPayment(object se, EventArgs ea)
-		{
-			SetBottomStk();
-			if (AppVM.Base.Basket.Data.Appointments.State == PayButtonState.None
-			&& AppVM.Base.Client.GetNavPageType() == ClientNavPage.BasketPage)
-			{
-				await ScrollToAppointments();
-				SetBottomStk();
-			}
-			else
-			{
-				await Navigation.PopToRootAsync(true);
-			}
-		}
-
-		private async Task ScrollToAppointments()
-		{
-			await bodyScrollview.ScrollToAsync(appointmentsFrame,ScrollToPosition.Start,true);
-		}
-
-		private async void OnSalonCreditClick(object se, EventArgs ea)
-		{
-			bodyScrollview.ScrollTo(creditCardView, ScrollToPosition.Start, animated: true);
-		}
-
-
 		private async void OnSundryOrder(object se, EventArgs ea)
 		{
 			try
@@ -99,7 +51,7 @@ namespace melvoza.Views
 			}
 			catch (Exception ex)
 			{
-				LogException("OnSundryOrder", ex);
+				Services.Constants.DEBUG.WriteLine(new DebugMessage { Location = "OnSundryOrder", Message = ex.Message, Type = DebugMessageType.Exception });
 		
 			}
 			finally
@@ -122,99 +74,12 @@ namespace melvoza.Views
 			}
 		}
 
-		private async void OnMakePayment(object se, EventArgs ea)
-		{
-			try
-			{
-				SetLoading(true);
-				if (ViewModel.Base.CoreData.HomeSalon.Salon.EnablePayment)
-				{
-					ViewModel.Base.Basket.Data.IsKlarnaPayment = false;
-					StripeExpressCheckoutPage payPage = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentFull);
-					payPage.Completed += async (s, ea) =>
-					{
-					};
-					await Navigation.PushAsync(payPage);
-				}
-				else
-				{
-					MakePaymentPage payPage = new MakePaymentPage(ViewModel.Base, MakePaymentType.AppointmentFull);
-					payPage.Completed += async (s, ea) =>
-					{
-					};
-					await Navigation.PushAsync(payPage);
-					
-				}
-			}
-			catch (Exception ex)
-			{
-				LogException("OnMakePayment", ex);
-		
-			}
-			finally
-			{
-				SetLoading(false);
-			}
-		}
-
 		private async void OnKlarnaCheckout(object s, EventArgs e)
 		{
 			ViewModel.Base.Basket.Data.IsKlarnaPayment = true;
 			StripeExpressCheckoutPage payPage = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentFull);
-			payPage.Completed += async (se, ea) =>
-			{
-			};
+			payPage.Completed += OnCardItemChanged;
 			await Navigation.PushAsync(payPage);
-		}
-
-		private void OnFullAmount(object se, EventArgs ea)
-		{
-			AppVM.Base.TransitionForward(DataRefType.BasketBtnFullAmount, () =>
-			{
-			});
-		}
-
-		private void OnAmountBalance(object se, EventArgs ea)
-		{
-			AppVM.Base.TransitionForward(DataRefType.BasketBtnRemainingAmount, () =>
-			{
-			});
-		}
-
-		private void OnAmountOther(object se, EventArgs ea)
-		{
-			AppVM.Base.TransitionForward(DataRefType.BasketBtnCustomAmount, () =>
-			{
-			});
-		}
-
-		private void OnAuthorsured(object se, EventArgs ea)
-		{
-			App.SetInputPanel(IAppVMParent.InputPage.None);
-			AppVM.Base.TransitionBackward();
-		}
-
-		private async void OnConsentPopUpConfirm(object se, EventArgs ea)
-		{
-			SetLoading(true);
-			if (await AppVM.Base.ValdiateBasket())
-			{
-				if (await AppVM.Base.ShowingOptionalConsentsPage())
-				{
-					if (await AppVM.Base.ShowingRequiredConsentsPage())
-					{
-						if (AppVM.Base.CoreData.PayKlarna.Enabled)
-						{
-							await AppVM.Base.MakeAppointmentDeposit();
-						}
-						else
-						{
-							await AppVM.Base.BookAppointment();
-						}
-					}
-				}
-			}
-			SetLoading(false);
 		}
 
 		private void OnAddUpgradeToBasket(object se, EventArgs ea)

@@ -21,11 +21,11 @@ public partial class BasketPage : BasePage
     {
         this.SetLoading(true);
 
-        if (base.ViewModel.Base.Basket.Data.Type == Basket_Type.Appointment
-            && base.ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.AllSet
-            && base.ViewModel.Base.Basket.Data.Appointments.DepositData.FullAmount > 0.0)
+        if (ViewModel.Base.Basket.Data.Type == Basket_Type.Appointment
+            && ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.AllSet
+            && ViewModel.Base.Basket.Data.Appointments.DepositData.FullAmount > 0.0)
         {
-            this.TitleLbl.Text = $"Your basket ({base.ViewModel.Base.Basket.Data.Appointments.DepositData.FormattedFullAmount})";
+            this.TitleLbl.Text = $"Your basket ({ViewModel.Base.Basket.Data.Appointments.DepositData.FormattedFullAmount})";
         }
         else
         {
@@ -40,7 +40,7 @@ public partial class BasketPage : BasePage
         this.MainGrid.RowDefinitions.Clear();
         MainGrid.RowSpacing = 10;
 
-        if (base.ViewModel.Base.CoreData.HomeSalon.IsMultiSite)
+        if (ViewModel.Base.CoreData.HomeSalon.IsMultiSite)
         {
             MainGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
             MainGrid.Add(new Border()
@@ -57,7 +57,7 @@ public partial class BasketPage : BasePage
                 VerticalOptions = LayoutOptions.Start,
                 Content = new Label()
                 {
-                    Text = base.ViewModel.Base.CoreData.HomeSalon.Salon.Name,
+                    Text = ViewModel.Base.CoreData.HomeSalon.Salon.Name,
                     FontFamily = fonts.Bold,
                     TextColor = colors.TextOnPrimary,
                     FontSize = fontSizes.Large
@@ -67,11 +67,11 @@ public partial class BasketPage : BasePage
 
         double totalPrice = 0;
 
-        if (base.ViewModel.Base.Basket.Data.Type == Basket_Type.Appointment)
+        if (ViewModel.Base.Basket.Data.Type == Basket_Type.Appointment)
         {
             MainGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
 
-            if (base.ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.NoDate)
+            if (ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.NoDate)
             {
                 MainGrid.Add(new Label() { Text = "Please select a date", VerticalTextAlignment = TextAlignment.Start, HorizontalTextAlignment = TextAlignment.Center, FontFamily = fonts.Bold, FontSize = fontSizes.Medium, TextColor = colors.TextOnBackground }, 0, MainGrid.Children.Count);
                 MainGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
@@ -80,14 +80,14 @@ public partial class BasketPage : BasePage
 
             List<Basket_AppoointmentItem> itemsToRemove = new List<Basket_AppoointmentItem>();
 
-            foreach (var item in base.ViewModel.Base.Basket.Data.Appointments.ApptItems)
+            foreach (var item in ViewModel.Base.Basket.Data.Appointments.ApptItems)
             {
-                BookableService bkService = base.ViewModel.Base.GetServiceForID(item.ServiceID);
+                APIService bkService = ViewModel.Base.GetServiceForID(item.ServiceID);
                 bkService.MandataroryServiceFor = item.MandatoryServiceFor;
 
                 if (!string.IsNullOrEmpty(bkService.ServiceId))
                 {
-                    TeamMember bkTeamMember = item.TeamMemberID == "0" ? base.ViewModel.Base.AnyTeamMember : base.ViewModel.Base.GetTeamMemberForID(item.TeamMemberID);
+                    TeamMember bkTeamMember = item.TeamMemberID == "0" ? ViewModel.Base.AnyTeamMember : ViewModel.Base.GetTeamMemberForID(item.TeamMemberID);
 
                     Grid itemGrid = new Grid() { ColumnSpacing = 5, RowSpacing = 5, ColumnDefinitions = new ColumnDefinitionCollection() { new ColumnDefinition() { Width = 40 }, new ColumnDefinition() { Width = GridLength.Star }, new ColumnDefinition() { Width = GridLength.Auto } }, RowDefinitions = new RowDefinitionCollection() { new RowDefinition() { Height = GridLength.Auto }, new RowDefinition() { Height = GridLength.Star } } };
 
@@ -130,7 +130,7 @@ public partial class BasketPage : BasePage
 
                     itemGrid.Add(new Label()
                     {
-                        Text = base.ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.NoDate && base.ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline.Value || App.AccountCode == "fox002" ? $"From {item.FormattedPrice}" : item.FormattedPrice,
+                        Text = ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.NoDate && ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline || App.AccountCode == "fox002" ? $"From {item.FormattedPrice}" : item.FormattedPrice,
                         HorizontalTextAlignment = TextAlignment.End,
                         VerticalTextAlignment = TextAlignment.End,
                         LineBreakMode = LineBreakMode.WordWrap,
@@ -143,48 +143,7 @@ public partial class BasketPage : BasePage
                     TapGestureRecognizer removeItemRec = new TapGestureRecognizer();
                     removeItemRec.Tapped += new EventHandler<TappedEventArgs>((s, e) =>
                     {
-                        base.ViewModel.Base.Basket.Remove(item);
-
-                        var snackbar = new Microsoft.Maui.Controls.Label
-                        {
-                            Text = $"{bkService.Service} has been removed from your booking",
-                            Background = colors.Button,
-                            Padding = 20,
-                            HorizontalOptions = LayoutOptions.Fill,
-                            HorizontalTextAlignment = TextAlignment.Center,
-                            FontFamily = fonts.Regular,
-                            FontSize = fontSizes.Medium,
-                            TextColor = colors.TextOnButton,
-                            IsVisible = false
-                        };
-
-                        MainGrid.Add(snackbar, 0, MainGrid.RowDefinitions.Count - 1);
-
-                        if (App.mainPageType == App.MainPageType.MENU)
-                        {
-                            snackbar.TranslateTo(0, 0, 100);
-                        }
-                        snackbar.IsVisible = true;
-
-                        // Show the snackbar for 3 seconds.
-                        Device.StartTimer(TimeSpan.FromSeconds(3), () =>
-                        {
-                            if (App.mainPageType == App.MainPageType.MENU)
-                            {
-                                snackbar.TranslateTo(0, 100, 100);
-                            }
-                            else
-                            {
-                                snackbar.IsVisible = false;
-                            }
-                            Device.StartTimer(TimeSpan.FromSeconds(1), () =>
-                            {
-                                MainGrid.Children.Remove(snackbar);
-                                return false;
-                            });
-                            return false;
-                        });
-
+                        RemoveServiceButton_Clicked(s, e, item, bkService);
                     });
                     itemGrid.Add(new TintedImage()
                     {
@@ -200,7 +159,7 @@ public partial class BasketPage : BasePage
 
                     itemGrid.Add(new Label() { Text = $"with {(App.AccountCode == "reg001" ? bkTeamMember.NickName : bkTeamMember.FirstName)}", Margin = new Thickness(10, 0, 0, 0), FontSize = App.AccountCode == "vgl001" ? fontSizes.Medium + 3 : fontSizes.Medium, FontFamily = fonts.Regular, TextColor = colors.TextOnBackground }, 1, 1);
 
-                    if (item != base.ViewModel.Base.Basket.Data.Appointments.ApptItems[0])
+                    if (item != ViewModel.Base.Basket.Data.Appointments.ApptItems[0])
                     {
                         MainGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
                         MainGrid.Add(new BoxView() { VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.Fill, HeightRequest = 1, BackgroundColor = APPServices.AddAlpha(colors.TextOnBackground, 30), Margin = new Thickness(5, 0) }, 0, MainGrid.Children.Count);
@@ -253,7 +212,7 @@ public partial class BasketPage : BasePage
                 }, 0, 0);
                 subtotalGrid.Add(new Label()
                 {
-                    Text = ViewModel.Base.Basket.Data.Appointments.State != Basket_AppointmentState.NoDate || ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline.Value || App.AccountCode == "fox002" ? $"From {AppConstants.GetCurrency()}{totalPrice.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}" : $"{AppConstants.GetCurrency()}{totalPrice.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}",
+                    Text = ViewModel.Base.Basket.Data.Appointments.State != Basket_AppointmentState.NoDate || ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline || App.AccountCode == "fox002" ? $"From {AppConstants.GetCurrency()}{totalPrice.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}" : $"{AppConstants.GetCurrency()}{totalPrice.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}",
                     VerticalTextAlignment = TextAlignment.Start,
                     HorizontalTextAlignment = TextAlignment.End,
                     FontSize = fontSizes.Large,
@@ -425,14 +384,14 @@ public partial class BasketPage : BasePage
                         {
                             if (!string.IsNullOrEmpty(ViewModel.Promo))
                             {
-                                BoolPlusString updatedDeposit = await base.ViewModel.GetDepositAmount(true);
+                                BoolPlusString updatedDeposit = await ViewModel.GetDepositAmount(true);
 
                                 string alertMsg = "";
                                 if (updatedDeposit.Success)
                                 {
                                     if (!string.IsNullOrEmpty(updatedDeposit.Message))
                                     {
-                                        alertMsg = $"Promotion {base.ViewModel.Base.Basket.Data.Appointments.Promocode} has been applied successfully.";
+                                        alertMsg = $"Promotion {ViewModel.Base.Basket.Data.Appointments.Promocode} has been applied successfully.";
                                     }
                                     else
                                     {
@@ -548,7 +507,7 @@ public partial class BasketPage : BasePage
                     
                     if (App.mainPageType == App.MainPageType.TILES)
                     {
-                        string bookingMessage = CoreDataService.FormatBookingMessage(base.ViewModel.Base.CoreData.HomeSalon.Salon.OnlineBookingsBookingScreenMessage);
+                        string bookingMessage = CoreDataService.FormatBookingMessage(ViewModel.Base.CoreData.HomeSalon.Salon.OnlineBookingsBookingScreenMessage);
                         bool newMessage = await CoreDataService.IsNewBookingMessage(bookingMessage);
                         if (newMessage && !string.IsNullOrEmpty(bookingMessage))
                         {
@@ -620,7 +579,7 @@ public partial class BasketPage : BasePage
             }
             this.SetBottomStk();
         }
-        else if (base.ViewModel.Base.Basket.Data.Type == Basket_Type.Sundries)
+        else if (ViewModel.Base.Basket.Data.Type == Basket_Type.Sundries)
         {
             MainGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
             MainGrid.Add(new Label()
@@ -632,7 +591,7 @@ public partial class BasketPage : BasePage
                 HorizontalTextAlignment = TextAlignment.Center
             }, 0, MainGrid.Children.Count);
 
-            foreach (var sundriesBasketItem in base.ViewModel.Base.Basket.Data.Sundries.Sundries)
+            foreach (var sundriesBasketItem in ViewModel.Base.Basket.Data.Sundries.Sundries)
             {
                 Grid itemGrid = new Grid() { ColumnSpacing = 0, ColumnDefinitions = new ColumnDefinitionCollection() { new ColumnDefinition() { Width = 0 }, new ColumnDefinition() { Width = GridLength.Star } } };
                 itemGrid.Add(new Controls.CircleImage()
@@ -698,8 +657,8 @@ public partial class BasketPage : BasePage
                 };
                 sundryCounter.QuantityChanged += (s, e) =>
                 {
-                    base.ViewModel.Base.Basket.ChangeSundriesQuantity(sundriesBasketItem, sundryCounter.Quantity);
-                    Dispatcher.Dispatch(Rethink);
+                    ViewModel.Base.Basket.ChangeSundriesQuantity(sundriesBasketItem, sundryCounter.Quantity);
+                    Dispatcher.Dispatch(() => OnSundryCounterQuantityTapped(s, e, sundriesBasketItem));
                 };
                 countAndPriceGrid.Add(sundryCounter, 1, 0);
 
@@ -721,7 +680,7 @@ public partial class BasketPage : BasePage
                 MainGrid.Add(itemGrid, 0, MainGrid.Children.Count);
 
                 this.MainGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
-                MainGrid.Add(new BoxView() { VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.Fill, HeightRequest = sundriesBasketItem == base.ViewModel.Base.Basket.Data.Sundries.Sundries.Last() ? 2 : 1, BackgroundColor = APPServices.AddAlpha(colors.TextOnBackground, 30) }, 0, MainGrid.Children.Count);
+                MainGrid.Add(new BoxView() { VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.Fill, HeightRequest = sundriesBasketItem == ViewModel.Base.Basket.Data.Sundries.Sundries.Last() ? 2 : 1, BackgroundColor = APPServices.AddAlpha(colors.TextOnBackground, 30) }, 0, MainGrid.Children.Count);
             }
 
             var totalGrid = new Grid()
@@ -744,7 +703,7 @@ public partial class BasketPage : BasePage
             }, 0, 0);
             totalGrid.Add(new Label()
             {
-                Text = $"{base.ViewModel.Base.Basket.Data.Sundries.SundriesTotal.FormattedCount} - {base.ViewModel.Base.Basket.Data.Sundries.SundriesTotal.FormattedTotal}",
+                Text = $"{ViewModel.Base.Basket.Data.Sundries.SundriesTotal.FormattedCount} - {ViewModel.Base.Basket.Data.Sundries.SundriesTotal.FormattedTotal}",
                 TextColor = colors.TextOnBackground,
                 FontSize = fontSizes.Medium,
                 FontFamily = fonts.Bold,

@@ -144,6 +144,15 @@ namespace melvoza.Models
 
         public string MandataroryServiceFor { get; set; }
 
+        public string Deposit { get; set; }
+
+        // whether the service takes its own deposit; deposit: its amount, or "Missing"
+        public bool IsDepositPerService(out string deposit)
+        {
+            deposit = string.IsNullOrEmpty(Deposit) ? "Missing" : Deposit;
+            return !string.IsNullOrEmpty(Deposit);
+        }
+
         public bool HasImage
         {
             get

@@ -10,6 +10,13 @@ namespace melvoza.Models
         public APPSettings Settings { get; set; }
         public HomeSalon HomeSalon { get; set; }
         public API_GetGiftCards_Data GiftCards { get; set; }
+        public ImageURLs ImageURLs { get; set; } = new();
+    }
+
+    public class ImageURLs
+    {
+        public string TilesShowMenuButton { get; set; }
+        public string TilesEditAppointmentButton { get; set; }
     }
 
     public class APPSettings

@@ -64,7 +64,8 @@ namespace melvoza.Models
         Empty = 1,
         NoDate = 2,
         NoDeposit = 3,
-        AllSet = 4
+        AllSet = 4,
+        AutoHeal = 5
     }
 
     #endregion

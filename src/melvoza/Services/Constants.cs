@@ -141,6 +141,13 @@ namespace melvoza.Services
             public static LabelFontSizes GetLabelFontSizes() { return new LabelFontSizes(); }
 
             public static string GetCurrency() { return (string)App.Current.Resources["Currency"]; }
+
+            // the value for a large (414 wide or more), medium (375 or more) or small phone screen
+            public static double GetValueByScreenSize(double large, double medium, double small)
+            {
+                double width = App.Current?.MainPage?.Width ?? 0;
+                return width >= 414 ? large : width >= 375 ? medium : small;
+            }
         }
     }
 }

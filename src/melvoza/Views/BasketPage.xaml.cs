@@ -13,10 +13,11 @@ namespace melvoza.Views;
 
 public partial class BasketPage : BasePage
 {
-	public BasketPage()
-	{
-        InitializeComponent();
-    }
+    PageTitle TitleLbl;
+    Grid MainGrid;
+    StackLayout BottomStk;
+    Grid ViewGrid;
+    SafeScrollView MainScroll;
 
     private void InitializeComponent()
     {
@@ -70,24 +71,6 @@ public partial class BasketPage : BasePage
         pageGrid.Children.Add(MainScroll);
 
         BasePageContent.Add(pageGrid);
-    }
-
-    void RemoveButton_Clicked(object sender, EventArgs e)
-    {
-        string StaffID = ((AnimButton)sender).Id;
-        StaffAppt s = ViewModel.Base.Basket.Data.Appointments.StaffAppts
-            .FirstOrDefault(x => x.StaffID == StaffID) ??
-            ViewModel.Base.Basket.Data.Appointments.StaffAppts
-            .FirstOrDefault(x => x.StaffID == "0");
-        ViewModel.Base.Basket.Remove(s);
-        DisplayContent();
-    }
-
-    void RemoveAllButton_Clicked(object sender, EventArgs e)
-    {
-        ViewModel.Base.Basket.RemoveAll();
-        BackToRoot = false;
-        LoadBasketItems();
     }
 
     void RemoveServiceButton_Clicked(object sender, TappedEventArgs e, Basket_AppoointmentItem item, APIService service)
@@ -149,20 +132,6 @@ public partial class BasketPage : BasePage
         }
     }
 
-    async void RemoveSundryButton_Clicked(object sender, TappedEventArgs e)
-    {
-        string Id = e.Parameter.ToString();
-        Basket_SundriesItem sundriesBasketItem = ViewModel.Base.Basket.Data.Sundries.SundriesItems.FirstOrDefault(x=>x.SundriesID == Id);
-        ViewModel.Base.Basket.Remove(sundriesBasketItem.SundriesID);
-        if (ViewModel.Base.Basket.Data.Sundries.SundriesTotal.Count < 1)
-        {
-            if (BackToRoot)
-                await Navigation.PopToRootAsync();
-            else await Navigation.PopAsync();
-        }
-        else DisplayContent();
-    }
-
     async void OnSundryCounterQuantityTapped(object sender, int e, Basket_SundriesItem sundriesBasketItem)
     {
         Counter sundryCounter = (Counter)sender;
@@ -190,167 +159,4 @@ public partial class BasketPage : BasePage
             DisplayContent();
         }
     }
-
-    async void LaserPaymentScheduleButton_Clicked(object sender, EventArgs e)
-    {
-        await ShowTransitionIndicator();
-        ViewModel.Payment = new();
-        PaymentViewModel vm = ViewModel.Payment;
-        if (vm.PaymentScheduleItem.Applicable)
-        {
-            await Navigation.PushAsync(new PaymentSchedulePage(vm, true, false));
-        }
-        await HideTransitionIndicator();
-    }
-
-    async void ConsulationTermsButton_Clicked(object sender, EventArgs e)
-    {
-        await GetConsultationTerms();
-    }
-
-    async void ARG_Clicked(object sender, EventArgs e)
-    {
-        await LoadARGTreatments();
-    }
-
-    async void ConsultationBookingButton_Clicked(object sender, EventArgs e)
-    {
-        if (ViewModel.Base.Basket.GetCount() > 0)
-        {
-            await ShowIndicator();
-            try
-            {
-                int timeout = 1000 * (ViewModel.Base.Basket.Data.Consultations.Count * 2 + 40);
-                using var source = new CancellationTokenSource(timeout);
-                await APIServices.AppBookingsApiService.ClearBookedConsultation(source.Token);
-                Consultation consultation = new()
-                {
-                    ConUDT = DateTime.Now,
-                    ConAdded = true
-                };
-                await APIServices.AppBookingsApiService.UpdateBookedConsultation(consultation, source.Token);
-                await Navigation.PushAsync(new ConsultationBookingPage(true));
-            }
-            catch (Exception ex)
-            {
-                     await HideIndicator();
-                    await Shell.Current.GoToAsync("///HomePage");
-                     await RouteUnhandledException("Critical error on constructing ConsultationBookingPage", ex);
-                     _ = ShowAlert("Unable to load the consultation booking page! Please contact us for assistance.");
-               
-            }
-        }
-        else
-        {
-            await Shell.Current.GoToAsync("///HomePage");
-        }
-    }
-
-    async void PaymentButton_Clicked(object sender, EventArgs e)
-    {
-        await SelectPayment();
-    }
-
-    async void TakeMePayButton_Clicked(object sender, EventArgs e)
-    {
-        await SelectPayment();
-    }
-
-    void CheckoutButton_Clicked(object sender, EventArgs e)
-    {
-        Select_Payment();
-    }
-
-    private void SelectPaymentFrame_Clicked(object sender, TappedEventArgs e)
-    {
-        Select_Payment();
-    }
-
-    private void Select_Payment()
-    {
-        bool select = (CheckOutButton.IsEnabled && CheckOutButton.IsVisible &&
-            CheckOutButton.Opacity > 0);
-        if (select)
-        {
-            CheckOutButton.IsVisible = false;
-            SelectPaymentFrame.IsVisible = false;
-            ConfirmationStk.IsVisible = true;
-            if (Device.Idiom == TargetIdiom.Phone)
-            {
-                ConfirmationStk.WidthRequest = ((ContentPage)ConfirmationBorder.Parent).Width - 30;
-                ConfirmationBorder.WidthRequest = ConfirmationStk.WidthRequest;
-            }
-            Update();
-        }
-        else
-        {
-            Profiles Profile = ViewModel.Base.Profile.Data.APIPatient.Profile;
-            if (!UserIsSignedIn)
-            {
-                List<int> newbiespermitted = ViewModel.Base.Clinic.GetNewbiePermittedList();
-                if (!newbiespermitted.Contains(Profile.ProClinicID))
-                {
-                    _ = ShowPermissionDeniedAlert("You must be signed in to your account to complete bookings at this clinic. Please sign in or " +
-                   "contact us for assistance.");
-                    return;
-                }
-            }
-            if (Profile.ProCalName == "Unknown")
-            {
-                _ = ShowPermissionDeniedAlert("We need your name to complete your bookings. Somehow you have been signed in without a valid name, " +
-                    "please contact us for assistance.");
-                return;
-            }
-            SelectPayment();
-        }
-    }
-
-    private void OutsideFrame_Clicked(object sender, TappedEventArgs e)
-    {
-        CheckOutButton.IsVisible = true;
-        SelectPaymentFrame.IsVisible = true;
-        ConfirmationStk.IsVisible = false;
-        if (Device.Idiom == TargetIdiom.Phone)
-        {
-            SelectPaymentFrame.WidthRequest = ((ContentPage)SelectPaymentFrame.Parent).Width - 30;
-            ConfirmationBorder.WidthRequest = SelectPaymentFrame.WidthRequest;
-        }
-    }
-
-    void DealSelectionButton_Clicked(object sender, EventArgs e)
-    {
-        DealSelected();
-    }
-
-    async void OnCapturePaymentClicked(object sender, EventArgs e)
-    {
-        if (!string.IsNullOrWhiteSpace(PJTokenEntry.Text) &&
-            !string.IsNullOrWhiteSpace(PJTokenEntry.Text))
-        {
-            if (UserIsSignedIn)
-                AddAuthenticatedPatient(null);
-            else
-                await GetAgreements();
-        }
-        else
-        {
-            _ = ShowAlert("You haven't capture your payment in this way yet! Please " +
-                "capture details or contact us if you are having trouble.");
-        }
-    }
-
-    private void OnPayPayByName_Tapped(object sender, Microsoft.Maui.Controls.TappedEventArgs e)
-    {
-        Microsoft.Maui.ApplicationModel.DataTransfer.Clipboard.SetTextAsync(PJBeneficiary.Text);
-        _ = ShowAlert("The beneficiary name details for " +
-        "Pay By Name has been copied to your phone clipboard. You can use this to make the payment.", "Copied Successfully");
-    }
-
-    private void OnPayPayByReference_Tapped(object sender, Microsoft.Maui.Controls.TappedEventArgs e)
-    {
-        Microsoft.Maui.ApplicationModel.DataTransfer.Clipboard.SetTextAsync(PJReference.Text);
-        _ = ShowAlert("The reference details for " +
-        "Pay By Name has been copied to your phone clipboard. You can use this to make the payment.", "Copied Successfully");
-    }
-
 }

@@ -303,6 +303,14 @@ public static class APPServices
 		string lower = original.ToLower();
 		return lower[0].ToString().ToUpper() + lower.Substring(1);
 	}
+
+	// each comma-separated part of value after its style spec (the ",,,"-separated styles in order, the last one repeating)
+	public static string StyleCommaString(string value, string styleSpec)
+	{
+		string[] styles = styleSpec.Split(",,,");
+		string[] parts = (value ?? "").Split(',');
+		return string.Join(",,,", parts.Select((part, i) => styles[Math.Min(i, styles.Length - 1)] + part.Trim()));
+	}
 	#endregion
 
 

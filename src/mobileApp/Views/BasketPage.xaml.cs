@@ -352,78 +352,44 @@ public partial class BasketPage : BasePage
             case BottomButtonType.NoDate:
 
                 button.Text = "select a date";
-                button.Clicked += async (s, e) =>
-                {
-                    await Navigation.PushAsync(new ServicesPage(ViewModel.Base, "", null, true));
-                };
+                button.Clicked += CheckOutButton_Clicked;
                 break;
             case BottomButtonType.HasDate:
                 button.Text = "change date";
-                button.Clicked += async (s, e) => { await Navigation.PushAsync(new AppointmentsPage(ViewModel.Base)); };
+                button.Clicked += CheckOutButton_Clicked;
                 break;
             case BottomButtonType.BookNow:
                 button.Text = "book now";
-                button.Clicked += async (s, e) => { await Navigation.PushAsync(new ServicesPage(ViewModel.Base)); };
+                button.Clicked += async (s, e) => { await Navigation.PushAsync(new ServicesPage(ViewModel.Base, new BoolPlusString { Success = false, Message = "" })); };
                 break;
             case BottomButtonType.LogIn:
                 button.Text = "log in";
-                button.Clicked += async (s, e) =>
-                {
-                    await Navigation.PushAsync(new LogInPage(ViewModel.Base, "", BasketLogInType.Account));
-                };
+                button.Clicked += BtnLogin_OnClicked;
                 break;
             case BottomButtonType.Register:
                 button.Text = "register";
-                button.Clicked += async (s, e) =>
-                {
-                    await Navigation.PushAsync(new RegisterPage(ViewModel.Base, "", BasketLogInType.Account));
-                };
+                button.Clicked += BtnRegister_OnClicked;
                 break;
             case BottomButtonType.Complete:
                 button.Text = "complete booking";
-                button.Clicked += (s, e) => { _ = ViewModel.Complete(); };
+                button.Clicked += BtnMakeBooking_OnClicked;
                 break;
             case BottomButtonType.Reschedule:
                 button.Text = "reschedule booking";
-                button.Clicked += (s, e) => { _ = ViewModel.CompleteReschedule(); };
+                button.Clicked += BtnReschedule_OnClicked;
                 break;
             case BottomButtonType.PayDeposit:
-                button.Clicked += async (s, e) =>
-                {
-                    await Navigation.PushAsync(ViewModel.Base.GetPaymentPage(MakePaymentType.AppointmentDeposit));
-                };
+                button.Clicked += BtnPayDeposit_OnClicked;
                 break;
             case BottomButtonType.CardCapture:
                 button.Text = "reserve by card";
-                button.Clicked += async (s, e) =>
-                {
-                    await Navigation.PushAsync(ViewModel.Base.GetCardCapturePage());
-                };
+                button.Clicked += BtnPayDeposit_OnClicked;
                 break;
             case BottomButtonType.PayFull:
-                button.Clicked += async (s, e) =>
-                {
-                    var page = ViewModel.Base.GetPaymentPage(MakePaymentType.AppointmentFull);
-                    page.PaymentCompleted += async (se, ea) =>
-                    {
-                        if (ea.Success)
-                        {
-                            await Success();
-                        }
-                        else
-                        {
-                            await DisplayMessage(ea.Message);
-                        }
-                    };
-                    await Navigation.PushAsync(page);
-                };
+                button.Clicked += BtnPayFullPrice_OnClicked;
                 break;
             case BottomButtonType.Klarna:
-                button.Clicked += async (s, e) =>
-                {
-                    ViewModel.Base.Basket.Data.IsKlarnaPayment = true;
-                    await Navigation.PushAsync(ViewModel.Base.GetExpressPage(MakePaymentType.AppointmentFull));
-                };
+                button.Clicked += OnKlarnaCheckout;
                 break;
             case BottomButtonType.Upgrade:
                 if (App.AccountCode == "reg")
@@ -433,25 +399,19 @@ public partial class BasketPage : BasePage
                
                 if (App.AccountCode == "fox002")
                 {
-                    button.Clicked += async (s, e) =>
-                    {
-                        await ViewModel.AppUpgradeToBasketWithPrice();
-                    };
+                    button.Clicked += OnUpgradeToBasketWithPrice;
                 }
                 else
                 {
-                    button.Clicked += async (s, e) =>
-                    {
-                        await ViewModel.AppUpgradeToBasket();
-                    };
+                    button.Clicked += OnAddUpgradeToBasket;
                 }
 
                 break;
             case BottomButtonType.PaySundries:
-                button.Clicked += (s, e) => { _ = ViewModel.PaySundries(); };
+                button.Clicked += OnSundryOrder;
                 break;
             case BottomButtonType.OrderSundries:
-                button.Clicked += (s, e) => { _ = ViewModel.OrderSundries(); };
+                button.Clicked += OnSundryOrderConfirm;
                 break;
             default:
                 button.Text = "default";
@@ -468,7 +428,7 @@ public partial class BasketPage : BasePage
             msg += App.AccountCode == "hab002" ? "Thank you for visiting MAPLE & FERN, we hope you had a great experience! Please leave a review!" : "Thank you for your booking!";
         }
         var popup = new ConfirmPopUp(msg, App.AccountCode == "hab002" ? "Leave a review" : "Add to your calendar");
-        popup.Confirmed += async (sender, e) =>
+        popup.Confirmed += async (sender, args) =>
         {
             if (App.AccountCode == "hab002")
             {

@@ -49,13 +49,13 @@ public partial class BasketPage : BasePage {
     private async void BtnPayFullPrice_OnClicked(object sender, EventArgs e) {
         if (ViewModel.Base.CoreData.HomeSalon.Salon.EnablePayment) {
             ViewModel.Base.Basket.Data.IsKlarnaPayment = false;
-            var p = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentDeposit, "");
-            p.Completed += PaymentCompleted;
+            var p = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentFull, "");
+            p.Completed += OnCardItemChanged;
             await Navigation.PushAsync(p);
         }
         else {
-            var p = new MakePaymentPage(ViewModel.Base, MakePaymentType.AppointmentDeposit, "");
-            p.Completed += PaymentCompleted;
+            var p = new MakePaymentPage(ViewModel.Base, MakePaymentType.AppointmentFull, "");
+            p.Completed += OnCardItemChanged;
             await Navigation.PushAsync(p);
         }
     }
@@ -64,12 +64,12 @@ public partial class BasketPage : BasePage {
         if (ViewModel.Base.CoreData.HomeSalon.Salon.EnablePayment) {
             ViewModel.Base.Basket.Data.IsKlarnaPayment = false;
             var p = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentDeposit, "");
-            p.Completed += PaymentCompleted;
+            p.Completed += OnCardItemChanged;
             await Navigation.PushAsync(p);
         }
         else {
             var p = new MakePaymentPage(ViewModel.Base, MakePaymentType.AppointmentDeposit, "");
-            p.Completed += PaymentCompleted;
+            p.Completed += OnCardItemChanged;
             await Navigation.PushAsync(p);
         }
     }
