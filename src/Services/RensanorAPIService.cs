@@ -354,4 +354,146 @@ public static class RensanorAPIService
             return new BoolPlusString { Success = false, Message = ex.Message };
         }
     }
+
+    /// <summary>The client's saved cards.</summary>
+    public static async Task<API_SavedCards_Data> API_GetSavedCards(string clientID)
+    {
+        try
+        {
+            API_SavedCards_Data result = new API_SavedCards_Data();
+            result.Error = "not ready";
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"clientid", clientID ?? ""}
+                    });
+
+                var response = await BaseAPIService.Post("GetSavedCards", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_GetSavedCards_Response>(o); });
+
+                    if (data.Data != null && data.Data.Cards != null)
+                    {
+                        API_SavedCards_Data myResult = data.Data;
+                        myResult.Error = String.Empty;
+                        return myResult;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new API_SavedCards_Data { Error = ex.Message };
+        }
+    }
+
+    /// <summary>Hands a new card (its number, expiry "MMYY" and security code) to the payment provider; Message is the card token to pay with.</summary>
+    public static async Task<BoolPlusString> API_CreateCardToken(string cardNo, string exp, string cvc)
+    {
+        try
+        {
+            BoolPlusString result = new BoolPlusString { Success = false, Message = "not ready" };
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"cardnumber", cardNo ?? ""},
+                        {"expiry", exp ?? ""},
+                        {"cvc", cvc ?? ""}
+                    });
+
+                var response = await BaseAPIService.Post("CreateCardToken", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_Generic_Response>(o); });
+
+                    if (data.Data != null && data.Status.ToLower() == "success")
+                    {
+                        result.Success = true;
+                        result.Message = data.Data.Message;
+                        return result;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new BoolPlusString { Success = false, Message = ex.Message };
+        }
+    }
+
+    /// <summary>Pays by card for the booking items, the order (a refreshment order, a booking's bill) or the course in OrderID.
+    /// Success: Data.Message is empty, or the 3-D Secure page to finish the payment on. Refused: Type 2 when the purchase itself cannot be made.</summary>
+    public static Task<API_Generic_Response> API_MakePayment(APIRequest_MakePayment request) => PostPayment("MakePayment", request);
+
+    /// <summary>Buys a gift card by card for the client; answered as API_MakePayment.</summary>
+    public static Task<API_Generic_Response> API_BuyGiftCard(APIRequest_BuyGiftCard request) => PostPayment("BuyGiftCard", request);
+
+    static async Task<API_Generic_Response> PostPayment(string endpoint, object request)
+    {
+        try
+        {
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"data", JsonConvert.SerializeObject(request)}
+                    });
+
+                var response = await BaseAPIService.Post(endpoint, content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    return await Task.Run(() => { return JsonConvert.DeserializeObject<API_Generic_Response>(o); });
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new API_Generic_Response { Status = "failed", Message = ex.Message, Type = 1 };
+        }
+    }
 }

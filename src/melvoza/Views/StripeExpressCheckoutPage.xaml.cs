@@ -12,7 +12,7 @@ namespace melvoza.Views;
 
 public partial class StripeExpressCheckoutPage : BasePage
 {
-    bool FirstLaunch;
+    bool FirstLaunch = true;
 
     PageStateType State;
 
@@ -112,10 +112,4 @@ public partial class StripeExpressCheckoutPage : BasePage
 
         base.OnDisappearing();
     }
-}
-
-public class WebViewStateData
-{
-    public string URL { get; set; }
-    public string DateTimeString { get; set; }
 }

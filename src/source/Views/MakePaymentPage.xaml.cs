@@ -201,6 +201,11 @@ public partial class MakePaymentPage : BasePage
         else if (string.IsNullOrEmpty(paymentSuccess.Message) == false)
         {
             var popup = new WebViewPopUp(paymentSuccess.Message, "3D AUTHENTICATION", "payments-example://stripe-redirect");
+            popup.Completed += async (s, url) =>
+            {
+                bool authenticated = url.Contains("redirect_status=succeeded");
+                await Complete(new BoolPlusString { Success = authenticated, Message = authenticated ? "" : "Your card could not be authenticated, the payment was not taken." });
+            };
 
             await MopupService.Instance.PushAsync(popup);
         }
