@@ -130,7 +130,7 @@ public partial class LoyaltyPage : BasePage
     {
         try
         {
-            if (PageType == LoyaltyPageType.POINTS)
+            if (PageType == LoyaltyPageType.POINTS || App.AccountCode == "reg001")
             {
                 ScanBtn.IsVisible = false;
                 MainGrid.Children.Clear();
@@ -846,6 +846,8 @@ public partial class LoyaltyPage : BasePage
 
         if (PageType == LoyaltyPageType.LOYALTY && App.AccountCode != "reg001")
             await ViewModel.GetData("");
+        else if (App.AccountCode == "reg001" && ViewModel.Base.ClientBookings == null)
+            await ViewModel.GetData("Points");
         else
             await DrawData();
     }
@@ -910,7 +912,7 @@ public partial class LoyaltyPage : BasePage
                     MainThread.BeginInvokeOnMainThread(async () =>
                     {
                         await DrawData();
-                        ScanBtn.IsVisible = App.AccountCode != "reg001";
+                        ScanBtn.IsVisible = App.AccountCode != "reg001" && PageType == LoyaltyPageType.LOYALTY;
                         ScanBtn.Text = "Scan QR Code";
                     });
                     break;
