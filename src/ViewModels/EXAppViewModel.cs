@@ -131,6 +131,35 @@ namespace melvoza.ViewModels
             return CoreData?.HomeSalon?.Salon?.Team?.FirstOrDefault(x => x.TeamMemberID == teamMemberID) ?? AnyTeamMember;
         }
 
+        // reg001 "Northfield Perks": 10% off when the next perks service is booked within 42 days of the last one.
+        // Success: Message is the date of the most recent perks booking; "dontshow": one is booked already; "today": none recent.
+        public BoolPlusString GetRegisBookingData()
+        {
+            bool Qualifies(ClientBooking booking) => booking.Lines.Any(line => IsRegServiceQualify(line.Description));
+
+            if (ClientBookings?.FutureBookings?.Any(Qualifies) == true)
+                return new BoolPlusString { Success = false, Message = "dontshow" };
+
+            var recent = (ClientBookings?.TodayBookings ?? []).Concat(ClientBookings?.PastBookings ?? [])
+                .Where(Qualifies).OrderByDescending(x => x.DateTime).FirstOrDefault();
+
+            if (recent != null && recent.DateTime.Date.AddDays(42) >= DateTime.Today)
+                return new BoolPlusString { Success = true, Message = recent.DateTime.ToString("s") };
+
+            return new BoolPlusString { Success = false, Message = "today" };
+        }
+
+        // a perks service is one of the salon's own services (booking lines carry the service's name)
+        public bool IsRegServiceQualify(string lineDescription)
+        {
+            foreach (var category in CoreData?.HomeSalon?.CategorisedServices ?? new List<ServiceCategory>())
+                foreach (var service in category.Services)
+                    if (string.Equals(service.Service?.Trim(), lineDescription?.Trim(), StringComparison.OrdinalIgnoreCase))
+                        return true;
+
+            return false;
+        }
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
