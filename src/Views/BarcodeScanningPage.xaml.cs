@@ -68,6 +68,8 @@ namespace melvoza.Views
 
 
             }
+            else
+                await ScanAgain_Clicked();
         }
 
         private async Task ScanAgain_Clicked()
