@@ -174,7 +174,7 @@ namespace melvoza.Views
                     grid.Add(new Label()
                     {
                         Text = item.Title is FormattedString ? "" : (string)item.Title,
-                        FormattedText = item.Title is FormattedString ? (FormattedString)item.Title : "",
+                        FormattedText = item.Title is FormattedString ? (FormattedString)item.Title : null,
                         TextColor = AppConstants.GetColors().TextOnBackground,
                         FontAttributes = FontAttributes.None
                     }, 0, 0);
@@ -188,7 +188,7 @@ namespace melvoza.Views
                         grid.Add(new Label()
                         {
                             Text = item.Description is FormattedString ? "" : (string)item.Description,
-                            FormattedText = item.Description is FormattedString ? (FormattedString)item.Description : "",
+                            FormattedText = item.Description is FormattedString ? (FormattedString)item.Description : null,
                             FontAttributes = FontAttributes.None,
                             TextColor = AppConstants.GetColors().TextOnBackground
                         }, 0, 1);
