@@ -1,5 +1,5 @@
 using melvoza.Models;
-using System.Windows.Input;
+using melvoza.Services;
 
 namespace melvoza.ViewModels
 {
@@ -11,6 +11,13 @@ namespace melvoza.ViewModels
 
         public EventHandler<string> DataReady;
         public MyGiftCards MyGiftCards { get; set; }
-        public Task OnAppearing() => throw new NotImplementedException();
+
+        public async Task OnAppearing()
+        {
+            Loading = true;
+            MyGiftCards = await ClientDataService.GetMyGiftCards(Base.Client.Cid);
+            Loading = false;
+            DataReady?.Invoke(this, "");
+        }
     }
 }
