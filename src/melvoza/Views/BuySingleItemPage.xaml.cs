@@ -256,7 +256,17 @@ public partial class BuySingleItemPage : BasePage
                 StripeExpressCheckoutPage SECPage = new(ViewModel.Base, ViewModel.GetPaymentType(), "");
                 SECPage.Completed += async (sender, e) =>
                 {
-                    if (e.Success)
+                    if (e.Success && args.Type == MakePaymentType.GiftCard)
+                    {
+                        // the checkout page pops itself once this returns: leave it above My gift cards
+                        while (Navigation.NavigationStack.Count > 2)
+                        {
+                            Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
+                        }
+
+                        Navigation.InsertPageBefore(new MyGiftCardsPage(ViewModel.Base), SECPage);
+                    }
+                    else if (e.Success)
                     {
                         await Navigation.PopToRootAsync();
                     }
