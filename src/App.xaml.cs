@@ -38,15 +38,6 @@ namespace melvoza
             return new MainPage2(new EXAppViewModel(false));
         }
 
-        // the home page could not load: back to the salon directory, or start the home page again
-        public static async void TryNavigateBack()
-        {
-            if (IsJALMETRAApp)
-                await Current.MainPage.Navigation.PopToRootAsync();
-            else
-                Current.MainPage = new NavigationPage(GetFirstPage());
-        }
-
         public static Task PushPage(Page page)
         {
             return Current.MainPage.Navigation.PushAsync(page);

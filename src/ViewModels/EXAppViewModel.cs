@@ -131,6 +131,10 @@ namespace melvoza.ViewModels
             return CoreData?.HomeSalon?.Salon?.Team?.FirstOrDefault(x => x.TeamMemberID == teamMemberID) ?? AnyTeamMember;
         }
 
+        // the home salon and the settings of the loaded core data (the tile home reads them off the app-wide view model)
+        public HomeSalon HomeSalon => CoreData.HomeSalon;
+        public APPSettings Settings => CoreData.Settings;
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -10,6 +10,7 @@ namespace melvoza.ViewModels
         public EventHandler<MainPageStateChangedArgs> GieStateChanged;
 
         bool HasAppeared;
+        bool ShownLoggedIn;
 
         public MainPageViewModel(EXAppViewModel basePageViewModel) : base(basePageViewModel)
         {
@@ -21,6 +22,11 @@ namespace melvoza.ViewModels
             if (!HasAppeared)
             {
                 HasAppeared = true;
+                await GetData("", false);
+            }
+            // back from a page that logged the client in or out: the home page shows the client's other options
+            else if (Base.Client.IsLoggedIn != ShownLoggedIn)
+            {
                 await GetData("", false);
             }
         }
@@ -53,6 +59,7 @@ namespace melvoza.ViewModels
 
             Base.CoreData = coreData;
             Base.Client = await ClientDataService.GetClient();
+            ShownLoggedIn = Base.Client.IsLoggedIn;
 
             var salon = coreData.HomeSalon.Salon;
             SetState(new MainPageStateChangedArgs

@@ -152,7 +152,8 @@ public partial class MainPage2 : BasePage
 
 			myBtn.Clicked += async (s, e) => // SALON
 			{
-				await Navigation.PushAsync(new SalonPage(ViewModel.Base));
+				this.shoplink = shoplink;
+				BookNowClicked(s, e);
 			};
 			return myBtn;
 		}
@@ -175,10 +176,12 @@ public partial class MainPage2 : BasePage
 
 			MainPageTile loyaltyBtn = new(tileData);
 			Tiles.Add(loyaltyBtn);
+			loyaltyTile = loyaltyBtn;
+			layoutLoyalty_Loaded(loyaltyBtn, EventArgs.Empty);
 
 			loyaltyBtn.Clicked += async (s, e) => // LOYALTY
 			{
-				await Navigation.PushAsync(new LoyaltyPage(ViewModel.Base));
+				OnLoyaltyTileTapped(s, e);
 			};
 			return loyaltyBtn;
 		}
@@ -216,10 +219,7 @@ public partial class MainPage2 : BasePage
 			MainPageTile pointsBtn = new(tileData);
 			Tiles.Add(pointsBtn);
 
-			pointsBtn.Clicked += async (s, e) => // POINTS
-			{
-				await Navigation.PushAsync(new PointsPage(ViewModel.Base));
-			};
+			pointsBtn.Clicked += CreatePointsTileTapped(tileData); // POINTS
 			return pointsBtn;
 		}
 		else if (type == MainPageTile.MainPageTileType.GIFTCARDS)
@@ -290,10 +290,13 @@ public partial class MainPage2 : BasePage
 
 			MainPageTile giftBtn = new(tileData);
 			Tiles.Add(giftBtn);
+			giftCardTile = giftBtn;
+			layoutGiftCards_Loaded(giftBtn, EventArgs.Empty);
 
 			giftBtn.Clicked += async (s, e) => // GIFT CARDS
 			{
-				await Navigation.PushAsync(new GiftCardsPage(ViewModel.Base));
+				this.shoplink = shoplink;
+				OnTileTapped(s, e);
 			};
 			return giftBtn;
 		}
@@ -370,10 +373,14 @@ public partial class MainPage2 : BasePage
 
 			MainPageTile shopBtn = new(tile);
 			Tiles.Add(shopBtn);
+			shoptile = shopBtn;
+			this.shoplink = shoplink;
+			layoutShop_Loaded(shopBtn, EventArgs.Empty);
 
 			shopBtn.Clicked += async (s, e) => // Online Shop
 			{
-				await Navigation.PushAsync(new MorePage(ViewModel.Base, MorePage.MorePageType.SHOP, shoplink));
+				this.shoplink = shoplink;
+				ShopClicked(s, e);
 			};
 			return shopBtn;
 		}
@@ -403,7 +410,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				await Navigation.PushAsync(new MyBookingsPage(ViewModel.Base));
+				OnBookingTileTapped(s, e);
 			};
 			return btn;
 		}
@@ -430,7 +437,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				await Navigation.PushAsync(new MyAccountPage(ViewModel.Base));
+				MyDetailsClicked(s, e);
 			};
 			return btn;
 		}
@@ -469,7 +476,7 @@ public partial class MainPage2 : BasePage
 					}
 					else
 					{
-						await Navigation.PushAsync(new LoginPage(ViewModel.Base));
+						LoginClicked(s, e);
 					}
 			};
 			return btn;
@@ -504,7 +511,7 @@ public partial class MainPage2 : BasePage
 					}
 					else
 					{
-						await Navigation.PushAsync(new RegisterPage(ViewModel.Base));
+						RegisterClicked(s, e);
 					}
 			};
 			return btn;
@@ -536,7 +543,8 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				await Navigation.PushAsync(new TeamPage(ViewModel.Base));
+				this.shoplink = shoplink;
+				MeetTheTeamClicked(s, e);
 			};
 			return btn;
 		}
@@ -555,6 +563,8 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
+				this.shoplink = shoplink;
+				OnFeatureTapped8(s, e);
 			};
 			return btn;
 		}
@@ -573,7 +583,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				await Navigation.PushAsync(new ColourExperiencePage(ViewModel.Base));
+				OnFeatureTapped2(s, e);
 			};
 			return btn;
 		}
@@ -592,7 +602,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				await Navigation.PushAsync(new ColourClubPage(ViewModel.Base));
+				OnFeatureTapped2(s, e);
 			};
 			return btn;
 		}
@@ -674,10 +684,11 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) => // MORE (Call back)
 			{
+				this.shoplink = shoplink;
 				if (App.AccountCode == "gie001")
-					await Navigation.PushAsync(new MatrixPage(ViewModel.Base));
+					OnFeatureTapped(s, e);
 				else
-					await Navigation.PushAsync(new MorePage(ViewModel.Base, MorePage.MorePageType.EXTERNAL, shoplink));
+					OnFeatureTapped3(s, e);
 			};
 			return btn;
 		}
@@ -696,6 +707,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
+				await Navigation.PushAsync(new SundriesPage() { RunCyclesOnLoad = false });
 			};
 			return btn;
 		}
@@ -714,7 +726,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				await Navigation.PushAsync(new SocialPage(ViewModel.Base));
+				SocialMediaClicked(s, e);
 			};
 			return btn;
 		}
@@ -749,10 +761,8 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				if (!(App.AccountCode == "mad003" && shoplink == "member"))
-				{
-					await Navigation.PushAsync(new MorePage(ViewModel.Base, MorePage.MorePageType.COURSES));
-				}
+				this.shoplink = shoplink;
+				OnFeatureTapped6(s, e);
 			};
 			return btn;
 		}
@@ -767,6 +777,28 @@ public partial class MainPage2 : BasePage
 				IsTileOverlay = false
 			}, false, true);
 			Tiles.Add(btn);
+			return btn;
+		}
+		else if (type == MainPageTile.MainPageTileType.WEBSITE)
+		{
+			MainPageTile btn = new(new()
+			{
+				HasTitle = hasTitle,
+				ImageSrc = "website",
+				Height = height,
+				Width = width,
+				IsTileOverlay = hasTileOverlay,
+				Title = "WEBSITE"
+			});
+			Tiles.Add(btn);
+
+			btn.Clicked += async (s, e) =>
+			{
+				if (!string.IsNullOrEmpty(ViewModel.Base.CoreData.Settings.WebsiteLink))
+				{
+					await Launcher.OpenAsync(ViewModel.Base.CoreData.Settings.WebsiteLink);
+				}
+			};
 			return btn;
 		}
 		else // type == MainPageTile.MainPageTileType.BOOKNOW 
@@ -856,7 +888,7 @@ public partial class MainPage2 : BasePage
 					await Launcher.OpenAsync("https://thanku.app/?tuid=00000001380");
 					return;
 				}
-				await BookingDueDatePage.Push(Navigation, ViewModel.Base, shoplink);
+				ButtonDelay_Clicked(s, e, isCllTips, isWooTips, isLeo, shoplink);
 			};
 
 			return btn;

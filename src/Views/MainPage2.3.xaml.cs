@@ -11,9 +11,8 @@ namespace melvoza.Views;
 
 public partial class MainPage2 : BasePage
 {
-    public MainPage2()
+    public MainPage2() : this(new ViewModels.EXAppViewModel(false))
     {
-        InitializeComponent();
         this.SetValue(NavigationPage.HasNavigationBarProperty, false);
     }
 

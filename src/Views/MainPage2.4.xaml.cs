@@ -49,7 +49,7 @@ public partial class MainPage2 : BasePage
         {
             await Navigation.PushAsync(new CLLTheSalonPage(ViewModel.Base));
         }
-        else if (App.AccountCode == "dem001" && shoplink == "https://www.maker.example/feature/salon-app/")
+        else if (App.AccountCode == "dem001" && shoplink == "https://www.vendor.example/feature/salon-app/")
         {
             await Navigation.PushAsync(new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.NONE, shoplink));
         }

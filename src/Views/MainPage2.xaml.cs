@@ -1,4 +1,5 @@
 using melvoza.Controls;
+using melvoza.Models;
 using melvoza.Services;
 using melvoza.Services.Constants;
 using FFImageLoading.Maui;
@@ -70,7 +71,7 @@ public partial class MainPage2 : BasePage
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
             MainGrid.Add(bookNowGrid, 0, MainGrid.Children.Count);
 
-            if (data.HasOnlineShop && CoreData.Settings.GiftCardType != Settings.GiftcardTypes.None && data.SalonGiftCards.Denomination.Count > 0)
+            if (data.HasOnlineShop && CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
             {
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = small_tile_height });
 
@@ -98,7 +99,7 @@ public partial class MainPage2 : BasePage
             }
 
 
-            else if (CoreData.Settings.GiftCardType != Settings.GiftcardTypes.None && data.SalonGiftCards.Denomination.Count > 0)
+            else if (CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
             {
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
                 MainGrid.Add(GetTile(MainPageTile.MainPageTileType.GIFTCARDS, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
@@ -150,7 +151,7 @@ public partial class MainPage2 : BasePage
         }
         if (App.AccountCode == "reg001" && ViewModel.Base.Client.IsLoggedIn && App.Version == "2.0")
         {
-            var returnData = CoreData.TaldaZa();
+            var returnData = CoreData.GetRegisBookingData();
             if (returnData.Message != "dontshow")
             {
                 var dateToUse = DateTime.Today;
@@ -767,7 +768,7 @@ public partial class MainPage2 : BasePage
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
                 MainGrid.Add(GetTile(MainPageTile.MainPageTileType.SOCIAL, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
             }
-            if (App.AccountCode == "tsy001" && CoreData.Settings.GiftCardType == Settings.GiftcardTypes.None)
+            if (App.AccountCode == "tsy001" && CoreData.Settings.GiftCardType == Models.GiftCardType.DISABLED)
             {
 
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
@@ -944,7 +945,7 @@ public partial class MainPage2 : BasePage
                 shopTileGrid.Add(GetTile(MainPageTile.MainPageTileType.OFFERS, small_tile_width, small_tile_height, offersLink), 1, 0);
                 MainGrid.Add(shopTileGrid, 0, MainGrid.Children.Count);
             }
-            else if (((data.HasOnlineShop && CoreData.Settings.GiftCardType != Settings.GiftcardTypes.None && data.SalonGiftCards.Denomination.Count > 0) && App.AccountCode != "tbe002" && App.AccountCode != "dgh002" && App.AccountCode != "mci001" && App.AccountCode != "kkh001" && App.AccountCode != "dac001") ||
+            else if (((data.HasOnlineShop && CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0) && App.AccountCode != "tbe002" && App.AccountCode != "dgh002" && App.AccountCode != "mci001" && App.AccountCode != "kkh001" && App.AccountCode != "dac001") ||
                 App.IsPromoApp)
             {
                 var isCao = (App.AccountCode == "cho001");
@@ -1026,7 +1027,7 @@ public partial class MainPage2 : BasePage
                 var shopLink = (App.AccountCode == "ico001") ? "https://salon19.example/shop/" : data.OnlineShopLink;
                 MainGrid.Add(GetTile(MainPageTile.MainPageTileType.SHOP, big_tile_width, big_tile_height, shopLink), 0, MainGrid.Children.Count);
             }
-            else if (CoreData.Settings.GiftCardType != Settings.GiftcardTypes.None && data.SalonGiftCards.Denomination.Count > 0 &&
+            else if (CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0 &&
                 App.AccountCode != "spi005" && App.AccountCode != "tbe002" && App.AccountCode != "hus002" && App.AccountCode != "asa001" && App.AccountCode != "kkh001" && App.AccountCode != "zap001" && App.AccountCode != "dgh002" && App.AccountCode != "mci001" && App.AccountCode != "dac001")
             {
                 if (App.AccountCode == "leh001" || App.AccountCode == "grm001" || App.AccountCode == "ygh001")

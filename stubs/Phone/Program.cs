@@ -31,28 +31,15 @@ if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("BOOKINGHUB_URL")))
     Console.WriteLine($"[hub] BookingHub on {url}");
 }
 
-var createApp = MauiProgramCreateApp();
-if (createApp == null)
-    Console.Error.WriteLine("melvoza.MauiProgram is not in the app's build (src/melvoza.csproj leaves src/melvoza-main/MauiProgram.cs out): no app to start.");
-else
+Func<Application> createApp = () => melvoza.MauiProgram.CreateMauiApp().CreateApplication();
+using (var phone = new PhoneSession(Console.Out))
 {
-    using var phone = new PhoneSession(Console.Out);
     phone.Start(createApp);
     phone.Run(Console.In);
 }
 hub?.StopAsync().GetAwaiter().GetResult();
 hub?.DisposeAsync().AsTask().GetAwaiter().GetResult();
-return createApp == null ? 1 : 0;
-
-// MauiProgram.CreateMauiApp() then CreateApplication(), as the OS does. MauiProgram is not in the app's build yet, so it is
-// reached by reflection; once it is, this becomes `() => melvoza.MauiProgram.CreateMauiApp().CreateApplication()`.
-static Func<Application> MauiProgramCreateApp()
-{
-    var create = typeof(melvoza.App).Assembly.GetType("melvoza.MauiProgram")?.GetMethod("CreateMauiApp", Type.EmptyTypes);
-    if (create == null || !create.IsStatic) return null;
-    var createMauiApp = create.CreateDelegate<Func<MauiApp>>();
-    return () => createMauiApp().CreateApplication();
-}
+return 0;
 
 static Location ParseLocation(string text)
 {

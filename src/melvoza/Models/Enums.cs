@@ -22,7 +22,9 @@ namespace melvoza.Models
         MyGiftCards = 8,
 
         TCs = 9,
-        About = 10
+        About = 10,
+
+        Close = 11
     }
 
     #endregion

@@ -1,5 +1,6 @@
 using Mopups.Pages;
 using Mopups.Services;
+using melvoza.Views.PopUps;
 using static melvoza.Controls.MainPageTile;
 
 namespace melvoza.Views;
@@ -8,7 +9,7 @@ public partial class MainPage2 : BasePage
 {
 	private void layoutGiftCards_Loaded(object? s, EventArgs e)
 	{
-		if (ViewModel.Base.CoreData.Settings.GiftCardType == GCCardType.None || ViewModel.Base.CoreData.GiftCards.Denomination.Count < 1)
+		if (ViewModel.Base.CoreData.Settings.GiftCardType == Models.GiftCardType.DISABLED || ViewModel.Base.CoreData.GiftCards.Denomination.Count < 1)
 		{ 
 			giftCardTile.ImageSrc = "giftcard.png";
 		}
@@ -45,7 +46,7 @@ public partial class MainPage2 : BasePage
 		}
 		else
 		{
-			if (ViewModel.Base.CoreData.Settings.GiftCardType == GCCardType.None || ViewModel.Base.CoreData.GiftCards.Denomination.Count < 1)
+			if (ViewModel.Base.CoreData.Settings.GiftCardType == Models.GiftCardType.DISABLED || ViewModel.Base.CoreData.GiftCards.Denomination.Count < 1)
 				await MopupService.Instance.PushAsync(new melvoza.Views.PopUps.AlertPopup("Coming soon", "Ok"));
 			else await Navigation.PushAsync(new BrowseGCPage(ViewModel.Base));
         }
@@ -86,7 +87,7 @@ public partial class MainPage2 : BasePage
 				var alertPopup = new melvoza.Views.PopUps.ConfirmPopUp("You need to be logged in to see our loyalty perks. Would you like to login now?", "Login", "Cancel");
 				alertPopup.Confirmed += async (s, e) =>
 				{
-					await MopupService.Instance.PushAsync(new LoginPopUp(true));
+					await MopupService.Instance.PushAsync(new LoginPopUp(ViewModel.Base) { LoggedIn = UserLoggedIn });
 				};
 				await MopupService.Instance.PushAsync(alertPopup);
 			}
@@ -133,7 +134,7 @@ public partial class MainPage2 : BasePage
                 var alertPopup = new melvoza.Views.PopUps.ConfirmPopUp("You need to be logged in to see our loyalty perks. Would you like to login now?", "Login", "Cancel");
                 alertPopup.Confirmed += async (s, e) =>
                 {
-                    await MopupService.Instance.PushAsync(new LoginPopUp(true));
+                    await MopupService.Instance.PushAsync(new LoginPopUp(ViewModel.Base) { LoggedIn = UserLoggedIn });
                 };
                 await MopupService.Instance.PushAsync(alertPopup);
             }
@@ -158,7 +159,7 @@ public partial class MainPage2 : BasePage
                 var alertPopup = new melvoza.Views.PopUps.ConfirmPopUp("You need to be logged in to see our loyalty perks. Would you like to login now?", "Login", "Cancel");
                 alertPopup.Confirmed += async (sender, args) =>
                 {
-                    await MopupService.Instance.PushAsync(new LoginPopUp(true));
+                    await MopupService.Instance.PushAsync(new LoginPopUp(ViewModel.Base) { LoggedIn = UserLoggedIn });
                 };
                 await MopupService.Instance.PushAsync(alertPopup);
             }

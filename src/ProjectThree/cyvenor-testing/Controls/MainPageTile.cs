@@ -19,6 +19,12 @@ namespace melvoza.Controls
         public string Title;
         private View tileImg;
 
+        // swaps the tile's picture once it is drawn
+        public string ImageSrc
+        {
+            set { ((Image)tileImg).Source = value; }
+        }
+
         #region Constructor
         public MainPageTile(MainPageTileData data, bool isSlimTile = false, bool isStatic = false)
         {
@@ -220,7 +226,7 @@ namespace melvoza.Controls
         public enum MainPageTileType
         {
             NONE, EXTERNAL, BOOK_NOW, GIFTCARDS, SHOP, RECOMMENDATIONS, MY_SALON, LOYALTY, REFRESHMENTS, MY_ACCOUNT, MY_BOOKINGS, LOGIN, REGISTER, OFFERS, POINTS, COURSES, MY_ACCOUNT_WST, MY_BOOKINGS_WST,
-            LOGIN_WST, REGISTER_WST, MEET_THE_TEAM, GIE_TEAM, COLOUR, SOCIAL, STATIC, COLOURCLUB
+            LOGIN_WST, REGISTER_WST, MEET_THE_TEAM, GIE_TEAM, COLOUR, SOCIAL, STATIC, COLOURCLUB, WEBSITE
         }
 
         public class MainPageTileData

@@ -23,12 +23,19 @@ namespace melvoza.Views
 	public partial class MainPage2 : BasePage
 	{
 		bool FromNotification;
-		bool TaylorAlerted;
+		bool ZalriroAlerted;
 		PageStateType State;
 		double _Width;
 		double _Height;
 		readonly MainPageViewModel ViewModel;
 		List<View> Tiles;
+		Grid PageGrid;
+		Grid MainGrid;
+		PageTitle PageTitle;
+		MainPageTile giftCardTile, shoptile, loyaltyTile;
+		string shoplink;
+		bool isHob = App.AccountCode.StartsWith ("hob"), isHobMan = App.AccountCode == "hob004", isCll = App.AccountCode == "cll001";
+		EXAppViewModel CoreData => ViewModel.Base;
 
 		public MainPage2 (EXAppViewModel basePageViewModel, bool fromNotification = false) : base(new BasePageData
 		{
@@ -78,7 +85,7 @@ namespace melvoza.Views
 
 							button.Clicked += (sender, args) => 
 							{
-								App.TryNavigateBack();
+								ButtonBack_Clicked (sender, args, button);
 							};
 
 							MainGrid.RowDefinitions.Add (new ()
@@ -158,6 +165,7 @@ namespace melvoza.Views
 						{
 							await MainThread.InvokeOnMainThreadAsync (async () =>
 							{
+								await RedrawTiles (e);
 							});
 
 							foreach (View tile in Tiles)
@@ -213,7 +221,7 @@ namespace melvoza.Views
 								ConfirmPopUp confirmPopUp = new ConfirmPopUp ("A new version is available, please update your app.", isAndroid ? "Open in Play Store" : "Open in App Store", "Not now");
 								confirmPopUp.Confirmed += async (sender, args) =>
 								{
-									await Launcher.OpenAsync (new Uri (isAndroid ? AppConstants.AndroidPlayStoreURL : AppConstants.iOSAppStoreURL));
+									StoreLink_Clicked (sender, args, isAndroid);
 								};
 
 								await MopupService.Instance.PushAsync (confirmPopUp);
@@ -228,6 +236,7 @@ namespace melvoza.Views
 
 							selectPage.Completed += async (sender, args) =>
 							{
+								Refresh_Clicked (sender, args);
 							};
 
 							await Navigation.PushAsync (selectPage);
