@@ -27,7 +27,7 @@ namespace melvoza.Views.PopUps
             if (settings.HasInstagramLink) links.Add(("Instagram", settings.InstagramLink));
             if (settings.HasTwitterLink) links.Add(("Twitter", settings.TwitterLink));
             if (settings.HasPinterestLink) links.Add(("Pinterest", settings.PinterestLink));
-            if (!string.IsNullOrEmpty(settings.WebsiteLink)) links.Add((string.IsNullOrEmpty(settings.WebsiteMessage) ? "Website" : settings.WebsiteMessage, settings.WebsiteLink));
+            if (!string.IsNullOrEmpty(settings.WebsiteLink)) links.Add(("Website", settings.WebsiteLink));
 
             var buttons = new List<View>();
             foreach (var link in links)
