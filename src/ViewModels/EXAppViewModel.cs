@@ -185,6 +185,10 @@ namespace melvoza.ViewModels
             return false;
         }
 
+        // the home salon and the settings of the loaded core data (the tile home reads them off the app-wide view model)
+        public HomeSalon HomeSalon => CoreData.HomeSalon;
+        public APPSettings Settings => CoreData.Settings;
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
