@@ -38,6 +38,9 @@ namespace Microsoft.Maui.Dispatching
 
         public static bool IsLoopThread => loopThread == null || Thread.CurrentThread == loopThread;
 
+        /// <summary>A host runs the loop (else UI work runs inline, as in tests without a host).</summary>
+        public static bool IsAttached => loopThread != null;
+
         /// <summary>Work queued, async handlers still running, or timers due: the UI is not settled.</summary>
         public static bool IsBusy => queue.Count > 0 || Volatile.Read(ref pendingAsyncVoid) > 0 || Volatile.Read(ref pendingTimers) > 0;
 

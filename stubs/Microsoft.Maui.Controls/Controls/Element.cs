@@ -154,7 +154,8 @@ namespace Microsoft.Maui.Controls
         IList<TriggerBase> triggers;
 
         public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
-        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
+        /// <summary>False also when a parent is disabled, as in MAUI.</summary>
+        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty) && (Parent is not VisualElement parent || parent.IsEnabled); set => SetValue(IsEnabledProperty, value); }
         public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
         public Brush Background { get => (Brush)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
         public double WidthRequest { get => (double)GetValue(WidthRequestProperty); set => SetValue(WidthRequestProperty, value); }

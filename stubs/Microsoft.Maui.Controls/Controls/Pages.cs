@@ -333,10 +333,16 @@ namespace Microsoft.Maui.Controls
         };
     }
 
-    /// <summary>Animations end at once with their final values.</summary>
+    /// <summary>Animations end at once with their final values (on the UI loop's next turn, as a real one ends later).</summary>
     public static class ViewExtensions
     {
-        static Task<bool> Done() => Task.FromResult(false);
+        static Task<bool> Done()
+        {
+            if (!UiLoop.IsAttached) return Task.FromResult(false);
+            var done = new TaskCompletionSource<bool>();
+            UiLoop.Post(() => done.SetResult(false));
+            return done.Task;
+        }
         public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing easing = null) { view.Scale = scale; return Done(); }
         public static Task<bool> ScaleXTo(this VisualElement view, double scale, uint length = 250, Easing easing = null) { view.ScaleX = scale; return Done(); }
         public static Task<bool> ScaleYTo(this VisualElement view, double scale, uint length = 250, Easing easing = null) { view.ScaleY = scale; return Done(); }
