@@ -354,4 +354,54 @@ public static class RensanorAPIService
             return new BoolPlusString { Success = false, Message = ex.Message };
         }
     }
+
+    /// <summary>The team members of the salon who do the service, with their price and duration for it.</summary>
+    public static async Task<API_GetTMsForService_Data> API_GetTMsForService(string salonID, string serviceID)
+    {
+        try
+        {
+            API_GetTMsForService_Data result = new API_GetTMsForService_Data();
+            result.Error = "not ready";
+
+            if (await BaseAPIService.HasInternet())
+            {
+                //POST DATA
+                var content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        {"tokenid", APPServices.GetTokenID()},
+                        {"salonid", salonID},
+                        {"serviceid", serviceID}
+                    });
+
+                var response = await BaseAPIService.Post("GetTMsForService", content);
+                if (response.IsSuccessStatusCode)
+                {
+                    var o = await response.Content.ReadAsStringAsync();
+                    var data = await Task.Run(() => { return JsonConvert.DeserializeObject<API_GetTMsForService_Response>(o); });
+
+                    if (data.Data != null && data.Data.TeamMembers != null)
+                    {
+                        API_GetTMsForService_Data myResult = data.Data;
+                        myResult.Error = String.Empty;
+                        return myResult;
+                    }
+                    else
+                        throw new Exception(!String.IsNullOrEmpty(data.Message) ? data.Message : "Request failed");
+                }
+                else
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                        throw new Exception("Request timed out");
+                    else
+                        throw new Exception(response.StatusCode.ToString());
+                }
+            }
+            else
+                throw new Exception("No Internet");
+        }
+        catch (Exception ex)
+        {
+            return new API_GetTMsForService_Data { Error = ex.Message };
+        }
+    }
 }

@@ -131,6 +131,29 @@ namespace melvoza.ViewModels
             return CoreData?.HomeSalon?.Salon?.Team?.FirstOrDefault(x => x.TeamMemberID == teamMemberID) ?? AnyTeamMember;
         }
 
+        /// <summary>The team members who do the service, with their price and duration for it; none when the hub cannot say.</summary>
+        public async Task<List<TeamMember>> GetTMsForService(string serviceID)
+        {
+            var data = await RensanorAPIService.API_GetTMsForService(CoreData.HomeSalon.Salon.SalonID, serviceID);
+            if (!string.IsNullOrEmpty(data.Error))
+            {
+                return new List<TeamMember>();
+            }
+
+            return data.TeamMembers.OrderBy(x => x.Order).Select(x => new TeamMember
+            {
+                TeamMemberID = x.TeamMemberID,
+                FirstName = x.TeamMember,
+                LastName = "",
+                Imageurl = x.ImageLink,
+                AppointmentBookOrder = x.Order,
+                Duration = x.Duration,
+                Price = x.Price,
+                FormattedPrice = Services.Constants.AppConstants.GetCurrency() + x.Price,
+                Disablenewclientbookingonline = x.Disablenewclientbookingonline
+            }).ToList();
+        }
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -29,7 +29,7 @@ namespace BookingHub
                         return Results.Text(directory(call).ToJsonString(), "application/json");
                     if (call.Tenant == null)
                         return Results.Json(Fail("Invalid token"));
-                    var endpoint = new[] { Endpoints, ClientEndpoints, BookingEndpoints }.Select(e => e.GetValueOrDefault(method)).FirstOrDefault(e => e != null);
+                    var endpoint = new[] { Endpoints, ClientEndpoints, BookingEndpoints, Booking2Endpoints }.Select(e => e.GetValueOrDefault(method)).FirstOrDefault(e => e != null);
                     return endpoint != null
                         ? Results.Text(endpoint(call).ToJsonString(), "application/json")
                         : Results.NotFound();
