@@ -21,9 +21,52 @@ namespace melvoza.Views;
 public partial class BrowseServicesPage : BasePage
 {
 
-    public BrowseServicesPage(EXAppViewModel appViewModel)
+    public BrowseServicesPage(EXAppViewModel appViewModel) : base(new BasePageData
+    {
+        BasePageViewModel = appViewModel,
+        IsChild = true,
+        BackToRoot = false,
+        HideBasket = false
+    })
     {
         this.InitializeComponent();
+        DisplayContent(appViewModel);
+    }
+
+    // The salon's categories, then its team members: one line each
+    private void DisplayContent(EXAppViewModel appViewModel)
+    {
+        StackLayout stack = new StackLayout { Spacing = 10, Padding = new Thickness(15) };
+        stack.Add(GetLabel("Choose a category", true));
+        foreach (ServiceCategory category in appViewModel.CoreData.HomeSalon.CategorisedServices)
+        {
+            stack.Add(GetLabel(category.CategoryName.Trim(), false, label => OpenCategoryAsync(appViewModel, category, label)));
+        }
+        stack.Add(GetLabel("or a team member", true));
+        foreach (TeamMember tm in appViewModel.CoreData.HomeSalon.Salon.Team)
+        {
+            stack.Add(GetLabel(tm.NickName, false, label => OpenTeamMemberAsync(appViewModel, tm, label)));
+        }
+        pageGrid.Add(stack);
+    }
+
+    private static Label GetLabel(string text, bool isHeading, Func<Label, Task> tapped = null)
+    {
+        Label label = new Label
+        {
+            Text = text,
+            Padding = new Thickness(0, 5),
+            TextColor = Services.Constants.AppConstants.GetColors().TextOnBackground,
+            FontFamily = isHeading ? Services.Constants.AppConstants.GetFonts().Bold : Services.Constants.AppConstants.GetFonts().Regular,
+            FontSize = Services.Constants.AppConstants.GetLabelFontSizes().Large
+        };
+        if (tapped != null)
+        {
+            TapGestureRecognizer gesture = new TapGestureRecognizer();
+            gesture.Tapped += async (s, e) => await tapped(label);
+            label.GestureRecognizers.Add(gesture);
+        }
+        return label;
     }
 
     // Opens the services of the tapped category

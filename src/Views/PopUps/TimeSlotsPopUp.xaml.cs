@@ -43,15 +43,8 @@ public partial class TimeSlotsPopUp : PopupPage
         //Grid Children
         ContentGrid.Add(Calendar = new CalendarView(ViewModel.Calendar),0, 1);
 
-        Calendar.Selected += async (s, e) =>
-        {
-            SetLoading(true);
-            await ViewModel.CalendarDateChanged(e);
-        };
-        ViewModel.TimeSlotChanged += (s, e) =>
-        {
-            DisplayContent(e);
-        };
+        Calendar.Selected += CalendarInScopeChanged;
+        ViewModel.TimeSlotChanged += TimeslotChanged;
 
         SetLoading(true);
     }
@@ -71,8 +64,11 @@ public partial class TimeSlotsPopUp : PopupPage
     protected override void OnDisappearing()
     {
         base.OnDisappearing();
-        Completed?.Invoke(null, null);
+        Completed?.Invoke(this, EventArgs.Empty);
     }
+
+    // the time slot chosen, once one is
+    public SelectedTimeSlot Selected { get; private set; }
 
     private void SetLoading(bool loading)
     {
@@ -162,6 +158,7 @@ public partial class TimeSlotsPopUp : PopupPage
                                 Options = eargs
                             };
 
+                            Selected = timeSlot;
                             ViewModel.Base.Basket.SetAppointmentDate(timeSlot);
                             await MopupService.Instance.PopAllAsync(true);
 
@@ -198,6 +195,7 @@ public partial class TimeSlotsPopUp : PopupPage
                             Options = eargs
                         };
 
+                        Selected = timeSlot;
                         ViewModel.Base.Basket.SetAppointmentDate(timeSlot);
                         await MopupService.Instance.PopAllAsync(true);
 
@@ -228,6 +226,7 @@ public partial class TimeSlotsPopUp : PopupPage
                             Options = eargs
                         };
 
+                        Selected = timeSlot;
                         ViewModel.Base.Basket.SetAppointmentDate(timeSlot);
                         await MopupService.Instance.PopAllAsync(true);
 

@@ -75,6 +75,13 @@ namespace melvoza.Models
     {
         public DateTime SelectedDate { get; set; }
         public List<SelectedTimeSlotOptions> Options { get; set; }
+        public string Text
+        {
+            get
+            {
+                return Options != null && Options.Count > 0 ? Options[0].StartTimeString + " - " + Options.Last().EndTimeString : "";
+            }
+        }
     }
 
     public class SelectedTimeSlotOptions

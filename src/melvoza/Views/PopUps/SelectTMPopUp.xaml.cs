@@ -106,7 +106,7 @@ public partial class SelectTMPopUp
 
     async Task TMSelected(TeamMember teamMember)
     {
-        Completed?.Invoke(null, teamMember);
         await MopupService.Instance.PopAsync();
+        Completed?.Invoke(null, teamMember);
     }
 }
