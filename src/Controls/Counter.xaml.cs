@@ -4,12 +4,11 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Layouts;
 using melvoza.Services.Constants;
 using static melvoza.Controls.TintedImage;
-using static melvoza.Controls.MultiPageGoogleMaps;
 using melvoza.Models;
 
 namespace melvoza.Controls;
 
-public partial class Counter : Grid
+public partial class Counter : ContentView
 {
 	public static readonly BindableProperty QuantityProperty = BindableProperty.Create(nameof(Quantity), typeof(int), typeof(Counter));
     public static readonly BindableProperty ParentQuantityProperty = BindableProperty.Create(nameof(ParentQuantity), typeof(int), typeof(Counter), propertyChanged: ParentQuantityChanged);

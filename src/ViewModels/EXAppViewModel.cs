@@ -131,6 +131,87 @@ namespace melvoza.ViewModels
             return CoreData?.HomeSalon?.Salon?.Team?.FirstOrDefault(x => x.TeamMemberID == teamMemberID) ?? AnyTeamMember;
         }
 
+        // the client's rating (1 to 5) and comments on their visit, sent to the salon
+        public Task<BoolPlusString> LeaveFeedback(int rating, string text)
+        {
+            return RensanorAPIService.API_LeaveFeedback(CoreData.HomeSalon.Salon.SalonID, Client.Cid, rating, text);
+        }
+
+        // the client again from the hub (after a booking or an order), keeping the basket as it is now
+        public async Task SetClient()
+        {
+            await LocalStorageService.BasketDataStorage.Save(Basket.Data);
+            Client = await ClientDataService.GetClient(true);
+        }
+
+        // the free time slots for the basket's services from fromDate (with nextAvailability: from its first day that has one)
+        public Task<TimeSlots> GetTimeSlots(bool nextAvailability, DateTime fromDate)
+        {
+            var request = new APIREQUEST_FindAppointments
+            {
+                SalonID = CoreData.HomeSalon.Salon.SalonID,
+                FirstDate = fromDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                Items = Basket.Data.Appointments.ApptItems.Select(x => new APIRESQUEST_FindAppointmentItem { ServiceID = x.ServiceID, TeammemberID = x.TeamMemberID, RoomID = x.RoomID }).ToList()
+            };
+            return DataServices.GetTimeSlots(request, nextAvailability);
+        }
+
+        // reg001 "Northfield Perks": 10% off when the next perks service is booked within 42 days of the last one.
+        // Success: Message is the date of the most recent perks booking; "dontshow": one is booked already; "today": none recent.
+        public BoolPlusString GetRegisBookingData()
+        {
+            bool Qualifies(ClientBooking booking) => booking.Lines.Any(line => IsRegServiceQualify(line.Description));
+
+            if (ClientBookings?.FutureBookings?.Any(Qualifies) == true)
+                return new BoolPlusString { Success = false, Message = "dontshow" };
+
+            var recent = (ClientBookings?.TodayBookings ?? []).Concat(ClientBookings?.PastBookings ?? [])
+                .Where(Qualifies).OrderByDescending(x => x.DateTime).FirstOrDefault();
+
+            if (recent != null && recent.DateTime.Date.AddDays(42) >= DateTime.Today)
+                return new BoolPlusString { Success = true, Message = recent.DateTime.ToString("s") };
+
+            return new BoolPlusString { Success = false, Message = "today" };
+        }
+
+        // a perks service is one of the salon's own services (booking lines carry the service's name)
+        public bool IsRegServiceQualify(string lineDescription)
+        {
+            foreach (var category in CoreData?.HomeSalon?.CategorisedServices ?? new List<ServiceCategory>())
+                foreach (var service in category.Services)
+                    if (string.Equals(service.Service?.Trim(), lineDescription?.Trim(), StringComparison.OrdinalIgnoreCase))
+                        return true;
+
+            return false;
+        }
+
+        // the home salon and the settings of the loaded core data (the tile home reads them off the app-wide view model)
+        public HomeSalon HomeSalon => CoreData.HomeSalon;
+        public APPSettings Settings => CoreData.Settings;
+
+        /// <summary>The team members who do the service, with their price and duration for it; none when the hub cannot say.</summary>
+        public async Task<List<TeamMember>> GetTMsForService(string serviceID)
+        {
+            var data = await RensanorAPIService.API_GetTMsForService(CoreData.HomeSalon.Salon.SalonID, serviceID);
+            if (!string.IsNullOrEmpty(data.Error))
+            {
+                return new List<TeamMember>();
+            }
+
+            return data.TeamMembers.OrderBy(x => x.Order).Select(x => new TeamMember
+            {
+                TeamMemberID = x.TeamMemberID,
+                FirstName = x.TeamMember,
+                LastName = "",
+                Imageurl = x.ImageLink,
+                AppointmentBookOrder = x.Order,
+                Duration = x.Duration,
+                Price = x.Price,
+                FormattedPrice = Services.Constants.AppConstants.GetCurrency() + x.Price,
+                Disablenewclientbookingonline = x.Disablenewclientbookingonline
+            }).ToList();
+        }
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

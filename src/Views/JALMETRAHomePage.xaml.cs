@@ -3,7 +3,6 @@ using melvoza.Models;
 using melvoza.Services;
 using melvoza.Services.Constants;
 using melvoza.ViewModels;
-using melvoza.Views.JALMETRA_Views;
 using melvoza.Views.PopUps;
 using CommunityToolkit.Maui.Core;
 using FFImageLoading.Maui;
@@ -12,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using SiQAPIService = melvoza.Services.SiQAPIService;
 
 namespace melvoza.Views;
 

@@ -1,5 +1,4 @@
 using melvoza.Views.PopUps;
-using melvoza.Views.PopUps.LPopUps;
 using CommunityToolkit.Maui.Views;
 using static Microsoft.Maui.ApplicationModel.Permissions;
 using melvoza.Models;
@@ -12,9 +11,8 @@ namespace melvoza.Views;
 
 public partial class MainPage2 : BasePage
 {
-    public MainPage2()
+    public MainPage2() : this(new ViewModels.EXAppViewModel(false))
     {
-        InitializeComponent();
         this.SetValue(NavigationPage.HasNavigationBarProperty, false);
     }
 

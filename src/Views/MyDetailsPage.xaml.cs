@@ -1,4 +1,3 @@
-using melvoza.Helpers;
 using melvoza.Models;
 using melvoza.ViewModels;
 using melvoza.Views.PopUps;
@@ -45,6 +44,7 @@ namespace melvoza.Views
 
             BindingContext = ViewModel = new MyDetailsViewModel(basePageViewModel);
             HeaderGrid.BindingContext = ViewModel.Base;
+            DobPicker.DateSelected += DobSelected;
 
             CheckImage();
 

@@ -22,7 +22,9 @@ namespace melvoza.Models
         MyGiftCards = 8,
 
         TCs = 9,
-        About = 10
+        About = 10,
+
+        Close = 11
     }
 
     #endregion
@@ -64,7 +66,8 @@ namespace melvoza.Models
         Empty = 1,
         NoDate = 2,
         NoDeposit = 3,
-        AllSet = 4
+        AllSet = 4,
+        AutoHeal = 5
     }
 
     #endregion
@@ -110,7 +113,9 @@ namespace melvoza.Models
 
         AppointmentOrder = 4,
         GiftCard = 5,
-        Courses = 6
+        Courses = 6,
+        Payment = 7,
+        Booking = 8
     }
 
     public enum GiftCardType

@@ -1,8 +1,5 @@
 using melvoza.Services;
-using melvoza.Services.API.API_GiroPay;
 using melvoza.Services.Constants;
-using melvoza.Themes;
-using Java.Lang;
 using Mopups.Pages;
 using Mopups.Services;
 using Button = Microsoft.Maui.Controls.Button;
@@ -21,6 +18,12 @@ namespace melvoza.Controls
         public EventHandler Clicked;
         public string Title;
         private View tileImg;
+
+        // swaps the tile's picture once it is drawn
+        public string ImageSrc
+        {
+            set { ((Image)tileImg).Source = value; }
+        }
 
         #region Constructor
         public MainPageTile(MainPageTileData data, bool isSlimTile = false, bool isStatic = false)
@@ -223,7 +226,7 @@ namespace melvoza.Controls
         public enum MainPageTileType
         {
             NONE, EXTERNAL, BOOK_NOW, GIFTCARDS, SHOP, RECOMMENDATIONS, MY_SALON, LOYALTY, REFRESHMENTS, MY_ACCOUNT, MY_BOOKINGS, LOGIN, REGISTER, OFFERS, POINTS, COURSES, MY_ACCOUNT_WST, MY_BOOKINGS_WST,
-            LOGIN_WST, REGISTER_WST, MEET_THE_TEAM, GIE_TEAM, COLOUR, SOCIAL, STATIC, COLOURCLUB
+            LOGIN_WST, REGISTER_WST, MEET_THE_TEAM, GIE_TEAM, COLOUR, SOCIAL, STATIC, COLOURCLUB, WEBSITE
         }
 
         public class MainPageTileData

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using melvoza.Commands;
 using melvoza.Controls;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
@@ -11,7 +10,6 @@ using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Graphics;
 using melvoza.Models;
 using melvoza.Services.Constants;
-using melvoza.Services.Extensions;
 using melvoza.ViewModels;
 using melvoza.Views.PopUps;
 using FFImageLoading.Maui;
@@ -25,12 +23,19 @@ namespace melvoza.Views
 	public partial class MainPage2 : BasePage
 	{
 		bool FromNotification;
-		bool TaylorAlerted;
+		bool ZalriroAlerted;
 		PageStateType State;
 		double _Width;
 		double _Height;
 		readonly MainPageViewModel ViewModel;
 		List<View> Tiles;
+		Grid PageGrid;
+		Grid MainGrid;
+		PageTitle PageTitle;
+		MainPageTile giftCardTile, shoptile, loyaltyTile;
+		string shoplink;
+		bool isHob = App.AccountCode.StartsWith ("hob"), isHobMan = App.AccountCode == "hob004", isCll = App.AccountCode == "cll001";
+		EXAppViewModel CoreData => ViewModel.Base;
 
 		public MainPage2 (EXAppViewModel basePageViewModel, bool fromNotification = false) : base(new BasePageData
 		{
@@ -80,7 +85,7 @@ namespace melvoza.Views
 
 							button.Clicked += (sender, args) => 
 							{
-								App.TryNavigateBack();
+								ButtonBack_Clicked (sender, args, button);
 							};
 
 							MainGrid.RowDefinitions.Add (new ()
@@ -160,6 +165,7 @@ namespace melvoza.Views
 						{
 							await MainThread.InvokeOnMainThreadAsync (async () =>
 							{
+								await RedrawTiles (e);
 							});
 
 							foreach (View tile in Tiles)
@@ -215,7 +221,7 @@ namespace melvoza.Views
 								ConfirmPopUp confirmPopUp = new ConfirmPopUp ("A new version is available, please update your app.", isAndroid ? "Open in Play Store" : "Open in App Store", "Not now");
 								confirmPopUp.Confirmed += async (sender, args) =>
 								{
-									await Launcher.OpenAsync (new Uri (isAndroid ? AppConstants.AndroidPlayStoreURL : AppConstants.iOSAppStoreURL));
+									StoreLink_Clicked (sender, args, isAndroid);
 								};
 
 								await MopupService.Instance.PushAsync (confirmPopUp);
@@ -230,6 +236,7 @@ namespace melvoza.Views
 
 							selectPage.Completed += async (sender, args) =>
 							{
+								Refresh_Clicked (sender, args);
 							};
 
 							await Navigation.PushAsync (selectPage);
