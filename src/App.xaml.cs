@@ -38,6 +38,15 @@ namespace melvoza
             return new MainPage2(new EXAppViewModel(false));
         }
 
+        // the home page could not load: back to the salon directory, or load the home page again
+        public static async void TryNavigateBack()
+        {
+            if (IsJALMETRAApp)
+                await Current.MainPage.Navigation.PopToRootAsync();
+            else if ((Current.MainPage as NavigationPage)?.CurrentPage?.BindingContext is MainPageViewModel home)
+                await home.GetData("", true);
+        }
+
         public static Task PushPage(Page page)
         {
             return Current.MainPage.Navigation.PushAsync(page);

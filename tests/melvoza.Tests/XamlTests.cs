@@ -29,6 +29,17 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public void A_page_loads_its_base_pages_xaml_and_its_own_and_binds_to_its_view_model()
+        {
+            TestHub.NewPhone("dem001");
+
+            var page = new melvoza.Views.LoginPage(new melvoza.ViewModels.EXAppViewModel(false), "jane@example.com");
+
+            Assert.Equal("LOGO", page.FindByName<TintedImage>("LogoImg").Source.ToString());    // BasePage.xaml
+            Assert.Equal("jane@example.com", page.FindByName<Entry>("UsernameEntry").Text);    // LoginPage.xaml: {Binding Username}
+        }
+
+        [Fact]
         public void Loader_binds_finds_resources_and_applies_implicit_styles()
         {
             var page = new ContentPage().LoadFromXaml("""

@@ -85,7 +85,7 @@ namespace melvoza.Views
 
 							button.Clicked += (sender, args) => 
 							{
-								ButtonBack_Clicked (sender, args, button);
+								App.TryNavigateBack();
 							};
 
 							MainGrid.RowDefinitions.Add (new ()
