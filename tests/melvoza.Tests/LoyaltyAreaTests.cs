@@ -1,0 +1,147 @@
+using System.Text.Json.Nodes;
+using BookingHub;
+using melvoza.Services;
+using melvoza.ViewModels;
+using melvoza.Views;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Dispatching;
+using Phone;
+using Xunit;
+
+namespace melvoza.Tests
+{
+    /// <summary>Loyalty on the phone: the stamp card behind the login prompt, a stamp by QR code, points, offers, the card's expiry reminder.</summary>
+    public class LoyaltyAreaTests
+    {
+        static PhoneSession Start(out string screen)
+        {
+            var phone = new PhoneSession(TextWriter.Null);
+            screen = phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication());
+            return phone;
+        }
+
+        /// <summary>The number of the input that shows the text (the line itself or the input it sits in).</summary>
+        static string Input(string screen, string text)
+        {
+            var lines = screen.Split('\n');
+            var at = Array.FindIndex(lines, l => l.Contains(text));
+            var indent = lines[at].Length - lines[at].TrimStart().Length;
+            for (var i = at; i >= 0; i--)
+                if (lines[i].TrimStart().StartsWith('[') && lines[i].Length - lines[i].TrimStart().Length <= indent)
+                    return lines[i].Trim().Split(']')[0].TrimStart('[');
+            return null;
+        }
+
+        /// <summary>Logged out, the tile asks to log in; jane logs in through the popup and is back on the home page.</summary>
+        static string LogInThrough(PhoneSession phone, string home, string tile)
+        {
+            var prompt = phone.Send("tap " + Input(home, $"Label \"{tile}\""));
+            Assert.Contains("You need to be logged in to see our loyalty perks", prompt);
+            Assert.StartsWith("== popup LoginPopUp ==", phone.Send("tap " + Input(prompt, "\"LOGIN\"")));
+            phone.Send("type 1 jane@example.com");
+            phone.Send("type 2 password1");
+            return phone.Send("tap 3");
+        }
+
+        /// <summary>The stamps drawn on the card on screen.</summary>
+        static int Stamps() => Screen.Of(Application.Current).Shown.OfType<LoyaltyStampView>().Count(s => s.Children.Count > 3);
+
+        [Fact]
+        public void Loyalty_asks_to_log_in_then_a_scanned_code_adds_a_stamp_and_an_unknown_one_is_refused()
+        {
+            TestHub.NewPhone("dem001");
+            using var phone = Start(out var home);
+            home = LogInThrough(phone, home, "LOYALTY");
+
+            var card = phone.Send("tap " + Input(home, "Label \"LOYALTY\""));
+            Assert.Contains("== LoyaltyPage ==", card);
+            Assert.Contains("Label \"Blow Dry Card\"", card);
+            Assert.Contains("TintedImage back_alt", card);   // BasePage's header, its way back
+            var stamps = Stamps();
+            Assert.True(stamps > 0);
+
+            Assert.StartsWith("== BarcodeScanningPage ==", phone.Send("tap " + Input(card, "SCAN QR CODE")));
+            Assert.Contains("== LoyaltyPage ==", phone.Send("scan DEMO-STAMP"));
+            Assert.Equal(stamps + 1, Stamps());
+
+            phone.Send("tap " + Input(card, "SCAN QR CODE"));
+            var refused = phone.Send("scan NOT-A-CARD");
+            Assert.Contains("Label \"This QR code is not valid\"", refused);
+            phone.Send("tap 1");
+            Assert.Equal(stamps + 1, Stamps());
+        }
+
+        [Fact]
+        public void Points_asks_to_log_in_then_shows_the_clients_balance()
+        {
+            TestHub.NewPhone("dem001");
+            using var phone = Start(out var home);
+            home = LogInThrough(phone, home, "POINTS");
+
+            var points = phone.Send("tap " + Input(home, "Label \"POINTS\""));
+
+            Assert.StartsWith("== LoyaltyPage ==", points);
+            Assert.Contains("DynamicLabel \"YOU HAVE\"\n  DynamicLabel \"120\"\n  DynamicLabel \"POINTS\"", points);
+            Assert.DoesNotContain("SCAN QR CODE", points);
+        }
+
+        [Fact]
+        public async Task First_stamp_on_a_card_about_to_expire_brings_the_reminder_on_the_next_start()
+        {
+            // a hub whose demo card lasts 30 days and on which jane has no stamp yet
+            var data = JsonNode.Parse(File.ReadAllText(HubServer.DefaultDataFile));
+            data["tenants"][0]["loyaltyCards"][0]["ValidityinDays"] = 30;
+            data["tenants"][0]["clients"][0]["Stamps"] = new JsonObject();
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, data.ToJsonString());
+            var (hub, url) = await HubServer.StartOnFreePortAsync(file);
+            try
+            {
+                TestHub.NewPhone("dem001", url);
+                using (var phone = Start(out var home))
+                {
+                    home = LogInThrough(phone, home, "LOYALTY");
+                    var card = phone.Send("tap " + Input(home, "Label \"LOYALTY\""));
+                    Assert.Contains("Label \"Book now to start collecting stamps\"", card);
+
+                    phone.Send("tap " + Input(card, "SCAN QR CODE"));
+                    var stamped = phone.Send("scan DEMO-STAMP");
+                    Assert.Contains("[notification] #1: Blow Dry Card expires in two months!", stamped);
+                    Assert.Contains($"Label \"Valid until: {DateTime.Today.AddDays(30):d MMMM yyyy}\"", stamped);
+                }
+
+                using (var phone = Start(out var home))
+                {
+                    Assert.Contains("Label \"Yikes! Blow Dry Card card and stamps will expire in 30 days.", home);
+                    phone.Send("tap 1");
+                }
+                using (var phone = Start(out var home))
+                    Assert.StartsWith("== MainPage2 ==", home);   // shown once
+            }
+            finally
+            {
+                await hub.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public async Task Offers_and_the_salon_page_of_a_brand_that_has_them()
+        {
+            // no hub tenant here for a brand with offers (hob003): its pages as its home tiles push them, over the demo salon
+            var app = TestHub.NewPhone("dem001");
+            var viewModel = new EXAppViewModel(false) { CoreData = await CoreDataService.Get() };
+            App.AccountCode = "hob003";
+            using var phone = new PhoneSession(TextWriter.Null);
+
+            var offers = phone.Start(() => { app.MainPage = new NavigationPage(new OffersPage(viewModel)); return app; });
+            Assert.Contains("Label \"I ❤ MONDAYS\\n(for new and existing clients)\"", offers);
+            Assert.Contains("Label \"FOR HIM\"", offers);
+
+            UiLoop.Post(() => app.MainPage.Navigation.PushAsync(new CLLTheSalonPage(viewModel)));
+            var salon = phone.Send("screen");
+            Assert.Contains("CachedImage bdc3", salon);
+            Assert.Contains($"[launcher] https://booking.example/BookingPortal/dist/?salonid={viewModel.CoreData.HomeSalon.Salon.SalonID}&tab=subscriptions",
+                phone.Send("tap " + Input(salon, "Choose your subscription here")));
+        }
+    }
+}
