@@ -121,6 +121,7 @@ namespace melvoza.Tests
             finally
             {
                 await hub.DisposeAsync();
+                File.Delete(file);
             }
         }
 
