@@ -123,7 +123,7 @@ namespace Microsoft.Maui.Controls
 
     public class VisualElement : Element, IView
     {
-        public static readonly BindableProperty IsVisibleProperty = BindableProperty.Of<VisualElement, bool>(nameof(IsVisible), true);
+        public static readonly BindableProperty IsVisibleProperty = BindableProperty.Of<VisualElement, bool>(nameof(IsVisible), true, (v, o, n) => { if (n) v.Reallocate(); });
         public static readonly BindableProperty IsEnabledProperty = BindableProperty.Of<VisualElement, bool>(nameof(IsEnabled), true);
         public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Of<VisualElement, Color>(nameof(BackgroundColor));
         public static readonly BindableProperty BackgroundProperty = BindableProperty.Of<VisualElement, Brush>(nameof(Background));
@@ -239,7 +239,7 @@ namespace Microsoft.Maui.Controls
 
         internal void AllocateFrom(VisualElement parent)
         {
-            if (parent.Width < 0) return;
+            if (parent.Width < 0 || !IsVisible) return;   // MAUI arranges no hidden (collapsed) element
             var margin = this is View v ? v.Margin : new Thickness(0);
             var padding = parent is IPadding p ? p.Padding : new Thickness(0);
             var width = WidthRequest >= 0 ? WidthRequest : Math.Max(0, parent.ColumnWidthFor(this) - padding.HorizontalThickness - margin.HorizontalThickness);
