@@ -6,7 +6,7 @@ using Xunit;
 
 namespace melvoza.Tests
 {
-    /// <summary>Booking on the phone from the home page (BOOK NOW [6], MEET THE TEAM [11]): services, team members, skin-test questions, mandatory services, time slots, team bios and favourites.</summary>
+    /// <summary>Booking on the phone from the home page (BOOK NOW [6], MEET THE TEAM [11]; on ServicesPage the header takes [1]-[3]): services, team members, skin-test questions, mandatory services, time slots, team bios and favourites.</summary>
     public class BookingAreaTests
     {
         static PhoneSession Home(TextWriter output = null)
@@ -33,25 +33,25 @@ namespace melvoza.Tests
             Assert.Contains("Label \"Full Head Colour\"", services);
             Assert.DoesNotContain("Toner", services);   // only booked with Full Head Colour
 
-            var choose = phone.Send("tap 5");            // Ladies Cut & Finish: any or one of the four
+            var choose = phone.Send("tap 8");            // Ladies Cut & Finish: any or one of the four
             Assert.StartsWith("== popup SelectTMPopUp ==", choose);
             Assert.Contains("Label \"Any team member\"", choose);
             Assert.Contains("Label \"60 mins\"\n  Label \"£45.00\"", choose);
             Assert.Contains("\"GO TO BASKET (1)\"", phone.Send("tap 3"));
-            phone.Send("tap 5");
+            phone.Send("tap 8");
             Assert.Contains("\"GO TO BASKET (1)\"", phone.Send("tap 3"));   // the same service again is not added
 
-            Assert.Contains("\"CONTINUE\" (disabled)", phone.Send("tap 7"));   // Full Head Colour: the skin-test question
+            Assert.Contains("\"CONTINUE\" (disabled)", phone.Send("tap 10"));   // Full Head Colour: the skin-test question
             phone.Send("tap 1");                                                // Yes, a reaction before
             Assert.Contains("answered one  or more questions incorrectly", phone.Send("tap 3"));
             phone.Send("tap 1");
-            phone.Send("tap 7");
+            phone.Send("tap 10");
             phone.Send("tap 2");                                                // No
             Assert.StartsWith("== popup SelectTMPopUp ==", phone.Send("tap 3"));
             Assert.Contains("added to your basket automatically", phone.Send("tap 2"));   // Alice
             Assert.Contains("\"GO TO BASKET (3)\"", phone.Send("tap 1"));
 
-            var basket = phone.Send("tap 13");
+            var basket = phone.Send("tap 16");
             Assert.Contains("Label \"Ladies Cut & Finish\"\nLabel \"£45.00\"\n[4] TintedImage close_crc\nLabel \"with Ben\"", basket);
             Assert.Contains("Label \"Full Head Colour\"\nLabel \"£75.00\"\n[5] TintedImage close_crc\nLabel \"with Alice\"", basket);
             Assert.Contains("Label \"Toner\"\nLabel \"£15.00\"\n[6] TintedImage close_crc\nLabel \"with Any team member\"", basket);
@@ -63,9 +63,9 @@ namespace melvoza.Tests
         {
             using var phone = Home();
             phone.Send("tap 6");
-            phone.Send("tap 6");                         // Gents Cut
+            phone.Send("tap 9");                         // Gents Cut
             phone.Send("tap 2");                         // Ben
-            Assert.Contains("[5] AnimButton \"SELECT A DATE\"", phone.Send("tap 13"));
+            Assert.Contains("[5] AnimButton \"SELECT A DATE\"", phone.Send("tap 16"));
 
             var screen = phone.Send("tap 5");
             var sunday = Enumerable.Range(0, 7).Select(d => DateTime.Today.AddDays(d)).First(d => d.DayOfWeek == DayOfWeek.Sunday);
@@ -105,8 +105,8 @@ namespace melvoza.Tests
             var services = phone.Send("tap 9");          // BOOK with Ben: his services, no team member choice
             Assert.Contains("== ServicesPage ==", services);
             Assert.DoesNotContain("Full Head Colour", services);
-            Assert.Contains("\"GO TO BASKET (1)\"", phone.Send("tap 7"));   // Gents Cut
-            Assert.Contains("Label \"Gents Cut\"\nLabel \"£25.00\"\n[4] TintedImage close_crc\nLabel \"with Ben\"", phone.Send("tap 11"));
+            Assert.Contains("\"GO TO BASKET (1)\"", phone.Send("tap 10"));   // Gents Cut
+            Assert.Contains("Label \"Gents Cut\"\nLabel \"£25.00\"\n[4] TintedImage close_crc\nLabel \"with Ben\"", phone.Send("tap 14"));
             Assert.DoesNotContain("[exception]", output.ToString());
         }
     }
