@@ -56,7 +56,11 @@ namespace melvoza.ViewModels
             set
             {
                 _Client = value ?? new APIClient { IsLoggedIn = false };
-                Basket.Init(_Client.IsLoggedIn ? _Client.Cid : "");
+                // a guest's filled basket goes with them when they log in; otherwise the stored basket is restored only for its own client
+                if (_Client.IsLoggedIn && string.IsNullOrEmpty(Basket.Data.ClientID) && Basket.GetCount() > 0)
+                    Basket.SetClient(_Client.Cid);
+                else
+                    Basket.Init(_Client.IsLoggedIn ? _Client.Cid : "");
                 BasketCount = Basket.GetCount();
                 ClientImage = _Client.IsLoggedIn ? _Client.Clientimage : null;
                 OnPropertyChanged();
