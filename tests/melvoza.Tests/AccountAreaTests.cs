@@ -184,6 +184,7 @@ namespace melvoza.Tests
             phone.Send("type 4 " + client.Email);
             phone.Send("type 5 " + client.Password);
             Assert.Contains("The email address or password you entered is incorrect", phone.Send("tap 6"));
+            phone.Send("tap 1");                                  // no popup left for the next test
         }
 
         [Fact]
