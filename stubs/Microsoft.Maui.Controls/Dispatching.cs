@@ -92,11 +92,21 @@ namespace Microsoft.Maui.Dispatching
         /// <summary>Runs queued work on the main thread until <paramref name="stop"/> says so, waiting at most <paramref name="timeout"/> for each item.</summary>
         public static void RunUntil(Func<bool> stop, TimeSpan timeout)
         {
-            if (loopThread != Thread.CurrentThread) Attach();
-            var end = DateTime.UtcNow + timeout;
-            while (!stop() && DateTime.UtcNow < end)
+            loopThread = Thread.CurrentThread;
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
             {
-                if (queue.TryTake(out var action, 20)) Execute(action);
+                var end = DateTime.UtcNow + timeout;
+                while (!stop() && DateTime.UtcNow < end)
+                {
+                    if (queue.TryTake(out var action, 20)) Execute(action);
+                }
+            }
+            finally
+            {
+                // the caller's own awaits (a test's) go on in its context, not in a loop nobody runs
+                SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
 

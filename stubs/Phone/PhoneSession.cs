@@ -33,7 +33,6 @@ namespace Phone
         /// <summary>Makes this thread the main thread, creates and starts the app on it, and returns the first screen.</summary>
         public string Start(Func<Application> createApp)
         {
-            UiLoop.Attach();
             HttpRequests.Watch();
             UiLoop.Post(() => { app = createApp(); app.SendStart(); });
             return Settle();
