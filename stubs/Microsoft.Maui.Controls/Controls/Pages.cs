@@ -159,7 +159,10 @@ namespace Microsoft.Maui.Controls
             ReleaseChild(top);
             if (IsShown) CurrentPage.SendAppearing();
             Popped?.Invoke(this, new NavigationEventArgs(top));
-            return Task.FromResult(top);
+            if (!UiLoop.IsAttached) return Task.FromResult(top);
+            var done = new TaskCompletionSource<Page>();   // the transition ends on the UI loop's next turn, as a real one ends later
+            UiLoop.Post(() => done.SetResult(top));
+            return done.Task;
         }
 
         internal Task PopToRootAsync()
