@@ -226,29 +226,15 @@ namespace BookingHub
             }
             foreach (var item in Objects(order, "GiftCards"))
             {
-                var denomination = Objects(c.Tenant["giftCards"], "Denomination").FirstOrDefault(d => (string)d["GCDenominationId"] == (string)item["GCDenominationId"]);
-                if (denomination == null)
+                var giftCard = IssueGiftCard(c, (string)client["Cid"], (string)item["GCDenominationId"], string.IsNullOrEmpty((string)item["To"]) ? "" : $"For {item["To"]}: {item["Message"]}");
+                if (giftCard == null)
                     return Refused("Unknown gift card");
-                var reference = "GC-" + Random.Shared.Next(100000, 1000000);
-                ArrayOf(client, "GiftCards").Add(new JsonObject
-                {
-                    ["Reference"] = reference, ["Value"] = (double)denomination["FaceValue"], ["Balance"] = (double)denomination["FaceValue"],
-                    ["ValidFrom"] = DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
-                    ["Expiry"] = DateTime.Today.AddDays((int?)denomination["ExpiryDays"] ?? 365).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
-                    ["Notes"] = string.IsNullOrEmpty((string)item["To"]) ? "" : $"For {item["To"]}: {item["Message"]}",
-                });
-                references.Add(reference);
+                references.Add((string)giftCard["Reference"]);
             }
             foreach (var item in Objects(order, "Courses"))
             {
-                var course = c.Salons.SelectMany(s => Objects(s, "Courses").Select(x => (Salon: s, Course: x))).FirstOrDefault(x => (string)x.Course["CourseID"] == (string)item["CourseID"]);
-                if (course.Course == null)
+                if (IssueCourse(c, (string)client["Cid"], (string)item["CourseID"]) == null)
                     return Refused("Unknown course");
-                ArrayOf(c.Tenant, "coursePurchases").Add(new JsonObject
-                {
-                    ["ClientID"] = (string)client["Cid"], ["SalonID"] = (string)course.Salon["SalonID"], ["CourseID"] = (string)item["CourseID"],
-                    ["Sessions"] = (int?)course.Course["CourseQuantity"] ?? 0, ["Date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture),
-                });
                 references.Add((string)item["CourseID"]);
             }
             if (!string.IsNullOrEmpty((string)order["OrderID"]))
