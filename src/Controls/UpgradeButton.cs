@@ -31,7 +31,6 @@ namespace melvoza.Controls
                 VerticalTextAlignment = TextAlignment.Center,
                 Text = "Add " + service.Service,
             };
-            BtnGrid.Add(label, 0, 0);
 
             if (service.Price > 0)
             {

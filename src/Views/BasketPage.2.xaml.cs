@@ -44,6 +44,10 @@ namespace melvoza.Views
 						{
 							await Success("Thank you for your order");	
 						}
+						else if (!string.IsNullOrEmpty(ea.Message))
+						{
+							await DisplayMessage(ea.Message);
+						}
 						
 					};
 					await Navigation.PushAsync(payPage);

@@ -212,7 +212,7 @@ public partial class BasketPage : BasePage
                 }, 0, 0);
                 subtotalGrid.Add(new Label()
                 {
-                    Text = ViewModel.Base.Basket.Data.Appointments.State != Basket_AppointmentState.NoDate || ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline || App.AccountCode == "fox002" ? $"From {AppConstants.GetCurrency()}{totalPrice.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}" : $"{AppConstants.GetCurrency()}{totalPrice.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}",
+                    Text = ViewModel.Base.Basket.Data.Appointments.State == Basket_AppointmentState.NoDate || ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline || App.AccountCode == "fox002" ? $"From {AppConstants.GetCurrency()}{totalPrice.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}" : $"{AppConstants.GetCurrency()}{totalPrice.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}",
                     VerticalTextAlignment = TextAlignment.Start,
                     HorizontalTextAlignment = TextAlignment.End,
                     FontSize = fontSizes.Large,
