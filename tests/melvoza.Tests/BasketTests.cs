@@ -1,0 +1,199 @@
+using System.Text.RegularExpressions;
+using melvoza.Services;
+using melvoza.ViewModels;
+using melvoza.Views;
+using Microsoft.Maui.Controls;
+using Phone;
+using Xunit;
+
+namespace melvoza.Tests
+{
+    /// <summary>The basket: review, promo code, notes, upgrades, booking without payment, the hosted checkout, the card form
+    /// with 3-D Secure, the refreshments basket.</summary>
+    public class BasketTests
+    {
+        /// <summary>The app from its home, logged in as jane, with the given services added (name and team member) from BOOK NOW.</summary>
+        static (PhoneSession Phone, string Screen) LoggedInWith(params (string Service, string TeamMember)[] services)
+        {
+            TestHub.NewPhone();
+            var phone = new PhoneSession(TextWriter.Null);
+            var screen = phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication());
+            phone.Send("tap " + N(screen, "LOGIN"));
+            phone.Send("type 4 jane@example.com");
+            phone.Send("type 5 password1");
+            screen = phone.Send("tap " + N(phone.Send("screen"), "SUBMIT"));
+            screen = phone.Send("tap " + N(screen, "BOOK NOW"));
+            foreach (var (service, teamMember) in services)
+            {
+                var add = Regex.Match(screen[screen.IndexOf($"Label \"{service}\"")..], @"\[(\d+)\] AnimButton ""ADD""").Groups[1].Value;
+                screen = phone.Send("tap " + N(phone.Send("tap " + add), teamMember));
+            }
+            return (phone, screen);
+        }
+
+        /// <summary>The number of the first input showing the text (or placeholder) on its line or on a line of its content below it.</summary>
+        static string N(string screen, string text)
+        {
+            var lines = screen.Split('\n');
+            var at = Enumerable.Range(0, lines.Length).First(i => lines[i].StartsWith('[') && lines.Skip(i).Take(1).Concat(lines.Skip(i + 1).TakeWhile(l => l.StartsWith(' '))).Any(l => l.Contains($"\"{text}") || l.EndsWith($"({text})")));
+            return lines[at].Split(']')[0].TrimStart('[');
+        }
+
+        /// <summary>Picks the first free time slot from the basket's "select a date".</summary>
+        static string WithDate(PhoneSession phone, string screen) => phone.Send("tap " + N(phone.Send("tap " + N(screen, "SELECT A DATE")), "SELECT"));
+
+        /// <summary>The web view's page is posted as the user fills it in; returns where it sends the web view.</summary>
+        static string Post(string screen, string page, params (string Name, string Value)[] fields)
+        {
+            var url = Regex.Match(screen, @"http://\S*/Checkout/" + page + @"\S*").Value;
+            var form = fields.ToDictionary(f => f.Name, f => f.Value);
+            if (page == "ExternalPayment")
+            {
+                var query = System.Web.HttpUtility.ParseQueryString(new Uri(url).Query);
+                form["data"] = query["data"];
+                url = url[..url.IndexOf("&data=")];
+            }
+            using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            return http.PostAsync(url, new FormUrlEncodedContent(form)).Result.Headers.Location.ToString();
+        }
+
+        /// <summary>jane's coming bookings in the hub, one line each (off the UI loop, which only runs while the phone settles).</summary>
+        static List<string> Bookings() => Task.Run(() => DataServices.GetAPIMyBookings("cl-0001")).Result is var b
+            ? b.TodayBookings.Concat(b.FutureBookings).SelectMany(x => x.Lines.Select(l => $"{x.DateTime:d MMMM yyyy} {l.StartTime.PadLeft(5, '0')} - {l.EndTime.PadLeft(5, '0')} {l.Description}")).ToList() : null;
+
+        static string When(string screen) => Regex.Match(screen, @"Label ""(\d+ \w+ \d{4})""\nLabel ""(\d\d:\d\d - \d\d:\d\d)""").Result("$1 $2");
+
+        [Fact]
+        public void Basket_with_an_upgrade_and_a_removed_item_books_without_payment()
+        {
+            var (phone, screen) = LoggedInWith(("Skin Test", "Chloe"), ("Conditioning Treatment", "Chloe"));
+            using var _ = phone;
+
+            screen = phone.Send("tap " + N(screen, "GO TO BASKET (2)"));
+            Assert.Single(Regex.Matches(screen, "Label \"Add Blow Dry\""));   // the upgrade of the treatment, once
+            screen = phone.Send("tap " + N(screen, "Add Blow Dry"));
+            Assert.Contains("Label \"From £48.00\"", screen);
+            Assert.DoesNotContain("Add Blow Dry", screen);
+
+            foreach (var service in new[] { "Conditioning Treatment", "Blow Dry" })
+            {
+                var remove = Regex.Match(screen[screen.IndexOf($"Label \"{service}\"")..], @"\[(\d+)\] TintedImage close_crc").Groups[1].Value;
+                Assert.Contains($"remove \\n{service} from your basket?", phone.Send("tap " + remove));
+                screen = phone.Send("tap 1");
+            }
+            Assert.Contains("Label \"From £0.00\"", screen);
+
+            screen = WithDate(phone, screen);
+            Assert.Contains("Please arrive five minutes before your appointment.", screen);
+            screen = phone.Send("tap " + N(screen, "Read more"));
+            Assert.Contains("\"Collapse\"", screen);
+            screen = phone.Send("tap " + Regex.Match(screen, @"\[(\d+)\] TintedImage close_crc\n(?!Label ""with)").Groups[1].Value);
+            Assert.DoesNotContain("Please arrive", screen);
+            var when = When(screen);
+
+            Assert.Contains("Label \"Booking completed\"", phone.Send("tap " + N(screen, "COMPLETE BOOKING")));
+            Assert.StartsWith("== MainPage2 ==", phone.Send("tap 2"));
+            Assert.Contains($"{when} Skin Test", Bookings());
+        }
+
+        [Fact]
+        public void Promo_code_then_a_declined_deposit_and_a_Klarna_payment_through_the_hosted_checkout()
+        {
+            var (phone, screen) = LoggedInWith(("Ladies Cut & Finish", "Alice"));
+            using var _ = phone;
+            screen = WithDate(phone, phone.Send("tap " + N(screen, "GO TO BASKET (1)")));
+
+            phone.Send($"type {N(screen, "Promo code")} BOGUS");
+            Assert.Contains("Label \"Invalid promo code.\"", phone.Send("tap " + N(screen, "APPLY")));
+            phone.Send("tap 1");
+            phone.Send($"type {N(screen, "Promo code")} WELCOME10");
+            Assert.Contains("Promotion WELCOME10 has been applied successfully.", phone.Send("tap " + N(screen, "APPLY")));
+            screen = phone.Send("tap 1");
+            Assert.Contains("Label \"Subtotal: \"\nLabel \"£45.00\"\nLabel \"Applied promotion: \"\nLabel \"-£4.50\"", screen);
+            var when = When(screen);
+
+            var checkout = phone.Send("tap " + N(screen, "PAY DEPOSIT £8.10"));
+            Assert.Contains("== StripeExpressCheckoutPage ==", checkout);
+            Assert.Contains("%22amount%22%3A8.1%2C", checkout);
+            var declined = phone.Send("go " + Post(checkout, "ExternalPayment", ("cardnumber", "4000000000000002"), ("expiry", "12/30"), ("cvc", "123")));
+            Assert.Contains("Label \"Your card was declined.\"", declined);
+            screen = phone.Send("tap 1");
+
+            checkout = phone.Send("tap " + Regex.Match(screen, @"\[(\d+)\] AnimImageButton klarnabtn").Groups[1].Value);
+            Assert.Contains("%22requestedpaymentmethod%22%3A%22klarna%22", checkout);
+            Assert.Contains("Label \"Thank you for your booking!\"", phone.Send("go " + Post(checkout, "ExternalPayment")));
+            var calendar = phone.Send("tap 1");
+            Assert.Contains("[calendar] Ladies Cut & Finish at Demo Salon:", calendar);
+            Assert.Contains("Appointment added to your calendar successfully.", calendar);
+            Assert.StartsWith("== MainPage2 ==", phone.Send("tap 1"));
+            Assert.Contains($"{when} Ladies Cut & Finish", Bookings());
+        }
+
+        [Fact]
+        public void Card_form_reports_a_failed_3D_Secure_and_pays_in_full_with_a_new_card()
+        {
+            var (phone, screen) = LoggedInWith(("Gents Cut", "Dan"));
+            using var _ = phone;
+            var app = (EXAppViewModel)((BasePage)Application.Current.MainPage.Navigation.NavigationStack.Last()).HeaderGrid.BindingContext;
+            app.CoreData.HomeSalon.Salon.EnablePayment = false;             // a salon without the hosted checkout
+            screen = WithDate(phone, phone.Send("tap " + N(screen, "GO TO BASKET (1)")));
+            var when = When(screen);
+
+            void Card(string number)
+            {
+                phone.Send("type 4 " + number);
+                phone.Send("type 5 12/30");
+                phone.Send("type 6 123");
+            }
+            Assert.Contains("Label \"Pay £5.00\"", phone.Send("tap " + N(screen, "PAY DEPOSIT £5.00")));
+            Card("4000 0025 0000 3155");
+            phone.Send("tap 9");                                            // make payment
+            var secure = phone.Send("tap 2");                               // touchless: maybe later
+            Assert.StartsWith("== popup WebViewPopUp ==", secure);
+            Assert.Contains("could not be authenticated", phone.Send("go " + Post(secure, "ThreeDSecure", ("outcome", "failed"))));
+            screen = phone.Send("tap 1");
+            Assert.Contains("== BasketPage ==", screen);
+
+            Assert.Contains("Label \"Pay £25.00\"", phone.Send("tap " + N(screen, "PAY IN FULL £25.00")));
+            Card("4242 4242 4242 4242");
+            phone.Send("tap 9");
+            Assert.Contains("Label \"Thank you for your booking!\"", phone.Send("tap 1"));   // touchless: enable
+            phone.Send("tap 2");
+            Assert.Contains($"{when} Gents Cut", Bookings());
+        }
+
+        [Fact]
+        public void Refreshments_basket_changes_quantities_and_pays_by_card_with_3D_Secure()
+        {
+            var (phone, _) = LoggedInWith();
+            using var __ = phone;
+            _ = Application.Current.MainPage.Navigation.PushAsync(new SundriesPage());
+            var screen = phone.Send("screen");
+            string Counter(string item, string sign) => Regex.Match(screen[screen.IndexOf($"Label \"{item}\"")..], $@"\[(\d+)\] Label ""{Regex.Escape(sign)}""").Groups[1].Value;
+            phone.Send("tap " + Counter("Tea", "+"));
+            phone.Send("tap " + Counter("Latte", "+"));
+            screen = phone.Send("tap " + N(screen, "GO TO BASKET"));
+            Assert.Contains("Label \"2 items - £5.70\"", screen);
+
+            screen = phone.Send("tap " + Counter("Tea", "+"));
+            Assert.Contains("Label \"3 items - £8.20\"", screen);
+            Assert.Contains("remove \\nLatte from your basket?", phone.Send("tap " + Counter("Latte", "-")));
+            screen = phone.Send("tap 1");
+            Assert.Contains("Label \"2 items - £5.00\"", screen);
+
+            string Pay(string outcome)
+            {
+                phone.Send("tap " + N(screen, "PAY £5.00"));
+                phone.Send("type 4 4000 0025 0000 3155");
+                phone.Send("type 5 12/30");
+                phone.Send("type 6 123");
+                phone.Send("tap 9");
+                return phone.Send("go " + Post(phone.Send("tap 2"), "ThreeDSecure", ("outcome", outcome)));
+            }
+            Assert.Contains("could not be authenticated", Pay("failed"));
+            screen = phone.Send("tap 1");
+            Assert.Contains("Label \"Thank you for your order\"", Pay("succeeded"));
+            Assert.StartsWith("== MainPage2 ==", phone.Send("tap 2"));
+        }
+    }
+}
