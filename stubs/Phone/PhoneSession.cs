@@ -30,12 +30,17 @@ namespace Phone
             UiLoop.UnhandledException += PrintException;
         }
 
-        /// <summary>Makes this thread the main thread, creates and starts the app on it, and returns the first screen.</summary>
+        /// <summary>Makes this thread the main thread, creates and starts the app on it (without the popups an app before it left open), and returns the first screen.</summary>
         public string Start(Func<Application> createApp)
         {
             UiLoop.Attach();
             HttpRequests.Watch();
-            UiLoop.Post(() => { app = createApp(); app.SendStart(); });
+            UiLoop.Post(() =>
+            {
+                foreach (var popup in MopupService.Instance.PopupStack) _ = MopupService.Instance.RemovePageAsync(popup, false);
+                app = createApp();
+                app.SendStart();
+            });
             return Settle();
         }
 
