@@ -1,0 +1,114 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
+using melvoza.Models;
+using melvoza.Services;
+using Phone;
+using Xunit;
+
+namespace melvoza.Tests
+{
+    /// <summary>Gift cards and courses on the phone: buying one through the hosted checkout, my gift cards, a card's details, the log-in prompt.</summary>
+    public class GiftAreaTests
+    {
+        static async Task<(PhoneSession Phone, string Screen)> Home(bool loggedIn, Func<Task> before = null)
+        {
+            TestHub.NewPhone();
+            if (loggedIn)
+                Assert.True((await ClientDataService.LogIn(new API_LogIn_Data { Email = "jane@example.com", Password = "password1" })).IsLoggedIn);
+            if (before != null) await before();
+            var phone = new PhoneSession(TextWriter.Null);
+            return (phone, phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication()));
+        }
+
+        /// <summary>Pays the hosted checkout on screen with the card, as its web page would, and lets the web view follow where it ends
+        /// (waiting here: this thread's awaits would resume on the phone's UI loop, which runs only while the phone settles).</summary>
+        static string PayCheckout(PhoneSession phone, string screen, string card)
+        {
+            var url = new Uri(Regex.Match(screen, @"CustomWebView (\S+)").Groups[1].Value);
+            var query = System.Web.HttpUtility.ParseQueryString(url.Query);
+            using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            var answer = http.PostAsync(new Uri(url, "/Checkout/ExternalPayment?te=" + Uri.EscapeDataString(query["te"])), new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["data"] = query["data"], ["cardnumber"] = card, ["expiry"] = "12/30", ["cvc"] = "123",
+            })).GetAwaiter().GetResult();
+            return phone.Send("go " + answer.Headers.Location);
+        }
+
+        [Fact]
+        public async Task A_paid_e_gift_card_lands_on_my_gift_cards_with_the_new_balance()
+        {
+            double before = 0;
+            var (phone, _) = await Home(true, async () => before = (await ClientDataService.GetMyGiftCards("cl-0001")).MyGiftCardList.Sum(g => g.Balance));
+            using var _p = phone;
+
+            phone.Send("tap 7");                              // GIFT CARDS
+            Assert.Contains("\"BUY NOW - £25.00\"", phone.Send("tap 4"));
+            var screen = PayCheckout(phone, phone.Send("tap 5"), "4242424242424242");
+
+            Assert.StartsWith("== MyGiftCardsPage ==", screen);
+            Assert.Contains($"Label \"Balance: £{before + 25:F2}\"", screen);
+            Assert.Contains($"Label \"Expires: {DateTime.Today.AddDays(365).ToString("dd MMMM yyyy", CultureInfo.InvariantCulture)}\"", screen);
+        }
+
+        [Fact]
+        public async Task A_declined_card_says_why_and_leaves_the_buyer_on_the_gift_card()
+        {
+            var (phone, _) = await Home(loggedIn: true);
+            using var _p = phone;
+
+            phone.Send("tap 7");
+            phone.Send("tap 4");
+            Assert.Contains("Label \"Your card was declined.\"", PayCheckout(phone, phone.Send("tap 5"), "4000000000000002"));
+            Assert.StartsWith("== BuySingleItemPage ==", phone.Send("tap 1"));
+        }
+
+        [Fact]
+        public async Task My_gift_cards_from_the_avatar_open_a_card_s_details()
+        {
+            var (phone, _) = await Home(loggedIn: true);
+            using var _p = phone;
+
+            phone.Send("tap 1");                              // avatar
+            Assert.StartsWith("== MyGiftCardsPage ==", phone.Send("tap 3"));
+            var details = phone.Send("tap 4");                // Jane's birthday card
+
+            Assert.StartsWith("== GiftCardViewPage ==", details);
+            Assert.Contains("Label \"Balance: £35.00\"", details);
+            Assert.Contains("Label \"Reference: GC-100234\"", details);
+            Assert.Contains("Label \"Birthday present\"", details);
+        }
+
+        [Fact]
+        public async Task A_course_is_bought_through_the_hosted_checkout_and_the_app_goes_home()
+        {
+            var (phone, _) = await Home(loggedIn: true);
+            using var _p = phone;
+
+            Assert.Contains("Label \"Three Treatments\"", phone.Send("tap 8"));   // COURSES
+            Assert.Contains("\"BUY NOW - £50.00\"", phone.Send("tap 4"));
+            var checkout = phone.Send("tap 5");
+            Assert.Contains("course-treat-3", Uri.UnescapeDataString(Uri.UnescapeDataString(checkout)));
+
+            Assert.StartsWith("== MainPage2 ==", PayCheckout(phone, checkout, "4242424242424242"));
+        }
+
+        [Fact]
+        public async Task Logged_out_the_buy_page_asks_to_log_in_and_offers_the_form_after()
+        {
+            var (phone, _) = await Home(loggedIn: false);
+            using var _p = phone;
+
+            phone.Send("tap 7");
+            var buy = phone.Send("tap 4");
+            Assert.Contains("Please log in or register to continue", buy);
+            Assert.DoesNotContain("BUY NOW", buy);
+
+            Assert.StartsWith("== LoginPage ==", phone.Send("tap 4"));
+            phone.Send("type 4 jane@example.com");
+            phone.Send("type 5 password1");
+            buy = phone.Send("tap 6");
+            Assert.StartsWith("== BuySingleItemPage ==", buy);
+            Assert.Contains("[5] AnimButton \"BUY NOW - £25.00\"", buy);
+        }
+    }
+}
