@@ -90,7 +90,7 @@ namespace Phone
         string Settle()
         {
             var quiet = 0;
-            UiLoop.RunUntil(() => (quiet = UiLoop.IsBusy || HttpRequests.InFlight > 0 ? 0 : quiet + 1) > 3, SettleTimeout);
+            UiLoop.RunUntil(() => (quiet = UiLoop.IsBusy || HttpRequests.Recent ? 0 : quiet + 1) > 3, SettleTimeout);
             if (quiet <= 3) Print($"(still working after {SettleTimeout.TotalSeconds:0} s)");
             screen = Screen.Of(app);
             Print(screen.Text.TrimEnd());
@@ -210,7 +210,12 @@ namespace Phone
         static int inFlight;
         static IDisposable subscription;
 
+        static long lastStop;
+
         public static int InFlight => Volatile.Read(ref inFlight);
+
+        /// <summary>A request is in flight, or ended so lately that the code awaiting it may not have gone on yet.</summary>
+        public static bool Recent => InFlight > 0 || Environment.TickCount64 - Interlocked.Read(ref lastStop) < 150;
 
         public static void Watch() => subscription ??= DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
         {
@@ -218,7 +223,7 @@ namespace Phone
             listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
             {
                 if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref inFlight);
-                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref inFlight);
+                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") { Interlocked.Exchange(ref lastStop, Environment.TickCount64); Interlocked.Decrement(ref inFlight); }
             }));
         }));
 

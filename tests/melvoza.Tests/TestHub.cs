@@ -21,7 +21,6 @@ namespace melvoza.Tests
             PhoneHost.DataDirectory = Directory.CreateTempSubdirectory("melvoza-test-").FullName;
             PhoneHost.Reporter = (kind, text) => Reports.Add($"[{kind}] {text}");
             Reports.Clear();
-            Mopups.Services.MopupService.Instance.PopAllAsync(false).GetAwaiter().GetResult();   // a new phone has no popups open
             return new App();
         }
 
