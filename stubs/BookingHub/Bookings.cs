@@ -128,7 +128,8 @@ namespace BookingHub
             return hours.Length == 2 ? (day.Date + TimeSpan.Parse(hours[0]), day.Date + TimeSpan.Parse(hours[1])) : null;
         }
 
-        /// <summary>Books the chosen options after checking each is still free; a rescheduled booking gives way to the new one.</summary>
+        /// <summary>Books the chosen options after checking each is still free; a rescheduled booking gives way to the new one.
+        /// The booking has no OrderID yet: the visit's order opens when the client checks in.</summary>
         static JsonObject MakeBooking(HubCall c)
         {
             var request = JsonNode.Parse(c["data"]);
@@ -156,7 +157,7 @@ namespace BookingHub
             var bookingID = Guid.NewGuid().ToString();
             ArrayOf(c.Tenant, "bookings").Add(new JsonObject
             {
-                ["BookingID"] = bookingID, ["OrderID"] = Guid.NewGuid().ToString(), ["SalonID"] = (string)salon["SalonID"], ["ClientID"] = (string)client["Cid"], ["Memo"] = c["memo"],
+                ["BookingID"] = bookingID, ["SalonID"] = (string)salon["SalonID"], ["ClientID"] = (string)client["Cid"], ["Memo"] = c["memo"],
                 ["Lines"] = new JsonArray(lines.Select((l, i) => (JsonNode)new JsonObject
                 {
                     ["BookingLineId"] = $"{bookingID}-{i + 1}", ["ServiceID"] = (string)l.Service["ServiceId"], ["TeamMemberID"] = (string)l.TeamMember["TeamMemberID"],

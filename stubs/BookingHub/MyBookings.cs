@@ -34,18 +34,18 @@ namespace BookingHub
                 }).ToArray()),
                 ["AllowSalonChange"] = c.Salons.Count() > 1,
             }),
-            // the client's first booking today at the salon not checked in yet; checking in opens the visit's order
+            // the client's first booking today at the salon not checked in yet; checking in opens the visit's order (its OrderID,
+            // which the app reads as "checked in")
             ["CheckIn"] = c =>
             {
                 var booking = Objects(c.Tenant, "bookings")
                     .Where(b => (string)b["ClientID"] == c["clientid"] && (string)b["SalonID"] == c["salonid"] && Time(b["Lines"][0]["Start"]).Date == DateTime.Today)
-                    .OrderBy(b => Time(b["Lines"][0]["Start"])).FirstOrDefault(b => (bool?)b["CheckedIn"] != true);
+                    .OrderBy(b => Time(b["Lines"][0]["Start"])).FirstOrDefault(b => string.IsNullOrEmpty((string)b["OrderID"]));
                 if (booking == null)
                     return Fail("You have no booking to check in for today");
                 if (!double.TryParse(c["distance"], NumberStyles.Float, CultureInfo.InvariantCulture, out var distance) || distance > CheckInDistanceMetres)
                     return Fail("We cannot check you in, you are too far away.");
-                booking["CheckedIn"] = true;
-                booking["OrderID"] ??= Guid.NewGuid().ToString();
+                booking["OrderID"] = Guid.NewGuid().ToString();
                 return Ok(new JsonObject { ["Message"] = "You are checked in", ["OrderID"] = (string)booking["OrderID"] });
             },
             ["LeaveFeedback"] = c =>

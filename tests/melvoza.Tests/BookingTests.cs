@@ -45,7 +45,7 @@ namespace melvoza.Tests
         }
 
         [Fact]
-        public async Task Booking_shows_in_my_bookings_with_its_refreshments_and_its_slot_is_taken()
+        public async Task Booking_shows_in_my_bookings_not_checked_in_and_its_slot_is_taken()
         {
             TestHub.NewPhone();
             var ten = Next(DayOfWeek.Tuesday).AddHours(10);
@@ -54,14 +54,10 @@ namespace melvoza.Tests
             Assert.True(booked.Success, booked.Message);
             Assert.False((await RensanorAPIService.API_MakeBooking(Booking(ten.AddMinutes(30)), "")).Success);
 
-            var orderID = (await DataServices.GetAPIMyBookings("cl-0001")).FutureBookings.Single(b => b.BookingID == booked.Message).OrderID;
-            var order = await RensanorAPIService.API_AddSundriesToOrder(orderID, Salon, "cl-0001", "sun-tea,sun-tea");
-            Assert.True(order.Success, order.Message);
-
             var booking = (await DataServices.GetAPIMyBookings("cl-0001")).FutureBookings.Single(b => b.BookingID == booked.Message);
             Assert.Equal(("10:00", "11:00", "Ladies Cut & Finish"), (booking.Lines.Single().StartTime, booking.Lines.Single().EndTime, booking.Lines.Single().Description));
-            Assert.Equal(2, booking.Sundries.Single().Quantity);
-            Assert.Equal(50.0, booking.AmountToPay);
+            Assert.Null(booking.OrderID);   // the visit's order opens at check in
+            Assert.Equal(45.0, booking.AmountToPay);
 
             var times = (await DataServices.GetTimeSlots(Find(ten.Date, "tm-0001", "svc-cut-l"))).TimeSlotDays.Single().TimeSlots;
             Assert.DoesNotContain(times, t => t.StartTime < ten.AddHours(1) && t.EndTime > ten);
