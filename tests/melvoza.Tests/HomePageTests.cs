@@ -7,30 +7,11 @@ namespace melvoza.Tests
     /// <summary>The app starts as the phone starts it, on each home: tiles, menu, directory, salon choice, error and retry.</summary>
     public class HomePageTests
     {
-        static PhoneSession Start(out string screen)
-        {
-            var phone = new PhoneSession(TextWriter.Null);
-            screen = phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication());
-            return phone;
-        }
-
-        /// <summary>The number of the input that shows the text (the line itself or the input it sits in).</summary>
-        static string Input(string screen, string text)
-        {
-            var lines = screen.Split('\n');
-            var at = Array.FindIndex(lines, l => l.Contains(text));
-            var indent = lines[at].Length - lines[at].TrimStart().Length;
-            for (var i = at; i >= 0; i--)
-                if (lines[i].TrimStart().StartsWith('[') && lines[i].Length - lines[i].TrimStart().Length <= indent)
-                    return lines[i].Trim().Split(']')[0].TrimStart('[');
-            return null;
-        }
-
         [Fact]
         public void Demo_salon_shows_the_header_and_its_tiles()
         {
             TestHub.NewPhone("dem001");
-            using var phone = Start(out var screen);
+            using var phone = TestHub.StartApp(out var screen);
 
             Assert.StartsWith("== MainPage2 ==", screen);
             Assert.Contains("TintedImage basket_alt", screen);          // BasePage's header
@@ -45,7 +26,7 @@ namespace melvoza.Tests
             App.mainPageType = App.MainPageType.MENU;
             try
             {
-                using var phone = Start(out var screen);
+                using var phone = TestHub.StartApp(out var screen);
 
                 Assert.StartsWith("== MainPage3 ==", screen);
                 Assert.Contains("AnimButton \"BOOK NOW\"", screen);
@@ -61,7 +42,7 @@ namespace melvoza.Tests
             App.IsJALMETRAApp = true;
             try
             {
-                using var phone = Start(out var screen);
+                using var phone = TestHub.StartApp(out var screen);
 
                 Assert.StartsWith("== JALMETRAHomePage ==", screen);
                 Assert.Contains("\"SEARCH DIRECTORY\"", screen);
@@ -73,16 +54,16 @@ namespace melvoza.Tests
         public async Task Two_salon_tenant_asks_for_a_salon_and_remembers_it()
         {
             TestHub.NewPhone("siq001");
-            using (var phone = Start(out var screen))
+            using (var phone = TestHub.StartApp(out var screen))
             {
                 Assert.StartsWith("== SelectSalonPage ==", screen);
-                var home = phone.Send("tap " + Input(screen, "SIQ Hair Cardiff"));
+                var home = phone.Send("tap " + TestHub.Input(screen, "SIQ Hair Cardiff"));
                 Assert.Contains("== MainPage2 ==", home);
                 Assert.Contains("Label \"MY SALON\"", home);
             }
 
             Assert.Equal("51q00002-0000-4000-8000-000000000002", await LocalStorageService.SelectedSalonIDStorage.Get());
-            using (var phone = Start(out var screen))
+            using (var phone = TestHub.StartApp(out var screen))
                 Assert.StartsWith("== MainPage2 ==", screen);
         }
 
@@ -90,12 +71,12 @@ namespace melvoza.Tests
         public void Unreachable_hub_shows_the_error_and_its_button_retries()
         {
             TestHub.NewPhone("dem001", hubUrl: "http://127.0.0.1:9/");
-            using var phone = Start(out var screen);
+            using var phone = TestHub.StartApp(out var screen);
 
             Assert.Contains("Button \"Connection refused", screen);
 
             Environment.SetEnvironmentVariable("BOOKINGHUB_URL", TestHub.Url);
-            var retried = phone.Send("tap " + Input(screen, "Connection refused"));
+            var retried = phone.Send("tap " + TestHub.Input(screen, "Connection refused"));
 
             Assert.Contains("Label \"BOOK NOW\"", retried);
         }

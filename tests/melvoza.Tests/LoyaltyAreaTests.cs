@@ -13,31 +13,12 @@ namespace melvoza.Tests
     /// <summary>Loyalty on the phone: the stamp card behind the login prompt, a stamp by QR code, points, offers, the card's expiry reminder.</summary>
     public class LoyaltyAreaTests
     {
-        static PhoneSession Start(out string screen)
-        {
-            var phone = new PhoneSession(TextWriter.Null);
-            screen = phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication());
-            return phone;
-        }
-
-        /// <summary>The number of the input that shows the text (the line itself or the input it sits in).</summary>
-        static string Input(string screen, string text)
-        {
-            var lines = screen.Split('\n');
-            var at = Array.FindIndex(lines, l => l.Contains(text));
-            var indent = lines[at].Length - lines[at].TrimStart().Length;
-            for (var i = at; i >= 0; i--)
-                if (lines[i].TrimStart().StartsWith('[') && lines[i].Length - lines[i].TrimStart().Length <= indent)
-                    return lines[i].Trim().Split(']')[0].TrimStart('[');
-            return null;
-        }
-
         /// <summary>Logged out, the tile asks to log in; jane logs in through the popup and is back on the home page.</summary>
         static string LogInThrough(PhoneSession phone, string home, string tile)
         {
-            var prompt = phone.Send("tap " + Input(home, $"Label \"{tile}\""));
+            var prompt = phone.Send("tap " + TestHub.Input(home, $"Label \"{tile}\""));
             Assert.Contains("You need to be logged in to see our loyalty perks", prompt);
-            Assert.StartsWith("== popup LoginPopUp ==", phone.Send("tap " + Input(prompt, "\"LOGIN\"")));
+            Assert.StartsWith("== popup LoginPopUp ==", phone.Send("tap " + TestHub.Input(prompt, "\"LOGIN\"")));
             phone.Send("type 1 jane@example.com");
             phone.Send("type 2 password1");
             return phone.Send("tap 3");
@@ -50,21 +31,21 @@ namespace melvoza.Tests
         public void Loyalty_asks_to_log_in_then_a_scanned_code_adds_a_stamp_and_an_unknown_one_is_refused()
         {
             TestHub.NewPhone("dem001");
-            using var phone = Start(out var home);
+            using var phone = TestHub.StartApp(out var home);
             home = LogInThrough(phone, home, "LOYALTY");
 
-            var card = phone.Send("tap " + Input(home, "Label \"LOYALTY\""));
+            var card = phone.Send("tap " + TestHub.Input(home, "Label \"LOYALTY\""));
             Assert.Contains("== LoyaltyPage ==", card);
             Assert.Contains("Label \"Blow Dry Card\"", card);
             Assert.Contains("TintedImage back_alt", card);   // BasePage's header, its way back
             var stamps = Stamps();
             Assert.True(stamps > 0);
 
-            Assert.StartsWith("== BarcodeScanningPage ==", phone.Send("tap " + Input(card, "SCAN QR CODE")));
+            Assert.StartsWith("== BarcodeScanningPage ==", phone.Send("tap " + TestHub.Input(card, "SCAN QR CODE")));
             Assert.Contains("== LoyaltyPage ==", phone.Send("scan DEMO-STAMP"));
             Assert.Equal(stamps + 1, Stamps());
 
-            phone.Send("tap " + Input(card, "SCAN QR CODE"));
+            phone.Send("tap " + TestHub.Input(card, "SCAN QR CODE"));
             var refused = phone.Send("scan NOT-A-CARD");
             Assert.Contains("Label \"This QR code is not valid\"", refused);
             phone.Send("tap 1");
@@ -75,10 +56,10 @@ namespace melvoza.Tests
         public void Points_asks_to_log_in_then_shows_the_clients_balance()
         {
             TestHub.NewPhone("dem001");
-            using var phone = Start(out var home);
+            using var phone = TestHub.StartApp(out var home);
             home = LogInThrough(phone, home, "POINTS");
 
-            var points = phone.Send("tap " + Input(home, "Label \"POINTS\""));
+            var points = phone.Send("tap " + TestHub.Input(home, "Label \"POINTS\""));
 
             Assert.StartsWith("== LoyaltyPage ==", points);
             Assert.Contains("DynamicLabel \"YOU HAVE\"\n  DynamicLabel \"120\"\n  DynamicLabel \"POINTS\"", points);
@@ -98,24 +79,24 @@ namespace melvoza.Tests
             try
             {
                 TestHub.NewPhone("dem001", url);
-                using (var phone = Start(out var home))
+                using (var phone = TestHub.StartApp(out var home))
                 {
                     home = LogInThrough(phone, home, "LOYALTY");
-                    var card = phone.Send("tap " + Input(home, "Label \"LOYALTY\""));
+                    var card = phone.Send("tap " + TestHub.Input(home, "Label \"LOYALTY\""));
                     Assert.Contains("Label \"Book now to start collecting stamps\"", card);
 
-                    phone.Send("tap " + Input(card, "SCAN QR CODE"));
+                    phone.Send("tap " + TestHub.Input(card, "SCAN QR CODE"));
                     var stamped = phone.Send("scan DEMO-STAMP");
                     Assert.Contains("[notification] #1: Blow Dry Card expires in two months!", stamped);
                     Assert.Contains($"Label \"Valid until: {DateTime.Today.AddDays(30):d MMMM yyyy}\"", stamped);
                 }
 
-                using (var phone = Start(out var home))
+                using (var phone = TestHub.StartApp(out var home))
                 {
                     Assert.Contains("Label \"Yikes! Blow Dry Card card and stamps will expire in 30 days.", home);
                     phone.Send("tap 1");
                 }
-                using (var phone = Start(out var home))
+                using (var phone = TestHub.StartApp(out var home))
                     Assert.StartsWith("== MainPage2 ==", home);   // shown once
             }
             finally
@@ -142,7 +123,7 @@ namespace melvoza.Tests
             var salon = phone.Send("screen");
             Assert.Contains("CachedImage bdc3", salon);
             Assert.Contains($"[launcher] https://booking.example/BookingPortal/dist/?salonid={viewModel.CoreData.HomeSalon.Salon.SalonID}&tab=subscriptions",
-                phone.Send("tap " + Input(salon, "Choose your subscription here")));
+                phone.Send("tap " + TestHub.Input(salon, "Choose your subscription here")));
         }
     }
 }

@@ -1,5 +1,6 @@
 using BookingHub;
 using Microsoft.Maui.StandIn;
+using Phone;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,5 +26,25 @@ namespace melvoza.Tests
         }
 
         public static List<string> Reports { get; } = new();
+
+        /// <summary>Starts the app as the phone does and gives its first screen.</summary>
+        public static PhoneSession StartApp(out string screen)
+        {
+            var phone = new PhoneSession(TextWriter.Null);
+            screen = phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication());
+            return phone;
+        }
+
+        /// <summary>The number of the input that shows the text (the line itself or the input it sits in).</summary>
+        public static string Input(string screen, string text)
+        {
+            var lines = screen.Split('\n');
+            var at = Array.FindIndex(lines, l => l.Contains(text));
+            var indent = lines[at].Length - lines[at].TrimStart().Length;
+            for (var i = at; i >= 0; i--)
+                if (lines[i].TrimStart().StartsWith('[') && lines[i].Length - lines[i].TrimStart().Length <= indent)
+                    return lines[i].Trim().Split(']')[0].TrimStart('[');
+            return null;
+        }
     }
 }
