@@ -72,6 +72,7 @@ namespace BookingHub
                     var order = CheckoutOrder(request);
                     var klarna = (string)request["requestedpaymentmethod"] == "klarna";
                     var amount = $"{WebUtility.HtmlEncode((string)request["currencysign"])}{(double?)request["amount"] ?? 0:F2}";
+                    var pay = (bool?)request["allowsetup"] == true ? "Save card" : $"Pay {amount}";
                     var lines = Objects(order, "Options").Select(o => $"{Service(salon, (string)o["ServiceID"])?["Service"]} on {o["StartDateTime"]}")
                         .Concat(Objects(order, "GiftCards").Select(g => (string)Objects(c.Tenant["giftCards"], "Denomination").FirstOrDefault(d => (string)d["GCDenominationId"] == (string)g["GCDenominationId"])?["Name"]))
                         .Concat(Objects(order, "Courses").Select(x => (string)Objects(salon, "Courses").FirstOrDefault(k => (string)k["CourseID"] == (string)x["CourseID"])?["Description"]))
@@ -83,7 +84,7 @@ namespace BookingHub
                         + $"<input type=\"hidden\" name=\"data\" value=\"{WebUtility.HtmlEncode(http.Query["data"])}\">"
                         + (klarna ? "<p>Pay with Klarna</p>"
                             : "<label>Card number <input name=\"cardnumber\" inputmode=\"numeric\"></label> <label>Expiry (MM/YY) <input name=\"expiry\"></label> <label>CVC <input name=\"cvc\"></label>")
-                        + $"<button type=\"submit\">Pay {amount}</button></form><p><a href=\"http://payment/?result=cancelled\">Cancel</a></p>");
+                        + $"<button type=\"submit\">{pay}</button></form><p><a href=\"http://payment/?result=cancelled\">Cancel</a></p>");
                 }
             });
 
@@ -108,7 +109,9 @@ namespace BookingHub
                         if (error != null)
                             return Redirect(http, End("failed", error));
                     }
-                    var payment = Payment(client, (double?)request["amount"] ?? 0, klarna ? "klarna" : "card", card, CheckoutOrder(request), false);
+                    // a card capture ("allowsetup") saves the card and takes no money
+                    var setup = (bool?)request["allowsetup"] == true && !klarna;
+                    var payment = Payment(client, setup ? 0 : (double?)request["amount"] ?? 0, klarna ? "klarna" : "card", card, CheckoutOrder(request), setup);
                     var done = Complete(c, payment);
                     return (string)done["Status"] == "success"
                         ? Redirect(http, End("success", "Thank you for your payment", (string)payment["Reference"]))

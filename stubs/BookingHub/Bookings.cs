@@ -41,7 +41,7 @@ namespace BookingHub
                 return Ok(new JsonObject
                 {
                     ["AutoDiscount"] = 0, ["DepositAmount"] = Math.Round(full * ((double?)c.Tenant["depositPercent"] ?? 0) / 100, 2), ["FullAmount"] = full,
-                    ["Discountdescription"] = "", ["IsSetupFlow"] = false, ["ShowKlarnaButton"] = (bool?)salon["KlarnaPayments"] ?? false,
+                    ["Discountdescription"] = "", ["IsSetupFlow"] = (bool?)c.Tenant["setupFlow"] ?? false, ["ShowKlarnaButton"] = (bool?)salon["KlarnaPayments"] ?? false,
                 });
             },
             ["MakeBooking"] = MakeBooking,

@@ -2,6 +2,7 @@
 // from the tenants in hub.json, and keeps what the app changes (clients, bookings, orders ...) in memory.
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
@@ -17,7 +18,9 @@ namespace BookingHub
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls(url);
             var app = builder.Build();
-            var data = new HubData(JsonNode.Parse(File.ReadAllText(dataFile)).AsObject());
+            // "{today-21}" in the data file is the date 21 days before today, so dated data never goes stale
+            var text = Regex.Replace(File.ReadAllText(dataFile), @"\{today([+-]\d+)?\}", m => DateTime.Today.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0).ToString("yyyy-MM-dd"));
+            var data = new HubData(JsonNode.Parse(text).AsObject());
 
             app.MapPost("/BookingApp/{method}", async (string method, HttpRequest request) =>
             {
@@ -103,6 +106,34 @@ namespace BookingHub
         {
             Root = root;
             Tenants = root["tenants"].AsArray().Select(t => t.AsObject()).ToList();
+            // a tenant "like" another takes a copy of its data, with its own fields over it
+            for (var i = 0; i < Tenants.Count; i++)
+                if ((string)Tenants[i]["like"] is { } like)
+                {
+                    var copy = Tenants.First(t => (string)t["accountCode"] == like).DeepClone().AsObject();
+                    Merge(copy, Tenants[i]);
+                    Tenants[i] = copy;
+                }
+        }
+
+        /// <summary>Puts <paramref name="from"/>'s fields into <paramref name="into"/>: objects field by field; an array of objects item by
+        /// item, into the item whose first field (its ID) has the same value, or else added; any other value replaces.</summary>
+        static void Merge(JsonObject into, JsonObject from)
+        {
+            foreach (var (key, value) in from)
+                if (value is JsonObject fields && into[key] is JsonObject target)
+                    Merge(target, fields);
+                else if (value is JsonArray items && into[key] is JsonArray list && items.Count > 0 && items.All(x => x is JsonObject))
+                    foreach (var item in items.Select(x => x.AsObject()))
+                    {
+                        var id = item.First();
+                        if (list.OfType<JsonObject>().FirstOrDefault(x => x.Count > 0 && x.First().Key == id.Key && JsonNode.DeepEquals(x.First().Value, id.Value)) is { } match)
+                            Merge(match, item);
+                        else
+                            list.Add(item.DeepClone());
+                    }
+                else
+                    into[key] = value?.DeepClone();
         }
 
         public JsonObject Root { get; }

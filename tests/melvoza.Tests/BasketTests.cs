@@ -1,8 +1,5 @@
 using System.Text.RegularExpressions;
 using melvoza.Services;
-using melvoza.ViewModels;
-using melvoza.Views;
-using Microsoft.Maui.Controls;
 using Phone;
 using Xunit;
 
@@ -12,23 +9,31 @@ namespace melvoza.Tests
     /// with 3-D Secure, the refreshments basket.</summary>
     public class BasketTests
     {
-        /// <summary>The app from its home, logged in as jane, with the given services added (name and team member) from BOOK NOW.</summary>
-        static (PhoneSession Phone, string Screen) LoggedInWith(params (string Service, string TeamMember)[] services)
+        /// <summary>The app from the demo salon's home, logged in as jane, with the given services added (name and team member) from BOOK NOW.</summary>
+        static (PhoneSession Phone, string Screen) LoggedInWith(params (string Service, string TeamMember)[] services) => LoggedInAt("dem001", services);
+
+        /// <summary>The app from a brand's home, logged in as jane, with the given services added from BOOK NOW.</summary>
+        static (PhoneSession Phone, string Screen) LoggedInAt(string accountCode, params (string Service, string TeamMember)[] services)
         {
-            TestHub.NewPhone();
-            var phone = new PhoneSession(TextWriter.Null);
-            var screen = phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication());
+            TestHub.NewPhone(accountCode);
+            var phone = TestHub.StartApp(out var screen);
             phone.Send("tap " + N(screen, "LOGIN"));
             phone.Send("type 4 jane@example.com");
             phone.Send("type 5 password1");
             screen = phone.Send("tap " + N(phone.Send("screen"), "SUBMIT"));
-            screen = phone.Send("tap " + N(screen, "BOOK NOW"));
+            return (phone, services.Length > 0 ? Add(phone, screen, services) : screen);
+        }
+
+        /// <summary>Adds the services from the home's BOOK NOW.</summary>
+        static string Add(PhoneSession phone, string home, params (string Service, string TeamMember)[] services)
+        {
+            var screen = phone.Send("tap " + Regex.Match(home, @"\[(\d+)\] MainPageTile\n  Image booknow").Groups[1].Value);
             foreach (var (service, teamMember) in services)
             {
                 var add = Regex.Match(screen[screen.IndexOf($"Label \"{service}\"")..], @"\[(\d+)\] AnimButton ""ADD""").Groups[1].Value;
                 screen = phone.Send("tap " + N(phone.Send("tap " + add), teamMember));
             }
-            return (phone, screen);
+            return screen;
         }
 
         /// <summary>The number of the first input showing the text (or placeholder) on its line or on a line of its content below it.</summary>
@@ -130,12 +135,10 @@ namespace melvoza.Tests
         }
 
         [Fact]
-        public void Card_form_reports_a_failed_3D_Secure_and_pays_in_full_with_a_new_card()
+        public void Card_form_reports_a_failed_3D_Secure_pays_with_a_saved_new_card_then_offers_it()
         {
-            var (phone, screen) = LoggedInWith(("Gents Cut", "Dan"));
+            var (phone, screen) = LoggedInAt("cll001", ("Gents Cut", "Dan"));   // a salon without the hosted checkout
             using var _ = phone;
-            var app = (EXAppViewModel)((BasePage)Application.Current.MainPage.Navigation.NavigationStack.Last()).HeaderGrid.BindingContext;
-            app.CoreData.HomeSalon.Salon.EnablePayment = false;             // a salon without the hosted checkout
             screen = WithDate(phone, phone.Send("tap " + N(screen, "GO TO BASKET (1)")));
             var when = When(screen);
 
@@ -156,19 +159,23 @@ namespace melvoza.Tests
 
             Assert.Contains("Label \"Pay £25.00\"", phone.Send("tap " + N(screen, "PAY IN FULL £25.00")));
             Card("4242 4242 4242 4242");
-            phone.Send("tap 9");
-            Assert.Contains("Label \"Thank you for your booking!\"", phone.Send("tap 1"));   // touchless: enable
-            phone.Send("tap 2");
+            phone.Send("check 7");                                          // save the card
+            Assert.Contains("Label \"Thank you for your booking!\"", phone.Send("tap 9"));
             Assert.Contains($"{when} Gents Cut", Bookings());
+
+            screen = WithDate(phone, phone.Send("tap " + N(Add(phone, phone.Send("tap 2"), ("Blow Dry", "Chloe")), "GO TO BASKET (1)")));
+            var payment = phone.Send("tap " + N(screen, "PAY DEPOSIT £5.60"));
+            Assert.Contains("AnimButton \"PAY WITH SAVED CARD 1\\n\\nXXXX - XXXX - XXXX - 4242", payment);
+            Assert.Contains("Label \"Thank you for your booking!\"", phone.Send("tap " + N(payment, "PAY WITH SAVED CARD 1")));
+            Assert.Contains($"{When(screen)} Blow Dry", Bookings());
         }
 
         [Fact]
         public void Refreshments_basket_changes_quantities_and_pays_by_card_with_3D_Secure()
         {
-            var (phone, _) = LoggedInWith();
-            using var __ = phone;
-            _ = Application.Current.MainPage.Navigation.PushAsync(new SundriesPage());
-            var screen = phone.Send("screen");
+            var (phone, home) = LoggedInAt("cll001");
+            using var _ = phone;
+            var screen = phone.Send("tap " + N(home, "REFRESHMENTS"));
             string Counter(string item, string sign) => Regex.Match(screen[screen.IndexOf($"Label \"{item}\"")..], $@"\[(\d+)\] Label ""{Regex.Escape(sign)}""").Groups[1].Value;
             phone.Send("tap " + Counter("Tea", "+"));
             phone.Send("tap " + Counter("Latte", "+"));
