@@ -17,7 +17,10 @@ namespace melvoza.Tests
         {
             TestHub.NewPhone(accountCode);
             var phone = TestHub.StartApp(out var screen);
-            phone.Send("tap " + N(screen, "LOGIN"));
+            if (screen.Contains("Label \"LOGIN\""))
+                phone.Send("tap " + N(screen, "LOGIN"));
+            else
+                phone.Send("tap " + N(phone.Send("tap 1"), "LOG IN"));     // the avatar's account menu
             phone.Send("type 4 jane@example.com");
             phone.Send("type 5 password1");
             screen = phone.Send("tap " + N(phone.Send("screen"), "SUBMIT"));
@@ -168,6 +171,23 @@ namespace melvoza.Tests
             Assert.Contains("AnimButton \"PAY WITH SAVED CARD 1\\n\\nXXXX - XXXX - XXXX - 4242", payment);
             Assert.Contains("Label \"Thank you for your booking!\"", phone.Send("tap " + N(payment, "PAY WITH SAVED CARD 1")));
             Assert.Contains($"{When(screen)} Blow Dry", Bookings());
+        }
+
+        [Fact]
+        public void Reserving_by_card_books_and_saves_the_card_at_the_checkout_without_payment_and_asks_for_a_review()
+        {
+            var (phone, screen) = LoggedInAt("hab002", ("Blow Dry", "Chloe"));
+            using var _ = phone;
+            screen = WithDate(phone, phone.Send("tap " + N(screen, "GO TO BASKET (1)")));
+            var when = When(screen);
+
+            var checkout = phone.Send("tap " + N(screen, "RESERVE BY CARD"));
+            Assert.Contains("%22allowsetup%22%3Atrue", checkout);
+            var done = phone.Send("go " + Post(checkout, "ExternalPayment", ("cardnumber", "4242424242424242"), ("expiry", "12/30"), ("cvc", "123")));
+            Assert.Contains("Please leave a review!", done);
+            Assert.Contains("[launcher] https://reviews.example/review", phone.Send("tap " + N(done, "LEAVE A REVIEW")));
+            Assert.Contains($"{when} Blow Dry", Bookings());
+            Assert.Equal("4242", Task.Run(() => RensanorAPIService.API_GetSavedCards("cl-0001")).Result.Cards.Single().Last4);
         }
 
         [Fact]
