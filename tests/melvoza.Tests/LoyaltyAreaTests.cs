@@ -1,10 +1,8 @@
 using System.Text.Json.Nodes;
 using BookingHub;
 using melvoza.Services;
-using melvoza.ViewModels;
 using melvoza.Views;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Dispatching;
 using Phone;
 using Xunit;
 
@@ -107,23 +105,25 @@ namespace melvoza.Tests
         }
 
         [Fact]
-        public async Task Offers_and_the_salon_page_of_a_brand_that_has_them()
+        public void Hob003_home_shows_the_blow_dry_club_then_opens_its_offers_subscriptions_and_browsing()
         {
-            // no hub tenant here for a brand with offers (hob003): its pages as its home tiles push them, over the demo salon
-            var app = TestHub.NewPhone("dem001");
-            var viewModel = new EXAppViewModel(false) { CoreData = await CoreDataService.Get() };
-            App.AccountCode = "hob003";
-            using var phone = new PhoneSession(TextWriter.Null);
+            TestHub.NewPhone("hob003");
+            using var phone = TestHub.StartApp(out var alert);
+            Assert.Contains("Join THE BLOW DRY CLUB today", alert);
+            var home = phone.Send("tap 1");
 
-            var offers = phone.Start(() => { app.MainPage = new NavigationPage(new OffersPage(viewModel)); return app; });
+            var offers = phone.Send("tap " + TestHub.Input(home, "Label \"OUR OFFERS\""));
             Assert.Contains("Label \"I ❤ MONDAYS\\n(for new and existing clients)\"", offers);
             Assert.Contains("Label \"FOR HIM\"", offers);
+            phone.Send("back");
 
-            UiLoop.Post(() => app.MainPage.Navigation.PushAsync(new CLLTheSalonPage(viewModel)));
-            var salon = phone.Send("screen");
+            var salon = phone.Send("tap " + TestHub.Input(home, "Image external"));   // SUBSCRIBE NOW to the Blow Dry Club
             Assert.Contains("CachedImage bdc3", salon);
-            Assert.Contains($"[launcher] https://booking.example/BookingPortal/dist/?salonid={viewModel.CoreData.HomeSalon.Salon.SalonID}&tab=subscriptions",
+            Assert.Contains("[launcher] https://booking.example/BookingPortal/dist/?salonid=d1a7c0de-0001-4000-8000-000000000001&tab=subscriptions",
                 phone.Send("tap " + TestHub.Input(salon, "Choose your subscription here")));
+            phone.Send("back");
+
+            Assert.StartsWith("== BrowseServicesPage ==", phone.Send("tap " + TestHub.Input(home, "Image booknow")));
         }
     }
 }
