@@ -68,7 +68,7 @@ namespace BookingHub
                     foreach (var option in Options(c, salon, items, at))
                         slots.Add(new JsonArray(option.Select(l => (JsonNode)new JsonObject
                         {
-                            ["BookingOptionId"] = $"{l.Service["ServiceId"]}|{l.TeamMember["TeamMemberID"]}|{l.Start:yyyyMMddHHmm}",
+                            ["BookingOptionId"] = $"{string.Join("|", option.Select(o => o.TeamMember["TeamMemberID"]))}|{option[0].Start:yyyyMMddHHmm}",
                             ["StartDate"] = Unix(l.Start), ["FinishDate"] = Unix(l.End), ["Price"] = Price(l.Service),
                             ["ServiceID"] = (string)l.Service["ServiceId"], ["ServiceDescription"] = (string)l.Service["Service"],
                             ["TeamMemberID"] = (string)l.TeamMember["TeamMemberID"], ["TeamMemberNickname"] = NickName(l.TeamMember),

@@ -97,6 +97,18 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public void Any_team_member_then_a_named_one_offers_an_option_per_team_member()
+        {
+            var (phone, screen) = LoggedInWith(("Ladies Cut & Finish", "Any team member"), ("Conditioning Treatment", "Chloe"));
+            using var _ = phone;
+
+            var slots = phone.Send("tap " + N(phone.Send("tap " + N(screen, "GO TO BASKET (2)")), "SELECT A DATE"));
+            var basket = phone.Send("tap " + Regex.Match(slots, @"Label ""with Dan""[^\[]*\[(\d+)\] AnimButton ""SELECT""").Groups[1].Value);
+
+            Assert.Contains("Label \"Ladies Cut & Finish\"\nLabel \"£45.00\"\n[4] TintedImage close_crc\nLabel \"with Dan\"", basket);
+        }
+
+        [Fact]
         public void Promo_code_then_a_declined_deposit_and_a_Klarna_payment_through_the_hosted_checkout()
         {
             var (phone, screen) = LoggedInWith(("Ladies Cut & Finish", "Alice"));
