@@ -26,7 +26,7 @@ namespace BookingHub
                         ["PostCode"] = (string)d.Salon["PostCode"], ["ImageLink"] = (string)d.Salon["ImageLink"],
                         ["GeocodeLatitude"] = ((double)d.Salon["GeocodeLatitude"]).ToString(CultureInfo.InvariantCulture),
                         ["GeocodeLongitude"] = ((double)d.Salon["GeocodeLongitude"]).ToString(CultureInfo.InvariantCulture),
-                        ["DistanceM"] = here ? Math.Round(DistanceM(lat, lon, (double)d.Salon["GeocodeLatitude"], (double)d.Salon["GeocodeLongitude"])) : 0,
+                        ["DistanceM"] = here ? Math.Round(DistanceMiles(lat, lon, (double)d.Salon["GeocodeLatitude"], (double)d.Salon["GeocodeLongitude"]), 2) : 0,
                         ["LastUpdatedDate"] = (string)d.Tenant["refreshedOn"], ["AccountCode"] = (string)d.Tenant["accountCode"],
                     })
                     .OrderBy(s => (double)s["DistanceM"]);
@@ -43,12 +43,12 @@ namespace BookingHub
             from salon in Objects(tenant, "salons").Where(s => (string)s["SalonID"] == (string)entry["SalonID"])
             select (tenant, salon);
 
-        /// <summary>Great-circle distance in metres.</summary>
-        static double DistanceM(double lat1, double lon1, double lat2, double lon2)
+        /// <summary>Great-circle distance in miles, as the app labels DistanceM.</summary>
+        static double DistanceMiles(double lat1, double lon1, double lat2, double lon2)
         {
             double Rad(double deg) => deg * Math.PI / 180;
             var a = Math.Pow(Math.Sin(Rad(lat2 - lat1) / 2), 2) + Math.Cos(Rad(lat1)) * Math.Cos(Rad(lat2)) * Math.Pow(Math.Sin(Rad(lon2 - lon1) / 2), 2);
-            return 2 * 6371000 * Math.Asin(Math.Sqrt(a));
+            return 2 * 3958.8 * Math.Asin(Math.Sqrt(a));
         }
     }
 }
