@@ -1,5 +1,6 @@
 // Replacement of the salon platform's server ("the hub"): serves the BookingApp API that the app's API clients post to,
-// from the tenants in hub.json, and keeps what the app changes (clients, bookings, orders ...) in memory.
+// from the tenants in hub.json, and keeps what the app changes (clients, bookings, orders ...) in memory and, given a state
+// file, in that file from one start to the next.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
@@ -10,14 +11,23 @@ namespace BookingHub
 {
     public static partial class HubServer
     {
-        /// <summary>Builds the hub on <paramref name="url"/> (e.g. http://127.0.0.1:0 for a free port); call StartAsync or Run.</summary>
-        public static WebApplication Create(string url, string dataFile)
+        /// <summary>Builds the hub on <paramref name="url"/> (e.g. http://127.0.0.1:0 for a free port); call StartAsync or Run.
+        /// Given a <paramref name="stateFile"/>, it starts from the changes saved there and saves them after each post.</summary>
+        public static WebApplication Create(string url, string dataFile, string stateFile = null)
         {
             var builder = WebApplication.CreateSlimBuilder();
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls(url);
             var app = builder.Build();
             var data = new HubData(JsonNode.Parse(File.ReadAllText(dataFile)).AsObject());
+            if (File.Exists(stateFile))
+                LoadState(data, stateFile);
+            app.Use((context, next) =>
+            {
+                if (stateFile != null && HttpMethods.IsPost(context.Request.Method))   // saved once the call is done, before it is answered
+                    context.Response.OnStarting(() => { lock (data) SaveState(data, stateFile); return Task.CompletedTask; });
+                return next(context);
+            });
 
             app.MapPost("/BookingApp/{method}", async (string method, HttpRequest request) =>
             {
@@ -41,14 +51,29 @@ namespace BookingHub
         }
 
         /// <summary>Starts a hub on a free loopback port and returns it with its base URL ("http://127.0.0.1:PORT/").</summary>
-        public static async Task<(WebApplication App, string Url)> StartOnFreePortAsync(string dataFile)
+        public static async Task<(WebApplication App, string Url)> StartOnFreePortAsync(string dataFile, string stateFile = null)
         {
-            var app = Create("http://127.0.0.1:0", dataFile);
+            var app = Create("http://127.0.0.1:0", dataFile, stateFile);
             await app.StartAsync();
             return (app, app.Urls.First().TrimEnd('/') + "/");
         }
 
         public static string DefaultDataFile => Path.Combine(AppContext.BaseDirectory, "hub.json");
+
+        /// <summary>The tenants' lists that the app's calls change: what a state file keeps, per tenant by its accountCode.</summary>
+        static readonly string[] StateKeys = { "clients", "bookings", "sundriesOrders", "savedCards", "cardTokens", "pendingPayments", "payments", "feedback", "clientCourses" };
+
+        static void SaveState(HubData data, string stateFile) => File.WriteAllText(stateFile, new JsonObject(data.Tenants.Select(t => KeyValuePair.Create(
+            (string)t["accountCode"], (JsonNode)new JsonObject(StateKeys.Where(k => t[k] != null).Select(k => KeyValuePair.Create(k, t[k].DeepClone())))))).ToJsonString());
+
+        /// <summary>Puts the saved lists over the data file's, leaving the file's other tenants and settings as they are.</summary>
+        static void LoadState(HubData data, string stateFile)
+        {
+            var saved = JsonNode.Parse(File.ReadAllText(stateFile)).AsObject();
+            foreach (var tenant in data.Tenants.Where(t => saved[(string)t["accountCode"]] != null))
+                foreach (var (key, value) in saved[(string)tenant["accountCode"]].AsObject())
+                    tenant[key] = value.DeepClone();
+        }
 
         /// <summary>The endpoints of /BookingApp/, by method name as the app posts it.</summary>
         static readonly Dictionary<string, Func<HubCall, JsonObject>> Endpoints = new(StringComparer.OrdinalIgnoreCase)

@@ -26,7 +26,8 @@ for (var i = 0; i < args.Length; i++)
 Microsoft.AspNetCore.Builder.WebApplication hub = null;
 if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("BOOKINGHUB_URL")))
 {
-    (hub, var url) = HubServer.StartOnFreePortAsync(HubServer.DefaultDataFile).GetAwaiter().GetResult();
+    Directory.CreateDirectory(PhoneHost.DataDirectory);   // the hub keeps what the app changes there, as the phone keeps its log-in
+    (hub, var url) = HubServer.StartOnFreePortAsync(HubServer.DefaultDataFile, Path.Combine(PhoneHost.DataDirectory, "hub-state.json")).GetAwaiter().GetResult();
     Environment.SetEnvironmentVariable("BOOKINGHUB_URL", url);
     Console.WriteLine($"[hub] BookingHub on {url}");
 }

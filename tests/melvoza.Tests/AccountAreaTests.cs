@@ -1,3 +1,4 @@
+using BookingHub;
 using melvoza.Models;
 using melvoza.Services;
 using melvoza.ViewModels;
@@ -14,9 +15,9 @@ namespace melvoza.Tests
     {
         // the demo build from its home page; a new client is registered and logged in first when asked.
         // The tests stay synchronous: the phone's UI loop runs on the test's thread while it sends commands.
-        static (PhoneSession Phone, string Screen, API_LogIn_Data Client) Home(bool newClient = false)
+        static (PhoneSession Phone, string Screen, API_LogIn_Data Client) Home(bool newClient = false, string hubUrl = null)
         {
-            NewPhone();
+            NewPhone(hubUrl);
             API_LogIn_Data client = null;
             if (newClient)
             {
@@ -28,10 +29,10 @@ namespace melvoza.Tests
         }
 
         // a fresh phone, without the popups an earlier test left open
-        static App NewPhone()
+        static App NewPhone(string hubUrl = null)
         {
             MopupService.Instance.PopAllAsync().Wait();
-            return TestHub.NewPhone("dem001");
+            return TestHub.NewPhone("dem001", hubUrl);
         }
 
         // the number of the input whose line (or one of the two under it) holds the text
@@ -138,6 +139,24 @@ namespace melvoza.Tests
             var details = phone.Send("tap 14");                   // MY ACCOUNT
             Assert.Contains("[5] Entry \"Annie\"", details);
             Assert.Contains("[9] DatePicker 1991-04-15", details);
+        }
+
+        [Fact]
+        public void Client_registered_before_the_hub_restarts_on_its_state_file_saves_their_details()
+        {
+            var state = Path.Combine(Directory.CreateTempSubdirectory().FullName, "hub-state.json");
+            var (first, firstUrl) = HubServer.StartOnFreePortAsync(HubServer.DefaultDataFile, state).Result;
+            Home(newClient: true, hubUrl: firstUrl).Phone.Dispose();
+            first.StopAsync().Wait();
+
+            var (second, url) = HubServer.StartOnFreePortAsync(HubServer.DefaultDataFile, state).Result;
+            using var _h = second;
+            Environment.SetEnvironmentVariable("BOOKINGHUB_URL", url);
+            using var phone = TestHub.StartApp(out var screen);
+            phone.Send("tap " + Num(screen, "\"MY ACCOUNT\""));
+            phone.Send("type 5 Annie");
+            Assert.Contains("Your details have been saved", phone.Send("tap 20"));
+            phone.Send("tap 1");                                  // no popup left for the next test
         }
 
         [Fact]
