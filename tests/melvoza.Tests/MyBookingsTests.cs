@@ -58,17 +58,14 @@ namespace melvoza.Tests
             return booked.Message;
         }
 
-        /// <summary>A hub of its own whose data has a booking of Jane's today, under way (checked in: with the visit's order),
-        /// and whose demo tenant is the brand's.</summary>
+        /// <summary>A hub of its own whose data has a booking of Jane's today at the brand, under way (checked in: with the visit's order).</summary>
         static async Task<WebApplication> HubWithTodaysBooking(string accountCode, bool checkedIn)
         {
             var data = JsonNode.Parse(File.ReadAllText(HubServer.DefaultDataFile));
-            var tenant = data["tenants"][0];
-            tenant["accountCode"] = accountCode;
-            tenant["token"] = accountCode == "dem001" ? (string)tenant["token"] : $"<API_TOKEN_{accountCode.ToUpperInvariant()}>";
+            var tenant = data["tenants"].AsArray().First(t => (string)t["accountCode"] == accountCode);
             var start = new[] { DateTime.Today, DateTime.Now.AddMinutes(-30) }.Max();
             var end = new[] { DateTime.Today.AddMinutes(1439), DateTime.Now.AddMinutes(30) }.Min();
-            tenant["bookings"].AsArray().Add(new JsonObject
+            (tenant["bookings"] ??= new JsonArray()).AsArray().Add(new JsonObject
             {
                 ["BookingID"] = "bk-today", ["OrderID"] = checkedIn ? "ord-today" : null, ["SalonID"] = Salon, ["ClientID"] = "cl-0001", ["Memo"] = "",
                 ["Lines"] = new JsonArray(new JsonObject
@@ -182,9 +179,9 @@ namespace melvoza.Tests
         public async Task Refreshments_ordered_from_the_tile_and_paid_show_on_todays_booking()
         {
             await using var hub = await HubWithTodaysBooking("cll001", checkedIn: true);
-            using var phone = LogIn(loginTile: 11);
+            using var phone = LogIn(loginTile: 12);
 
-            Assert.Contains("== SundriesPage ==", phone.Send("tap 8"));           // REFRESHMENTS
+            Assert.Contains("== SundriesPage ==", phone.Send("tap 9"));           // REFRESHMENTS
             phone.Send("tap 5");
             phone.Send("tap 5");
             phone.Send("tap 9");                                                // tea, tea, sparkling water
