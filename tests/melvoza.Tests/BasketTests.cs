@@ -69,17 +69,6 @@ namespace melvoza.Tests
         static List<string> Bookings() => Task.Run(() => DataServices.GetAPIMyBookings("cl-0001")).Result is var b
             ? b.TodayBookings.Concat(b.FutureBookings).SelectMany(x => x.Lines.Select(l => $"{x.DateTime:d MMMM yyyy} {l.StartTime.PadLeft(5, '0')} - {l.EndTime.PadLeft(5, '0')} {l.Description}")).ToList() : null;
 
-        /// <summary>Fills in the card form's new card (below the saved cards' buttons), maybe to be saved, and makes the payment.</summary>
-        static string PayWithNewCard(PhoneSession phone, string form, string number, bool save = false)
-        {
-            phone.Send($"type {N(form, "1234-1234-1234-1234")} {number}");
-            phone.Send($"type {N(form, "MM / YY")} 12/30");
-            phone.Send($"type {N(form, "123")} 123");
-            if (save)
-                phone.Send("check " + Regex.Match(form, @"\[(\d+)\] CheckBox").Groups[1].Value);
-            return phone.Send("tap " + N(form, "MAKE PAYMENT"));
-        }
-
         static string When(string screen) => Regex.Match(screen, @"Label ""(\d+ \w+ \d{4})""\nLabel ""(\d\d:\d\d - \d\d:\d\d)""").Result("$1 $2");
 
         [Fact]
@@ -170,7 +159,7 @@ namespace melvoza.Tests
 
             var form = phone.Send("tap " + N(screen, "PAY DEPOSIT £5.00"));
             Assert.Contains("Label \"Pay £5.00\"", form);
-            PayWithNewCard(phone, form, "4000 0025 0000 3155");
+            TestHub.PayWithNewCard(phone, form, "4000 0025 0000 3155");
             var secure = phone.Send("tap 2");                               // touchless: maybe later
             Assert.StartsWith("== popup WebViewPopUp ==", secure);
             Assert.Contains("could not be authenticated", phone.Send("go " + Post(secure, "ThreeDSecure", ("outcome", "failed"))));
@@ -179,7 +168,7 @@ namespace melvoza.Tests
 
             form = phone.Send("tap " + N(screen, "PAY IN FULL £25.00"));
             Assert.Contains("Label \"Pay £25.00\"", form);
-            Assert.Contains("Label \"Thank you for your booking!\"", PayWithNewCard(phone, form, "4242 4242 4242 4242", save: true));
+            Assert.Contains("Label \"Thank you for your booking!\"", TestHub.PayWithNewCard(phone, form, "4242 4242 4242 4242", save: true));
             Assert.Contains($"{when} Gents Cut", Bookings());
 
             screen = WithDate(phone, phone.Send("tap " + N(Add(phone, phone.Send("tap 2"), ("Blow Dry", "Chloe")), "GO TO BASKET (1)")));
@@ -226,7 +215,7 @@ namespace melvoza.Tests
 
             string Pay(string outcome)
             {
-                PayWithNewCard(phone, phone.Send("tap " + N(screen, "PAY £5.00")), "4000 0025 0000 3155");
+                TestHub.PayWithNewCard(phone, phone.Send("tap " + N(screen, "PAY £5.00")), "4000 0025 0000 3155");
                 return phone.Send("go " + Post(phone.Send("tap 2"), "ThreeDSecure", ("outcome", outcome)));
             }
             Assert.Contains("could not be authenticated", Pay("failed"));

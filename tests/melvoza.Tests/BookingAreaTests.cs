@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using melvoza.ViewModels;
 using melvoza.Views;
 using Microsoft.Maui.Controls;
@@ -56,6 +57,23 @@ namespace melvoza.Tests
             Assert.Contains("Label \"Full Head Colour\"\nLabel \"£75.00\"\n[5] TintedImage close_crc\nLabel \"with Alice\"", basket);
             Assert.Contains("Label \"Toner\"\nLabel \"£15.00\"\n[6] TintedImage close_crc\nLabel \"with Any team member\"", basket);
             Assert.Contains("Label \"From £135.00\"", basket);
+        }
+
+        [Fact]
+        public void A_colour_with_two_add_ons_asks_which_one_goes_with_it()
+        {
+            TestHub.NewPhone("reg001");                   // its Root Tint takes a Toner or a Gloss
+            using var phone = TestHub.StartApp(out var home);
+            var services = phone.Send("tap " + TestHub.Input(home, "Image booknow"));
+
+            phone.Send("tap " + Regex.Match(services[services.IndexOf("Label \"Root Tint\"")..], @"\[(\d+)\] AnimButton ""ADD""").Groups[1].Value);
+            phone.Send("tap 2");                                                // No
+            var choice = phone.Send("tap " + TestHub.Input(phone.Send("tap 3"), "Alice"));
+            Assert.StartsWith("== popup SelectMandatoryServicePopUp ==", choice);
+            Assert.Contains("Label \"Toner\"", choice);
+            var basket = phone.Send("tap " + TestHub.Input(phone.Send("tap " + TestHub.Input(choice, "Label \"Gloss\"")), "GO TO BASKET (2)"));
+            Assert.Contains("Label \"Root Tint\"\nLabel \"£50.00\"", basket);
+            Assert.Contains("Label \"Gloss\"\nLabel \"£18.00\"", basket);
         }
 
         [Fact]

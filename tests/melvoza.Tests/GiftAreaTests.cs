@@ -10,9 +10,9 @@ namespace melvoza.Tests
     /// <summary>Gift cards and courses on the phone: buying one through the hosted checkout, my gift cards, a card's details, the log-in prompt.</summary>
     public class GiftAreaTests
     {
-        static async Task<(PhoneSession Phone, string Screen)> Home(bool loggedIn, Func<Task> before = null)
+        static async Task<(PhoneSession Phone, string Screen)> Home(bool loggedIn, Func<Task> before = null, string accountCode = "dem001")
         {
-            TestHub.NewPhone();
+            TestHub.NewPhone(accountCode);
             if (loggedIn)
                 Assert.True((await ClientDataService.LogIn(new API_LogIn_Data { Email = "jane@example.com", Password = "password1" })).IsLoggedIn);
             if (before != null) await before();
@@ -48,6 +48,31 @@ namespace melvoza.Tests
             Assert.StartsWith("== MyGiftCardsPage ==", screen);
             Assert.Contains($"Label \"Balance: £{before + 25:F2}\"", screen);
             Assert.Contains($"Label \"Expires: {DateTime.Today.AddDays(365).ToString("dd MMMM yyyy", CultureInfo.InvariantCulture)}\"", screen);
+        }
+
+        [Fact]
+        public async Task A_postal_gift_card_for_someone_else_goes_to_a_looked_up_address_and_is_paid_by_card()
+        {
+            var (phone, home) = await Home(loggedIn: true, accountCode: "cll001");   // postal gift cards, no hosted checkout
+            using var _p = phone;
+
+            var buy = phone.Send("tap " + TestHub.Input(phone.Send("tap " + TestHub.Input(home, "Label \"GIFT CARDS\"")), "£25 Gift Card"));
+            Assert.Contains("Entry \"1 Park Lane\"", buy);               // jane's own address first
+            buy = phone.Send("check " + TestHub.Input(buy, "CheckBox"));  // for someone else
+            phone.Send($"type {TestHub.Input(buy, "(Their name)")} Sam");
+            phone.Send($"type {TestHub.Input(buy, "(First name)")} Sam");
+            phone.Send($"type {TestHub.Input(buy, "(Last name)")} Smith");
+            phone.Send($"type {TestHub.Input(buy, "(AA11 1AA)")} BA1 2BB");
+            var addresses = phone.Send("tap " + TestHub.Input(buy, "FIND ADDRESS"));
+            buy = phone.Send("tap " + TestHub.Input(addresses, "2 PARK LANE, BATH"));
+            Assert.Contains("Entry \"2 Park Lane\"", buy);
+
+            var form = phone.Send("tap " + TestHub.Input(buy, "BUY NOW - £25.00"));
+            Assert.StartsWith("== MakePaymentPage ==", form);
+            Assert.Contains("Touchless experience", TestHub.PayWithNewCard(phone, form, "4242424242424242"));
+            var cards = phone.Send("tap 2");                                // maybe later
+            Assert.StartsWith("== MyGiftCardsPage ==", cards);
+            Assert.Contains($"Label \"Expires: {DateTime.Today.AddDays(365).ToString("dd MMMM yyyy", CultureInfo.InvariantCulture)}\"", cards);
         }
 
         [Fact]

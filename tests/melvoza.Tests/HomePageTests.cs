@@ -68,6 +68,38 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public void Tay002_asks_a_logged_out_client_to_register_on_the_new_booking_system()
+        {
+            TestHub.NewPhone("tay002");
+            using var phone = TestHub.StartApp(out var alert);
+
+            Assert.Contains("This is the new booking system.", alert);
+            Assert.StartsWith("== RegisterPage ==", phone.Send("tap " + TestHub.Input(alert, "REGISTER")));
+        }
+
+        [Fact]
+        public void A_newer_app_is_offered_then_leo001_s_logo_opens_its_salon_popup()
+        {
+            TestHub.NewPhone("leo001");
+            using var phone = TestHub.StartApp(out var update);
+
+            Assert.Contains("A new version is available, please update your app.", update);
+            Assert.Contains("[launcher] https://play.google.example/demosalon", phone.Send("tap " + TestHub.Input(update, "OPEN IN PLAY STORE")));
+            var salon = phone.Send("tap " + TestHub.Input(phone.Send("screen"), "TintedImage LOGO"));
+            Assert.StartsWith("== popup LEO_MySalonPopUp ==", salon);
+            Assert.Contains("Label \"Leo Salon\"", salon);
+        }
+
+        [Fact]
+        public void Shop_tile_of_a_salon_that_sells_online_opens_the_shop()
+        {
+            TestHub.NewPhone("cll001");
+            using var phone = TestHub.StartApp(out var home);
+
+            Assert.Contains("[launcher] https://shop.cllsalon.example/", phone.Send("tap " + TestHub.Input(home, "Label \"ONLINE SHOP\"")));
+        }
+
+        [Fact]
         public void Unreachable_hub_shows_the_error_and_its_button_retries()
         {
             TestHub.NewPhone("dem001", hubUrl: "http://127.0.0.1:9/");

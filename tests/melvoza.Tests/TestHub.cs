@@ -46,5 +46,16 @@ namespace melvoza.Tests
                     return lines[i].Trim().Split(']')[0].TrimStart('[');
             return null;
         }
+
+        /// <summary>Fills in the card form's new card (below the saved cards' buttons), maybe to be saved, and makes the payment.</summary>
+        public static string PayWithNewCard(PhoneSession phone, string form, string number, bool save = false)
+        {
+            phone.Send($"type {Input(form, "(1234-1234-1234-1234)")} {number}");
+            phone.Send($"type {Input(form, "(MM / YY)")} 12/30");
+            phone.Send($"type {Input(form, "(123)")} 123");
+            if (save)
+                phone.Send("check " + Input(form, "CheckBox"));
+            return phone.Send("tap " + Input(form, "MAKE PAYMENT"));
+        }
     }
 }
