@@ -22,7 +22,8 @@ namespace melvoza.ViewModels
             if (!HasAppeared)
             {
                 HasAppeared = true;
-                await GetData("", false);
+                // a salon opened from the directory: its own data, not the cached data of the salon opened before it
+                await GetData("", App.IsJALMETRAApp);
             }
             // back from a page that logged the client in or out: the home page shows the client's other options
             else if (Base.Client.IsLoggedIn != ShownLoggedIn)

@@ -1,4 +1,6 @@
 using melvoza.Services;
+using Microsoft.Maui.Devices.Sensors;
+using Microsoft.Maui.StandIn;
 using Phone;
 using Xunit;
 
@@ -48,6 +50,27 @@ namespace melvoza.Tests
                 Assert.Contains("\"SEARCH DIRECTORY\"", screen);
             }
             finally { App.IsJALMETRAApp = false; }
+        }
+
+        [Fact]
+        public void Directory_opens_each_salon_on_its_own_home()
+        {
+            TestHub.NewPhone("");
+            App.IsJALMETRAApp = true;
+            PhoneHost.Location = new Location(51.48, -3.18);
+            try
+            {
+                using var phone = TestHub.StartApp(out var screen);
+                phone.Send("tap " + TestHub.Input(screen, "SEARCH DIRECTORY"));
+                var found = phone.Send("tap 2");                                 // salons near the phone
+                Assert.Contains("Label \"SIQ Hair Cardiff\"", phone.Send("tap " + TestHub.Input(found, "SIQ Hair Cardiff")));
+                phone.Send("back");
+
+                var home = phone.Send("tap " + TestHub.Input(found, "SIQ Hair Bristol"));
+                Assert.Contains("Label \"SIQ Hair Bristol\"", home);
+                Assert.DoesNotContain("Cardiff", home);
+            }
+            finally { App.IsJALMETRAApp = false; PhoneHost.Location = null; }
         }
 
         [Fact]
