@@ -146,6 +146,13 @@ namespace melvoza.ViewModels
         {
             await LocalStorageService.BasketDataStorage.Save(Basket.Data);
             Client = await ClientDataService.GetClient(true);
+            await GetClientBookings();
+        }
+
+        // a logged-in client's bookings, which the home (reg001's perks) and the time-slot calendar read
+        public async Task GetClientBookings()
+        {
+            ClientBookings = Client.IsLoggedIn ? await DataServices.GetAPIMyBookings(Client.Cid) : null;
         }
 
         // the free time slots for the basket's services from fromDate (with nextAvailability: from its first day that has one)

@@ -60,6 +60,7 @@ namespace melvoza.ViewModels
 
             Base.CoreData = coreData;
             Base.Client = await ClientDataService.GetClient();
+            await Base.GetClientBookings();
             ShownLoggedIn = Base.Client.IsLoggedIn;
 
             var salon = coreData.HomeSalon.Salon;

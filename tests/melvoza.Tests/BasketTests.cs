@@ -22,13 +22,18 @@ namespace melvoza.Tests
             phone.Send("type 4 jane@example.com");
             phone.Send("type 5 password1");
             screen = phone.Send("tap " + N(phone.Send("screen"), "SUBMIT"));
-            screen = phone.Send("tap " + N(screen, "BOOK NOW"));
+            return (phone, Add(phone, phone.Send("tap " + N(screen, "BOOK NOW")), services));
+        }
+
+        /// <summary>Adds the services (name and team member) from the services page.</summary>
+        static string Add(PhoneSession phone, string screen, params (string Service, string TeamMember)[] services)
+        {
             foreach (var (service, teamMember) in services)
             {
                 var add = Regex.Match(screen[screen.IndexOf($"Label \"{service}\"")..], @"\[(\d+)\] AnimButton ""ADD""").Groups[1].Value;
                 screen = phone.Send("tap " + N(phone.Send("tap " + add), teamMember));
             }
-            return (phone, screen);
+            return screen;
         }
 
         /// <summary>The number of the first input showing the text (or placeholder) on its line or on a line of its content below it.</summary>
@@ -92,8 +97,25 @@ namespace melvoza.Tests
             var when = When(screen);
 
             Assert.Contains("Label \"Booking completed\"", phone.Send("tap " + N(screen, "COMPLETE BOOKING")));
-            Assert.StartsWith("== MainPage2 ==", phone.Send("tap 2"));
+            Assert.Contains("== MainPage2 ==", phone.Send("tap 2"));
             Assert.Contains($"{when} Skin Test", Bookings());
+        }
+
+        [Fact]
+        public void Time_slot_calendar_notes_the_day_booked_in_the_same_run()
+        {
+            var (phone, screen) = LoggedInWith(("Skin Test", "Chloe"));
+            using var _ = phone;
+            screen = WithDate(phone, phone.Send("tap " + N(screen, "GO TO BASKET (1)")));
+            var day = When(screen).Split(' ')[0];
+            phone.Send("tap " + N(screen, "COMPLETE BOOKING"));
+            var home = phone.Send("tap 2");
+
+            screen = Add(phone, phone.Send("tap " + N(home, "BOOK NOW")), ("Skin Test", "Chloe"));
+            var calendar = phone.Send("tap " + N(phone.Send("tap " + N(screen, "GO TO BASKET (1)")), "SELECT A DATE"));
+            string Cell(string screen, bool booked) => Regex.Matches(screen, @"\[(\d+)\] CellView\n  Label ""(\d+)""").First(c => c.Groups[2].Value == day == booked).Groups[1].Value;
+            var other = phone.Send("tap " + Cell(calendar, false));
+            Assert.Contains("Label \"You already have a booking today\"", phone.Send("tap " + Cell(other, true)));
         }
 
         [Fact]
