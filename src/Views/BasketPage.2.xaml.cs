@@ -13,11 +13,11 @@ namespace melvoza.Views
 	public partial class BasketPage : BasePage
 	{
 
-		private async void OnCardItemChanged(object se, BoolPlusString ea)
+		private async void OnCardItemChanged(object se, BoolPlusString ea, MakePaymentType type)
 		{
 			if (ea.Success)
 			{
-				await Success("");
+				await Success("", type);
 			}
 			else if (!string.IsNullOrEmpty(ea.Message) && MopupService.Instance.PopupStack.Count < 1)
 			{
@@ -82,7 +82,7 @@ namespace melvoza.Views
 		{
 			ViewModel.Base.Basket.Data.IsKlarnaPayment = true;
 			StripeExpressCheckoutPage payPage = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentFull);
-			payPage.Completed += OnCardItemChanged;
+			payPage.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.Payment);
 			await Navigation.PushAsync(payPage);
 		}
 

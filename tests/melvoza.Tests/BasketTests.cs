@@ -13,7 +13,7 @@ namespace melvoza.Tests
     public class BasketTests
     {
         /// <summary>The app from its home, logged in as jane, with the given services added (name and team member) from BOOK NOW.</summary>
-        static (PhoneSession Phone, string Screen) LoggedInWith(params (string Service, string TeamMember)[] services)
+        internal static (PhoneSession Phone, string Screen) LoggedInWith(params (string Service, string TeamMember)[] services)
         {
             TestHub.NewPhone();
             var phone = new PhoneSession(TextWriter.Null);
@@ -37,7 +37,7 @@ namespace melvoza.Tests
         }
 
         /// <summary>The number of the first input showing the text (or placeholder) on its line or on a line of its content below it.</summary>
-        static string N(string screen, string text)
+        internal static string N(string screen, string text)
         {
             var lines = screen.Split('\n');
             var at = Enumerable.Range(0, lines.Length).First(i => lines[i].StartsWith('[') && lines.Skip(i).Take(1).Concat(lines.Skip(i + 1).TakeWhile(l => l.StartsWith(' '))).Any(l => l.Contains($"\"{text}") || l.EndsWith($"({text})")));
@@ -45,7 +45,7 @@ namespace melvoza.Tests
         }
 
         /// <summary>Picks the first free time slot from the basket's "select a date".</summary>
-        static string WithDate(PhoneSession phone, string screen) => phone.Send("tap " + N(phone.Send("tap " + N(screen, "SELECT A DATE")), "SELECT"));
+        internal static string WithDate(PhoneSession phone, string screen) => phone.Send("tap " + N(phone.Send("tap " + N(screen, "SELECT A DATE")), "SELECT"));
 
         /// <summary>The web view's page is posted as the user fills it in; returns where it sends the web view.</summary>
         static string Post(string screen, string page, params (string Name, string Value)[] fields)
@@ -97,7 +97,7 @@ namespace melvoza.Tests
             var when = When(screen);
 
             Assert.Contains("Label \"Booking completed\"", phone.Send("tap " + N(screen, "COMPLETE BOOKING")));
-            Assert.Contains("== MainPage2 ==", phone.Send("tap 2"));
+            Assert.Contains("THANK YOU FOR YOUR BOOKING!", phone.Send("tap 2"));   // the review page
             Assert.Contains($"{when} Skin Test", Bookings());
         }
 
@@ -109,9 +109,9 @@ namespace melvoza.Tests
             screen = WithDate(phone, phone.Send("tap " + N(screen, "GO TO BASKET (1)")));
             var day = When(screen).Split(' ')[0];
             phone.Send("tap " + N(screen, "COMPLETE BOOKING"));
-            var home = phone.Send("tap 2");
+            phone.Send("tap 2");
 
-            screen = Add(phone, phone.Send("tap " + N(home, "BOOK NOW")), ("Skin Test", "Chloe"));
+            screen = Add(phone, phone.Send("tap " + N(phone.Send("back"), "BOOK NOW")), ("Skin Test", "Chloe"));
             var calendar = phone.Send("tap " + N(phone.Send("tap " + N(screen, "GO TO BASKET (1)")), "SELECT A DATE"));
             string Cell(string screen, bool booked) => Regex.Matches(screen, @"\[(\d+)\] CellView\n  Label ""(\d+)""").First(c => c.Groups[2].Value == day == booked).Groups[1].Value;
             var other = phone.Send("tap " + Cell(calendar, false));
@@ -147,7 +147,7 @@ namespace melvoza.Tests
             var calendar = phone.Send("tap 1");
             Assert.Contains("[calendar] Ladies Cut & Finish at Demo Salon:", calendar);
             Assert.Contains("Appointment added to your calendar successfully.", calendar);
-            Assert.StartsWith("== MainPage2 ==", phone.Send("tap 1"));
+            Assert.Contains("THANK YOU FOR YOUR PAYMENT!", phone.Send("tap 1"));
             Assert.Contains($"{when} Ladies Cut & Finish", Bookings());
         }
 

@@ -3,11 +3,7 @@ using System.Text.Json.Nodes;
 using BookingHub;
 using melvoza.Models;
 using melvoza.Services;
-using melvoza.ViewModels;
-using melvoza.Views;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.Maui.ApplicationModel;
-using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.StandIn;
 using Phone;
@@ -204,16 +200,13 @@ namespace melvoza.Tests
         }
 
         [Fact]
-        public void Thumbs_down_sends_private_feedback_and_goes_home()
+        public void Thumbs_down_after_a_booking_sends_private_feedback_and_goes_home()
         {
-            TestHub.NewPhone();
-            using var phone = LogIn();
-            MainThread.BeginInvokeOnMainThread(() =>   // nothing opens the review page yet: as a paid booking would
-            {
-                var home = (BasePage)Application.Current.MainPage.Navigation.NavigationStack.Last();
-                App.PushPage(new ReviewPage((EXAppViewModel)home.HeaderGrid.BindingContext, MakePaymentType.Booking));
-            });
-            Assert.Contains("HOW DID WE DO TODAY?", phone.Send("screen"));
+            var (phone, screen) = BasketTests.LoggedInWith(("Skin Test", "Chloe"));
+            using var _ = phone;
+            screen = BasketTests.WithDate(phone, phone.Send("tap " + BasketTests.N(screen, "GO TO BASKET (1)")));
+            phone.Send("tap " + BasketTests.N(screen, "COMPLETE BOOKING"));
+            Assert.Contains("HOW DID WE DO TODAY?", phone.Send("tap 2"));
 
             Assert.Contains("== InternalReviewPage ==", phone.Send("tap 4"));   // thumbs down
             phone.Send("type 4 The wait was long");

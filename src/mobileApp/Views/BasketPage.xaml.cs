@@ -310,7 +310,7 @@ public partial class BasketPage : BasePage
             {
                 if (ea.Success)
                 {
-                    await Success();
+                    await Success("", MakePaymentType.Payment);
                 }
                 else if (!string.IsNullOrEmpty(ea.Message))
                 {
@@ -421,7 +421,7 @@ public partial class BasketPage : BasePage
         return button;
     }
 
-    private async Task Success(string msg = "")
+    private async Task Success(string msg = "", MakePaymentType type = MakePaymentType.NONE)
     {
         if (string.IsNullOrEmpty(msg))
         {
@@ -556,6 +556,7 @@ public partial class BasketPage : BasePage
             ViewModel.Base.Basket.Data.ResetBasketData(Basket_Type.NONE);
             await ViewModel.Base.SetClient();
             await Navigation.PopToRootAsync();
+            await Review(type);
 
 
         };
@@ -564,9 +565,17 @@ public partial class BasketPage : BasePage
             ViewModel.Base.Basket.Data.ResetBasketData(Basket_Type.NONE);
             await ViewModel.Base.SetClient();
             await Navigation.PopToRootAsync();
+            await Review(type);
         };
 
         await MopupService.Instance.PushAsync(popup, true);
+    }
+
+    // how did we do: a booking or its payment is done (hab002 asks for its review in the thank-you popup)
+    private async Task Review(MakePaymentType type)
+    {
+        if (type != MakePaymentType.NONE && App.AccountCode != "hab002")
+            await App.PushPage(new ReviewPage(ViewModel.Base, type));
     }
 
 

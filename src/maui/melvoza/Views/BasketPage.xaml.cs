@@ -39,7 +39,7 @@ public partial class BasketPage : BasePage {
         var result = await ViewModel.MakeBooking("");
         SetLoading(false);
         if (result.Success) {
-            await Success("Booking completed");
+            await Success("Booking completed", MakePaymentType.Booking);
         }
         else {
             await DisplayMessage(result.Message);
@@ -50,12 +50,12 @@ public partial class BasketPage : BasePage {
         if (ViewModel.Base.CoreData.HomeSalon.Salon.EnablePayment) {
             ViewModel.Base.Basket.Data.IsKlarnaPayment = false;
             var p = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentFull, "");
-            p.Completed += OnCardItemChanged;
+            p.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.Payment);
             await Navigation.PushAsync(p);
         }
         else {
             var p = new MakePaymentPage(ViewModel.Base, MakePaymentType.AppointmentFull, "");
-            p.Completed += OnCardItemChanged;
+            p.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.Payment);
             await Navigation.PushAsync(p);
         }
     }
@@ -64,12 +64,12 @@ public partial class BasketPage : BasePage {
         if (ViewModel.Base.CoreData.HomeSalon.Salon.EnablePayment) {
             ViewModel.Base.Basket.Data.IsKlarnaPayment = false;
             var p = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentDeposit, "");
-            p.Completed += OnCardItemChanged;
+            p.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.AppointmentDeposit);
             await Navigation.PushAsync(p);
         }
         else {
             var p = new MakePaymentPage(ViewModel.Base, MakePaymentType.AppointmentDeposit, "");
-            p.Completed += OnCardItemChanged;
+            p.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.AppointmentDeposit);
             await Navigation.PushAsync(p);
         }
     }
@@ -79,7 +79,7 @@ public partial class BasketPage : BasePage {
         var result = await ViewModel.MakeBooking(ViewModel.Base.Basket.Data.Appointments.RescheduleID);
         SetLoading(false);
         if (result.Success) {
-            await Success("Booking completed");
+            await Success("Booking completed", MakePaymentType.Booking);
         }
         else {
             await DisplayMessage(result.Message);
