@@ -51,6 +51,17 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public async Task Pay_with_Klarna_opens_the_Klarna_checkout_for_a_gift_card()
+        {
+            var (phone, _) = await Home(loggedIn: true);
+            using var _p = phone;
+
+            phone.Send("tap 7");
+            var card = phone.Send("tap 8");                  // £100: Klarna is offered from £30
+            Assert.Contains("%22requestedpaymentmethod%22%3A%22klarna%22", phone.Send("tap " + TestHub.Input(card, "PAY WITH KLARNA")));
+        }
+
+        [Fact]
         public async Task A_declined_card_says_why_and_leaves_the_buyer_on_the_gift_card()
         {
             var (phone, _) = await Home(loggedIn: true);

@@ -195,6 +195,7 @@ namespace melvoza.ViewModels
                         };
 
                         Base.Basket.Add(basketData);
+                        Base.Basket.Data.IsKlarnaPayment = isKlarnaString == "klarna";
                         Purchasing?.Invoke(null, new BuySingleItemActionArgs()
                         {
                             Success = true,
@@ -258,6 +259,7 @@ namespace melvoza.ViewModels
                         };
 
                         Base.Basket.Add(basketData);
+                        Base.Basket.Data.IsKlarnaPayment = isKlarnaString == "klarna";
                         Purchasing?.Invoke(null, new BuySingleItemActionArgs()
                         {
                             Success = true,
