@@ -87,7 +87,7 @@ namespace melvoza.Tests
 
                     phone.Send("tap " + TestHub.Input(card, "SCAN QR CODE"));
                     var stamped = phone.Send("scan DEMO-STAMP");
-                    Assert.Contains("[notification] #1: Blow Dry Card expires in two months!", stamped);
+                    Assert.Contains($"[notification] #1 at {DateTime.Today.AddDays(30).AddMonths(-2):yyyy-MM-dd HH:mm}: Blow Dry Card expires in two months!", stamped);
                     Assert.Contains($"Label \"Valid until: {DateTime.Today.AddDays(30):d MMMM yyyy}\"", stamped);
                 }
 

@@ -87,7 +87,7 @@ namespace melvoza.Services
                                         Title = apiLCard.LoyaltyCardName + " expires in two months!",
                                         Description = "Click here to book now",
                                         ReturningData = "cheese", // Returning data when tapped on notification.
-                                        Schedule = new Plugin.LocalNotification.NotificationRequestSchedule()
+                                        Schedule = new Plugin.LocalNotification.NotificationRequestSchedule() { NotifyTime = DateTime.Today.AddDays(apiLCard.ValidityinDays).AddMonths(-2) }
                                     };
 
 
