@@ -1,5 +1,5 @@
 // The phone host: sets a brand's build values, starts the hub replacement and the app as the phone OS does, then plays
-// the phone on the console. `dotnet run --project stubs/Phone -- [--account CODE] [--directory] [--menu] [--location LAT,LON] [--data DIR]`
+// the phone on the console. `dotnet run --project stubs/Phone -- [--account CODE] [--directory] [--menu] [--alt-salon-popup] [--location LAT,LON] [--data DIR]`
 using System.Globalization;
 using BookingHub;
 using Microsoft.Maui.Controls;
@@ -15,10 +15,11 @@ for (var i = 0; i < args.Length; i++)
         case "--account" when i + 1 < args.Length: melvoza.App.AccountCode = args[++i]; break;
         case "--directory": melvoza.App.IsJALMETRAApp = true; break;
         case "--menu": melvoza.App.mainPageType = melvoza.App.MainPageType.MENU; break;
+        case "--alt-salon-popup": melvoza.App.mySalonPopUpType = melvoza.App.MySalonPopUpType.ALT; break;
         case "--location" when i + 1 < args.Length && ParseLocation(args[++i]) is { } location: PhoneHost.Location = location; break;
         case "--data" when i + 1 < args.Length: PhoneHost.DataDirectory = args[++i]; break;
         default:
-            Console.Error.WriteLine("usage: dotnet run --project stubs/Phone -- [--account CODE] [--directory] [--menu] [--location LAT,LON] [--data DIR]");
+            Console.Error.WriteLine("usage: dotnet run --project stubs/Phone -- [--account CODE] [--directory] [--menu] [--alt-salon-popup] [--location LAT,LON] [--data DIR]");
             return 2;
     }
 }
