@@ -1,5 +1,6 @@
 using melvoza.ViewModels;
 using melvoza.Views;
+using Plugin.LocalNotification;
 
 namespace melvoza
 {
@@ -19,6 +20,17 @@ namespace melvoza
         public static MySalonPopUpType mySalonPopUpType = MySalonPopUpType.ORIGINAL;
         public static bool FromAddMore { get; set; }
 
+        // a tapped notification (a booking reminder) shows the home, which goes on to My bookings; heard once a process,
+        // as the plug-in's center is
+        static App()
+        {
+            LocalNotificationCenter.Current.NotificationActionTapped += e =>
+            {
+                if (e.IsTapped)
+                    Current.MainPage = new NavigationPage(GetFirstPage(true));
+            };
+        }
+
         public App()
         {
             InitializeComponent();
@@ -27,15 +39,15 @@ namespace melvoza
         }
 
         // the home of the build: the salon directory, the menu or the tiles
-        static Page GetFirstPage()
+        static Page GetFirstPage(bool fromNotification = false)
         {
             if (IsJALMETRAApp)
                 return new JALMETRAHomePage();
 
             if (mainPageType == MainPageType.MENU)
-                return new MainPage3(new EXAppViewModel(false));
+                return new MainPage3(new EXAppViewModel(false), fromNotification);
 
-            return new MainPage2(new EXAppViewModel(false));
+            return new MainPage2(new EXAppViewModel(false), fromNotification);
         }
 
         // the home page could not load: back to the salon directory, or load the home page again

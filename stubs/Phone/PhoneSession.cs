@@ -8,6 +8,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.StandIn;
 using Mopups.Services;
+using Plugin.LocalNotification;
 using ZXing.Net.Maui.Controls;
 
 namespace Phone
@@ -142,8 +143,14 @@ namespace Phone
                     var web = OnScreen<WebView>("web view");
                     return () => web.SendNavigation(rest);
                 }
+                case "notification":
+                {
+                    var center = (LocalNotificationCenter)LocalNotificationCenter.Current;
+                    if (!int.TryParse(rest, out var id) || !center.Shown.Contains(id)) throw new CommandError($"no notification #{rest} shown");
+                    return center.SendTapped;
+                }
                 default:
-                    throw new CommandError($"unknown command '{verb}' (tap N, type N TEXT, done N, check N, date N YYYY-MM-DD, back, scan TEXT, photo PATH, go URL, screen, quit)");
+                    throw new CommandError($"unknown command '{verb}' (tap N, type N TEXT, done N, check N, date N YYYY-MM-DD, back, scan TEXT, photo PATH, go URL, notification N, screen, quit)");
             }
         }
 

@@ -200,6 +200,22 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public async Task A_tapped_booking_reminder_opens_my_bookings_from_the_menu_home()
+        {
+            TestHub.NewPhone();
+            await Book(new DateTime(2034, 3, 17, 10, 0, 0));
+            Assert.True((await ClientDataService.LogIn(new API_LogIn_Data { Email = "jane@example.com", Password = "password1" })).IsLoggedIn);
+            App.mainPageType = App.MainPageType.MENU;
+            try
+            {
+                using var phone = TestHub.StartApp(out var home);
+                Assert.Contains("[notification] #1 at ", home);                  // the reminder of the coming booking
+                Assert.Contains("== MyBookingsPage ==", phone.Send("notification 1"));
+            }
+            finally { App.mainPageType = App.MainPageType.TILES; }
+        }
+
+        [Fact]
         public void Thumbs_down_after_a_booking_sends_private_feedback_and_goes_home()
         {
             var (phone, screen) = BasketTests.LoggedInWith(("Skin Test", "Chloe"));
