@@ -60,7 +60,7 @@ namespace melvoza.Tests
             phone.Send("tap 1");
             var home = LogIn(phone);
 
-            Assert.StartsWith("== MainPage2 ==", home);
+            Assert.Contains("== MainPage2 ==", home);                          // the reminders of coming bookings may print first
             Assert.Contains("\"MY ACCOUNT\"", home);
             Assert.Equal("cl-0001", LocalStorageService.APIClientData.Get().Result.Cid);
         }
