@@ -10,7 +10,7 @@ namespace melvoza.Tests
     public class BasketTests
     {
         /// <summary>The app from the demo salon's home, logged in as jane, with the given services added (name and team member) from BOOK NOW.</summary>
-        static (PhoneSession Phone, string Screen) LoggedInWith(params (string Service, string TeamMember)[] services) => LoggedInAt("dem001", services);
+        internal static (PhoneSession Phone, string Screen) LoggedInWith(params (string Service, string TeamMember)[] services) => LoggedInAt("dem001", services);
 
         /// <summary>The app from a brand's home, logged in as jane, with the given services added from BOOK NOW.</summary>
         static (PhoneSession Phone, string Screen) LoggedInAt(string accountCode, params (string Service, string TeamMember)[] services)
@@ -40,7 +40,7 @@ namespace melvoza.Tests
         }
 
         /// <summary>The number of the first input showing the text (or placeholder) on its line or on a line of its content below it.</summary>
-        static string N(string screen, string text)
+        internal static string N(string screen, string text)
         {
             var lines = screen.Split('\n');
             var at = Enumerable.Range(0, lines.Length).First(i => lines[i].StartsWith('[') && lines.Skip(i).Take(1).Concat(lines.Skip(i + 1).TakeWhile(l => l.StartsWith(' '))).Any(l => l.Contains($"\"{text}") || l.EndsWith($"({text})")));
@@ -48,7 +48,7 @@ namespace melvoza.Tests
         }
 
         /// <summary>Picks the first free time slot from the basket's "select a date".</summary>
-        static string WithDate(PhoneSession phone, string screen) => phone.Send("tap " + N(phone.Send("tap " + N(screen, "SELECT A DATE")), "SELECT"));
+        internal static string WithDate(PhoneSession phone, string screen) => phone.Send("tap " + N(phone.Send("tap " + N(screen, "SELECT A DATE")), "SELECT"));
 
         /// <summary>The web view's page is posted as the user fills it in; returns where it sends the web view.</summary>
         static string Post(string screen, string page, params (string Name, string Value)[] fields)
@@ -100,7 +100,7 @@ namespace melvoza.Tests
             var when = When(screen);
 
             Assert.Contains("Label \"Booking completed\"", phone.Send("tap " + N(screen, "COMPLETE BOOKING")));
-            Assert.StartsWith("== MainPage2 ==", phone.Send("tap 2"));
+            Assert.Contains("THANK YOU FOR YOUR BOOKING!", phone.Send("tap 2"));   // the review page
             Assert.Contains($"{when} Skin Test", Bookings());
         }
 
@@ -114,6 +114,23 @@ namespace melvoza.Tests
             var basket = phone.Send("tap " + Regex.Match(slots, @"Label ""with Dan""[^\[]*\[(\d+)\] AnimButton ""SELECT""").Groups[1].Value);
 
             Assert.Contains("Label \"Ladies Cut & Finish\"\nLabel \"£45.00\"\n[4] TintedImage close_crc\nLabel \"with Dan\"", basket);
+        }
+
+        [Fact]
+        public void Time_slot_calendar_notes_the_day_booked_in_the_same_run()
+        {
+            var (phone, screen) = LoggedInWith(("Skin Test", "Chloe"));
+            using var _ = phone;
+            screen = WithDate(phone, phone.Send("tap " + N(screen, "GO TO BASKET (1)")));
+            var day = When(screen).Split(' ')[0];
+            phone.Send("tap " + N(screen, "COMPLETE BOOKING"));
+            phone.Send("tap 2");
+
+            screen = Add(phone, phone.Send("back"), ("Skin Test", "Chloe"));
+            var calendar = phone.Send("tap " + N(phone.Send("tap " + N(screen, "GO TO BASKET (1)")), "SELECT A DATE"));
+            string Cell(string screen, bool booked) => Regex.Matches(screen, @"\[(\d+)\] CellView\n  Label ""(\d+)""").First(c => c.Groups[2].Value == day == booked).Groups[1].Value;
+            var other = phone.Send("tap " + Cell(calendar, false));
+            Assert.Contains("Label \"You already have a booking today\"", phone.Send("tap " + Cell(other, true)));
         }
 
         [Fact]
@@ -145,7 +162,7 @@ namespace melvoza.Tests
             var calendar = phone.Send("tap 1");
             Assert.Contains("[calendar] Ladies Cut & Finish at Demo Salon:", calendar);
             Assert.Contains("Appointment added to your calendar successfully.", calendar);
-            Assert.StartsWith("== MainPage2 ==", phone.Send("tap 1"));
+            Assert.Contains("THANK YOU FOR YOUR PAYMENT!", phone.Send("tap 1"));
             Assert.Contains($"{when} Ladies Cut & Finish", Bookings());
         }
 
@@ -171,7 +188,8 @@ namespace melvoza.Tests
             Assert.Contains("Label \"Thank you for your booking!\"", TestHub.PayWithNewCard(phone, form, "4242 4242 4242 4242", save: true));
             Assert.Contains($"{when} Gents Cut", Bookings());
 
-            screen = WithDate(phone, phone.Send("tap " + N(Add(phone, phone.Send("tap 2"), ("Blow Dry", "Chloe")), "GO TO BASKET (1)")));
+            Assert.Contains("THANK YOU FOR YOUR PAYMENT!", phone.Send("tap 2"));   // the review page
+            screen = WithDate(phone, phone.Send("tap " + N(Add(phone, phone.Send("back"), ("Blow Dry", "Chloe")), "GO TO BASKET (1)")));
             var payment = phone.Send("tap " + N(screen, "PAY DEPOSIT £5.60"));
             Assert.Contains("AnimButton \"PAY WITH SAVED CARD 1\\n\\nXXXX - XXXX - XXXX - 4242", payment);
             Assert.Contains("Label \"Thank you for your booking!\"", phone.Send("tap " + N(payment, "PAY WITH SAVED CARD 1")));

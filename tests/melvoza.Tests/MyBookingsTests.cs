@@ -3,11 +3,7 @@ using System.Text.Json.Nodes;
 using BookingHub;
 using melvoza.Models;
 using melvoza.Services;
-using melvoza.ViewModels;
-using melvoza.Views;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.Maui.ApplicationModel;
-using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.StandIn;
 using Phone;
@@ -201,16 +197,29 @@ namespace melvoza.Tests
         }
 
         [Fact]
-        public void Thumbs_down_sends_private_feedback_and_goes_home()
+        public async Task A_tapped_booking_reminder_opens_my_bookings_from_the_menu_home()
         {
             TestHub.NewPhone();
-            using var phone = LogIn();
-            MainThread.BeginInvokeOnMainThread(() =>   // nothing opens the review page yet: as a paid booking would
+            await Book(new DateTime(2034, 3, 17, 10, 0, 0));
+            Assert.True((await ClientDataService.LogIn(new API_LogIn_Data { Email = "jane@example.com", Password = "password1" })).IsLoggedIn);
+            App.mainPageType = App.MainPageType.MENU;
+            try
             {
-                var home = (BasePage)Application.Current.MainPage.Navigation.NavigationStack.Last();
-                App.PushPage(new ReviewPage((EXAppViewModel)home.HeaderGrid.BindingContext, MakePaymentType.Booking));
-            });
-            Assert.Contains("HOW DID WE DO TODAY?", phone.Send("screen"));
+                using var phone = TestHub.StartApp(out var home);
+                Assert.Contains("[notification] #1 at ", home);                  // the reminder of the coming booking
+                Assert.Contains("== MyBookingsPage ==", phone.Send("notification 1"));
+            }
+            finally { App.mainPageType = App.MainPageType.TILES; }
+        }
+
+        [Fact]
+        public void Thumbs_down_after_a_booking_sends_private_feedback_and_goes_home()
+        {
+            var (phone, screen) = BasketTests.LoggedInWith(("Skin Test", "Chloe"));
+            using var _ = phone;
+            screen = BasketTests.WithDate(phone, phone.Send("tap " + BasketTests.N(screen, "GO TO BASKET (1)")));
+            phone.Send("tap " + BasketTests.N(screen, "COMPLETE BOOKING"));
+            Assert.Contains("HOW DID WE DO TODAY?", phone.Send("tap 2"));
 
             Assert.Contains("== InternalReviewPage ==", phone.Send("tap 4"));   // thumbs down
             phone.Send("type 4 The wait was long");
