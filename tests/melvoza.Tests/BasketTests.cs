@@ -13,7 +13,7 @@ namespace melvoza.Tests
         internal static (PhoneSession Phone, string Screen) LoggedInWith(params (string Service, string TeamMember)[] services) => LoggedInAt("dem001", services);
 
         /// <summary>The app from a brand's home, logged in as jane, with the given services added from BOOK NOW.</summary>
-        static (PhoneSession Phone, string Screen) LoggedInAt(string accountCode, params (string Service, string TeamMember)[] services)
+        internal static (PhoneSession Phone, string Screen) LoggedInAt(string accountCode, params (string Service, string TeamMember)[] services)
         {
             TestHub.NewPhone(accountCode);
             var phone = TestHub.StartApp(out var screen);

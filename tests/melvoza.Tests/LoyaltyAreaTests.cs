@@ -105,6 +105,18 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public void Reg001_perks_popup_at_log_in_and_the_rewards_page_date_the_last_perks_service()
+        {
+            var (phone, perks) = BasketTests.LoggedInAt("reg001");       // jane's blow dry two weeks ago
+            using var _ = phone;
+            var last = $"Your most recent Northfield Perks Service was booked at {DateTime.Today.AddDays(-14):d MMMM}";
+
+            Assert.StartsWith("== popup SoltaTia ==", perks);
+            Assert.Contains(last, perks);
+            Assert.Contains(last, phone.Send("tap " + TestHub.Input(phone.Send("tap 2"), "Label \"REWARDS\"")));
+        }
+
+        [Fact]
         public void Hob003_home_shows_the_blow_dry_club_then_opens_its_offers_subscriptions_and_browsing()
         {
             TestHub.NewPhone("hob003");
