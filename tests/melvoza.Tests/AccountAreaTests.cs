@@ -24,8 +24,8 @@ namespace melvoza.Tests
                 client = new API_LogIn_Data { Firstname = "Ann", Lastname = "Lee", Email = $"ann{Guid.NewGuid():N}@example.com", Mobile = "07700900999", Password = "secret1" };
                 Task.Run(async () => { await ClientDataService.Register(client); await ClientDataService.LogIn(client); }).Wait();
             }
-            var phone = new PhoneSession(TextWriter.Null);
-            return (phone, phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication()), client);
+            var phone = TestHub.StartApp(out var screen);
+            return (phone, screen, client);
         }
 
         // a fresh phone, without the popups an earlier test left open

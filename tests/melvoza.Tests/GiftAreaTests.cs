@@ -16,8 +16,8 @@ namespace melvoza.Tests
             if (loggedIn)
                 Assert.True((await ClientDataService.LogIn(new API_LogIn_Data { Email = "jane@example.com", Password = "password1" })).IsLoggedIn);
             if (before != null) await before();
-            var phone = new PhoneSession(TextWriter.Null);
-            return (phone, phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication()));
+            var phone = TestHub.StartApp(out var screen);
+            return (phone, screen);
         }
 
         /// <summary>Pays the hosted checkout on screen with the card, as its web page would, and lets the web view follow where it ends

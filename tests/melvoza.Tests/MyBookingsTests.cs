@@ -19,8 +19,7 @@ namespace melvoza.Tests
         /// <summary>The app started on the home page, Jane logged in from the LOGIN tile.</summary>
         static PhoneSession LogIn(int loginTile = 14)
         {
-            var phone = new PhoneSession(TextWriter.Null);
-            phone.Start(() => MauiProgram.CreateMauiApp().CreateApplication());
+            var phone = TestHub.StartApp(out _);
             phone.Send($"tap {loginTile}");
             phone.Send("type 4 jane@example.com");
             phone.Send("type 5 password1");
@@ -182,11 +181,9 @@ namespace melvoza.Tests
             phone.Send("tap 5");
             phone.Send("tap 9");                                                // tea, tea, sparkling water
             Assert.Contains("Label \"3 items - £6.80\"", phone.Send("tap 12"));
-            Assert.Contains("== MakePaymentPage ==", phone.Send("tap 8"));
-            phone.Send("type 4 4242424242424242");
-            phone.Send("type 5 12/30");
-            phone.Send("type 6 123");
-            phone.Send("tap 9");
+            var form = phone.Send("tap 8");
+            Assert.Contains("== MakePaymentPage ==", form);
+            TestHub.PayWithNewCard(phone, form, "4242424242424242");
             Assert.Contains("Label \"Thank you for your order\"", phone.Send("tap 2"));
             phone.Send("tap 2");
 
