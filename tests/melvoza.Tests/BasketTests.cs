@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using melvoza.Services;
 using Phone;
@@ -102,6 +103,31 @@ namespace melvoza.Tests
             Assert.Contains("Label \"Booking completed\"", phone.Send("tap " + N(screen, "COMPLETE BOOKING")));
             Assert.Contains("THANK YOU FOR YOUR BOOKING!", phone.Send("tap 2"));   // the review page
             Assert.Contains($"{when} Skin Test", Bookings());
+        }
+
+        [Fact]
+        public void A_phone_in_German_prices_the_basket_books_the_slot_and_adds_it_to_the_calendar()
+        {
+            var (culture, threadCulture) = (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture);
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // 12,50 and 31.12.2026
+            try
+            {
+                var (phone, screen) = LoggedInWith(("Skin Test", "Chloe"), ("Conditioning Treatment", "Chloe"));
+                using var _ = phone;
+                screen = phone.Send("tap " + N(screen, "GO TO BASKET (2)"));
+                Assert.Contains("Label \"From £20.00\"", screen);
+                phone.Send("tap " + Regex.Match(screen[screen.IndexOf("Label \"Conditioning Treatment\"")..], @"\[(\d+)\] TintedImage close_crc").Groups[1].Value);
+                screen = WithDate(phone, phone.Send("tap 1"));
+                var when = When(screen);
+
+                Assert.Contains("Label \"Booking completed\"", phone.Send("tap " + N(screen, "COMPLETE BOOKING")));
+                Assert.Contains($"[calendar] Skin Test at Demo Salon: {DateTime.ParseExact(when[..^8], "d MMMM yyyy HH:mm", null):yyyy-MM-dd HH:mm}-", phone.Send("tap 1"));
+                Assert.Contains($"{when} Skin Test", Bookings());
+            }
+            finally
+            {
+                (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture) = (culture, threadCulture);
+            }
         }
 
         [Fact]

@@ -176,7 +176,7 @@ namespace melvoza.Models
                     DefaultPrice.Substring(1) : DefaultPrice;
 
                 double price;
-                if (!double.TryParse(stringPrice, out price))
+                if (!double.TryParse(stringPrice, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out price))
                 {
                     throw new Exception();
                 }

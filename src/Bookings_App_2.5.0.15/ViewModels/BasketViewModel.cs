@@ -107,7 +107,7 @@ namespace melvoza.ViewModels
                     SalonID = Base.CoreData.HomeSalon.Salon.SalonID,
                     ServiceID = appt.ServiceID,
                     TeamMemberID = appt.TeamMemberID,
-                    StartDateTime = Base.Basket.Data.Appointments.SelectedDate.ToString("dd/MM/yyyy") + " " + appt.StartTimeString
+                    StartDateTime = Base.Basket.Data.Appointments.SelectedDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) + " " + appt.StartTimeString
                 });
             }
 
@@ -294,9 +294,9 @@ namespace melvoza.ViewModels
             Base.Basket.Data.ResetBasketData(Basket_Type.Sundries);
         }
 
-        public async Task AddSundriesToOrder(string orderID, string data)
+        public async Task<BoolPlusString> AddSundriesToOrder(string orderID, string data)
         {
-            var error = await RensanorAPIService.API_AddSundriesToOrder(orderID, Base.CoreData.HomeSalon.Salon.SalonID, Base.Client.Cid, data);
+            return await RensanorAPIService.API_AddSundriesToOrder(orderID, Base.CoreData.HomeSalon.Salon.SalonID, Base.Client.Cid, data);
         }
         
         string _Memo;

@@ -493,11 +493,11 @@ public partial class BasketPage : BasePage
 
                         string st = "";
                         
-                        st = ViewModel.Base.Basket.Data.Appointments.SelectedDate.ToString("MM/dd/yyyy") + " " + ViewModel.Base.Basket.Data.Appointments.ApptItems[0].StartTimeString;
-                        string et = ViewModel.Base.Basket.Data.Appointments.SelectedDate.ToString("MM/dd/yyyy") + " " + ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString;
+                        st = ViewModel.Base.Basket.Data.Appointments.SelectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + " " + ViewModel.Base.Basket.Data.Appointments.ApptItems[0].StartTimeString;
+                        string et = ViewModel.Base.Basket.Data.Appointments.SelectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + " " + ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString;
                         
-                        DateTime.TryParse(st, out DateTime d1);
-                        DateTime.TryParse(et, out DateTime d2);
+                        DateTime.TryParse(st, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime d1);
+                        DateTime.TryParse(et, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime d2);
                         var startTimeOffset = new DateTimeOffset(d1);
                         var endTimeOffset = new DateTimeOffset(d2);
 
