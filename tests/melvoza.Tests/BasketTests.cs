@@ -205,6 +205,7 @@ namespace melvoza.Tests
             TestHub.PayWithNewCard(phone, form, "4000 0025 0000 3155");
             var secure = phone.Send("tap 2");                               // touchless: maybe later
             Assert.StartsWith("== popup WebViewPopUp ==", secure);
+            Assert.StartsWith("== popup WebViewPopUp ==", phone.Send("back"));   // the back button leaves 3-D Secure open
             Assert.Contains("could not be authenticated", phone.Send("go " + Post(secure, "ThreeDSecure", ("outcome", "failed"))));
             screen = phone.Send("tap 1");
             Assert.Contains("== BasketPage ==", screen);

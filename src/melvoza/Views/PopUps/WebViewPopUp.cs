@@ -102,7 +102,7 @@ namespace melvoza.Views.PopUps
         {
             // Prevent hardware back button.
             if (!string.IsNullOrEmpty(CardAuthRedirect))
-                return false;
+                return true;
 
             return base.OnBackButtonPressed();
         }
