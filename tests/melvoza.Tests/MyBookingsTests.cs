@@ -92,6 +92,23 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public void My_bookings_of_leo001_show_the_bookings_and_their_buttons()
+        {
+            TestHub.NewPhone("leo001");
+            using var phone = TestHub.StartApp(out _);
+            phone.Send("tap 2");                                   // NOT NOW: the update prompt, at start and after logging in
+            phone.Send("tap 7");
+            phone.Send("type 4 jane@example.com");
+            phone.Send("type 5 password1");
+            phone.Send("tap 6");
+            phone.Send("tap 2");
+
+            var screen = phone.Send("tap 7");
+            Assert.Contains("Label \"On 16 October 2026\"", screen);
+            Assert.Contains("AnimButton \"REBOOK\"", screen);
+        }
+
+        [Fact]
         public async Task Cancel_a_future_booking_and_its_slot_is_free_again()
         {
             TestHub.NewPhone();

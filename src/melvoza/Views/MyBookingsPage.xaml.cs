@@ -582,7 +582,6 @@ public partial class MyBookingsPage : BasePage
         if (App.AccountCode == "leo001")
         {
             btn.BackgroundColor = Colors.Transparent;
-            btn.Text = btn.Text.ToLower();
         }
 
         if (type == ActionButtonType.Cancel)
@@ -741,6 +740,10 @@ public partial class MyBookingsPage : BasePage
                     await MopupService.Instance.PushAsync(pop);
                 }
             };
+        }
+        if (App.AccountCode == "leo001")
+        {
+            btn.Text = btn.Text.ToLower();
         }
         return btn;
     }
