@@ -129,6 +129,19 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public async Task A_course_paid_by_card_goes_home()
+        {
+            var (phone, home) = await Home(loggedIn: true, accountCode: "cll001");   // no hosted checkout
+            using var _p = phone;
+
+            var course = phone.Send("tap " + TestHub.Input(phone.Send("tap " + TestHub.Input(home, "Label \"COURSES\"")), "Three Treatments"));
+            var form = phone.Send("tap " + TestHub.Input(course, "BUY NOW - £50.00"));
+            Assert.Contains("Label \"Pay £50.00\"", form);
+            TestHub.PayWithNewCard(phone, form, "4242424242424242");
+            Assert.StartsWith("== MainPage2 ==", phone.Send("tap 2"));   // maybe later
+        }
+
+        [Fact]
         public async Task Logged_out_the_buy_page_asks_to_log_in_and_offers_the_form_after()
         {
             var (phone, _) = await Home(loggedIn: false);

@@ -279,10 +279,10 @@ public partial class BuySingleItemPage : BasePage
             }
             else
             {
-                MakePaymentPage MPPage = new(ViewModel.Base, MakePaymentType.GiftCard, "");
+                MakePaymentPage MPPage = new(ViewModel.Base, ViewModel.GetPaymentType(), "");
                 MPPage.Completed += (s, e) =>
                 {
-                    if (e.Success)
+                    if (e.Success && args.Type == MakePaymentType.GiftCard)
                     {
                         while (Navigation.NavigationStack.Count > 2)
                         {
@@ -291,6 +291,10 @@ public partial class BuySingleItemPage : BasePage
 
                         Navigation.InsertPageBefore(new MyGiftCardsPage(ViewModel.Base), Navigation.NavigationStack[Navigation.NavigationStack.Count - 1]);
                         Navigation.PopAsync();
+                    }
+                    else if (e.Success)
+                    {
+                        Navigation.PopToRootAsync();
                     }
                     else
                     {
