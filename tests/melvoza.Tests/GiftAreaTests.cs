@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using melvoza.Models;
 using melvoza.Services;
+using Microsoft.Maui.Controls;
 using Phone;
 using Xunit;
 
@@ -112,6 +113,10 @@ namespace melvoza.Tests
             Assert.Contains("Label \"Balance: £35.00\"", details);
             Assert.Contains("Label \"Reference: GC-100234\"", details);
             Assert.Contains("Label \"Birthday present\"", details);
+
+            Assert.StartsWith("== MyGiftCardsPage ==", phone.Send("back"));   // drawn again: a row each for the balance and each card
+            var cards = Screen.CurrentPage(Application.Current).FindByName<Grid>("MainGrid");
+            Assert.Equal(cards.Children.Count, cards.RowDefinitions.Count);
         }
 
         [Fact]

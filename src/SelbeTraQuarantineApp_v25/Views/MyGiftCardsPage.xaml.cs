@@ -35,6 +35,7 @@ namespace melvoza.Views
 		private void DisplayData(object sender, string e)
 		{
 			MainGrid.Children.Clear();
+			MainGrid.RowDefinitions.Clear();
 			AppColors colors = AppConstants.GetColors();
 			AppFonts fonts = AppConstants.GetFonts();
 			LabelFontSizes fontSizes = AppConstants.GetLabelFontSizes();
