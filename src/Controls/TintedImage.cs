@@ -28,7 +28,7 @@ namespace melvoza.Controls;
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
-            if (propertyName == ColourProperty.PropertyName && Source != null)
+            if ((propertyName == ColourProperty.PropertyName || propertyName == SourceProperty.PropertyName && IsSet(ColourProperty)) && Source != null)
             {
                 Tint();
             }
@@ -41,6 +41,7 @@ namespace melvoza.Controls;
         {
             if (Colour.Alpha > 0 && ShouldTint)
             {
+                Behaviors.Clear();
                 Behaviors.Add(new IconTintColorBehavior
                 {
                     TintColor = Colour,

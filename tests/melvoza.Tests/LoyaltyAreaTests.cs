@@ -48,6 +48,14 @@ namespace melvoza.Tests
             Assert.Contains("Label \"This QR code is not valid\"", refused);
             phone.Send("tap 1");
             Assert.Equal(stamps + 1, Stamps());
+
+            while (Stamps() < 5)                             // up to the first reward's stamp: its logo is tinted once, in the stamp's colour
+            {
+                phone.Send("tap " + TestHub.Input(card, "SCAN QR CODE"));
+                phone.Send("scan DEMO-STAMP");
+            }
+            var reward = Screen.Of(Application.Current).Shown.OfType<melvoza.Controls.TintedImage>().First(i => i.Parent is LoyaltyStampView);
+            Assert.Equal(reward.Colour, Assert.IsType<CommunityToolkit.Maui.Behaviors.IconTintColorBehavior>(Assert.Single(reward.Behaviors)).TintColor);
         }
 
         [Fact]
