@@ -27,6 +27,20 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public void Scrolling_tay002_s_services_past_their_see_all_button_selects_the_last_category()
+        {
+            TestHub.NewPhone("tay002");
+            using var phone = TestHub.StartApp(out _);
+            phone.Send("tap 2");                                  // CLOSE: the new booking system's alert
+            Assert.Contains("AnimButton \"SEE ALL SERVICES\"", phone.Send("tap 6"));
+
+            var page = Screen.CurrentPage(Application.Current);
+            Microsoft.Maui.Dispatching.UiLoop.Post(() => page.FindByName<ScrollView>("MainScroll").ScrollToAsync(0, 300, false));
+            Assert.DoesNotContain("[exception]", phone.Send("screen"));
+            Assert.Equal("Treatments", Screen.Of(Application.Current).Shown.OfType<melvoza.Controls.CategoryScrollHeader.ItemView>().Single(v => v.IsSelected).Text);
+        }
+
+        [Fact]
         public void Book_now_adds_a_cut_with_a_stylist_and_a_colour_after_its_questions_with_its_toner()
         {
             using var phone = Home();

@@ -86,17 +86,18 @@ public partial class ServicesPage : BasePage
                 //# only if still in the same pos
                 if (currentPos == MainScroll.ScrollY)
                 {
-                    for (int i = 0; i < MainGrid.Children.Count; i++)
+                    var grids = MainGrid.Children.OfType<Grid>().ToList();
+                    for (int i = 0; i < grids.Count; i++)
                     {
-                        if (i == MainGrid.Children.Count - 1)
+                        if (i == grids.Count - 1)
                         {
-                            Grid thisGrid = (Grid)MainGrid.Children[i];
+                            Grid thisGrid = grids[i];
                             await CatHeader.SelectItem(thisGrid.AutomationId.Trim());
                         }
                         else
                         {
-                            Grid thisGrid = (Grid)MainGrid.Children[i];
-                            Grid nextGrid = (Grid)MainGrid.Children[i + 1];
+                            Grid thisGrid = grids[i];
+                            Grid nextGrid = grids[i + 1];
                             if (currentPos < nextGrid.Y - 200)
                             {
                                 await CatHeader.SelectItem(thisGrid.AutomationId.Trim());
