@@ -192,7 +192,7 @@ public partial class BasketTile : ContentView
                     {
                         startString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.First().StartTimeString, dateString);
                         endString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
-                        BasketText.Text = $"Appointment from ,,,|<0>~||</0> until ||<1>~||</1>";
+                        BasketText.Text = $"Appointment from ,,,|<0>~|{startString}|</0> until ||<1>~|{endString}|</1>";
                         DateGrid.IsVisible = true;
                     }
                     else
@@ -213,7 +213,7 @@ public partial class BasketTile : ContentView
                 bool requiresStartTime = totalItems < 3;
                 if (totalPrice > 0 || totalPayNow > 0)
                 {
-                    if (requiresStartTime && (ViewModel.Base.Basket.Data.Appointments.ApptItems[0].StartTime == DateTime.Now))
+                    if (requiresStartTime && string.IsNullOrEmpty(ViewModel.Base.Basket.Data.Appointments.ApptItems[0].StartTimeString))
                     {
                         BasketText.Text = "Don't forget to select a time";
                         startString = "";
@@ -226,7 +226,7 @@ public partial class BasketTile : ContentView
                             dateString = $"{fonts.Bold}:{fonts.Regular}:||{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}:,,,{fonts.Bold}:{fonts.Bold}:||{fontSizes.Small}:{fonts.Regular}:{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}";
                             startString = $"Finishing from |<0>~||</0>|~|";
                             endString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
-                            BasketText.Text = $"{startString} until ||<0>~||</0>";
+                            BasketText.Text = $"{startString} until ||<0>~|{endString}|</0>";
                         }
                         else
                         {

@@ -41,7 +41,7 @@ public partial class Counter : ContentView
 
         if(control.ParentQuantity > 0)
         {
-            control.quantityCounter.Text = ((int)newValue).ToString();
+            control.quantityCounter.Text = control.Quantity.ToString();
         }
 
         control.baseValue = 0;

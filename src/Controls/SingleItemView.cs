@@ -130,6 +130,7 @@ public class SingleItemView : Border
             LineBreakMode = LineBreakMode.WordWrap,
         };
 
+        grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto});
         grid.Add(AltPriceLabel, 0, grid.Children.Count);
         //SPECIAL-END
 

@@ -39,6 +39,7 @@ namespace melvoza.Controls
                 {
                     var dltv = new SingleListItemView(item, ViewSize);
 
+                    GridView.RowDefinitions.Add(new Microsoft.Maui.Controls.RowDefinition { Height = GridLength.Auto });
                     GridView.Add(dltv, 0, GridView.Children.Count);
                     Views.Add(dltv);
                 }

@@ -12,15 +12,15 @@ namespace melvoza.Controls
 
         }
 
-        protected override void OnPropertyChanging([CallerMemberName] string propertyName = null)
+        protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
-            if (propertyName == FontSizeProperty.PropertyName)
+            if (propertyName == FontSizeProperty.PropertyName && FontSize != originalSize)
             {
                 FontSize = originalSize;
                 return;
             }
 
-            base.OnPropertyChanging(propertyName);
+            base.OnPropertyChanged(propertyName);
         }
     }
 }

@@ -286,6 +286,7 @@ public class Basket
         if (exists == false)
         {
             Data.Sundries.Sundries.Add(GetBasketSundriesItemFromAPISundriesItem(newItem));
+            Data.Sundries.Sundries.Last().Quantity = qty;
         }
 
         Changed();
