@@ -17,6 +17,8 @@ public partial class CoursesPage : BasePage
 
     bool IsMadMember;
 
+    int DrawPass;
+
     public CoursesPage(EXAppViewModel appViewModel, bool isMadMember = false) : base(new BasePageData
     {
         BackToRoot = false,
@@ -45,6 +47,7 @@ public partial class CoursesPage : BasePage
 
     async Task DrawData(double width)
     {
+        var pass = ++DrawPass;
         try
         {
             CoursesGrid.Children.Clear();
@@ -61,6 +64,8 @@ public partial class CoursesPage : BasePage
                 courses = courses.OrderBy(x => x.DefaultPrice).ToList();
             }
             await Task.Delay(200);
+            if (pass != DrawPass)
+                return;
 
             int count = 0;
             foreach (var course in courses)
@@ -113,6 +118,8 @@ public partial class CoursesPage : BasePage
                             CoursesGrid.Add(tile, 0, CoursesGrid.Children.Count);
                         });
                         await Task.Delay(100);
+                        if (pass != DrawPass)
+                            return;
                         count++;
                         continue;
                     }

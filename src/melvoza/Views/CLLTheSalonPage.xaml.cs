@@ -58,10 +58,13 @@ public partial class CLLTheSalonPage : BasePage
     protected override async void OnSizeAllocated(double width, double height)
     {
         base.OnSizeAllocated(width, height);
-        if(width != PageWidth)
+        if(width == PageWidth)
         {
-            PageWidth = width;
+            return;
         }
+        PageWidth = width;
+        ImgStk.Children.Clear();
+        ImgStk.RowDefinitions.Clear();
 
         if (App.AccountCode == "hob003")
         {
@@ -113,6 +116,10 @@ public partial class CLLTheSalonPage : BasePage
                 ImgStk.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 ImgStk.Add(img, 0, i - 1);
                 await img.ScaleYTo(1);
+                if (width != PageWidth)
+                {
+                    return;
+                }
             }
         }
         

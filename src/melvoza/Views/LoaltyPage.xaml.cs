@@ -210,7 +210,8 @@ public partial class LoyaltyPage : BasePage
                         TextColor = AppConstants.GetColors().Background,
                     };
 
-                    pointsStk.Children.Add(lbl4);
+                    pointsStk.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                    pointsStk.Add(lbl4, 0, 3);
                 }
 
                 if (App.AccountCode == "shb001")
@@ -221,7 +222,8 @@ public partial class LoyaltyPage : BasePage
                         TextColor = AppConstants.GetColors().Background,
                     };
 
-                    pointsStk.Children.Add(lbl4);
+                    pointsStk.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                    pointsStk.Add(lbl4, 0, 3);
                 }
 
                 MainGrid.Add(pointsFrame, 0, 0);
