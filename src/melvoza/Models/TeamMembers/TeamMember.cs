@@ -65,7 +65,7 @@ namespace melvoza.Models
                     priceString = priceString.Substring(1);
                 }
 
-                if (double.TryParse(priceString, out double amount))
+                if (double.TryParse(priceString, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out double amount))
                 {
                     return amount;
                 }
