@@ -89,6 +89,10 @@ namespace melvoza.Tests
             Assert.Contains("Label \"Quantity: 2\"", past);                             // 20 November: tea on its order, £50 to pay
             Assert.Single(past.Split('\n'), l => l.EndsWith("AnimButton \"REBOOK\""));
             Assert.True(past.IndexOf("\"REBOOK\"") > past.IndexOf("On 16 October 2026"));  // no order
+
+            Assert.Contains("Label \"Past bookings\"", phone.Send("tap 4"));                  // pulled to refresh: drawn again, a row each
+            var bookings = Screen.CurrentPage(Microsoft.Maui.Controls.Application.Current).FindByName<Microsoft.Maui.Controls.Grid>("MyBookingsGrid");
+            Assert.Equal(bookings.Children.Count, bookings.RowDefinitions.Count);
         }
 
         [Fact]
@@ -176,6 +180,13 @@ namespace melvoza.Tests
             PhoneHost.Location = new Location(51.3811, -2.3590);
             try
             {
+                var url = Environment.GetEnvironmentVariable("BOOKINGHUB_URL");
+                Environment.SetEnvironmentVariable("BOOKINGHUB_URL", "http://127.0.0.1:9/");    // the hub out of reach: the check in fails
+                var failed = phone.Send("tap " + Button(screen, "Today's booking", "CHECK IN"));
+                Assert.Contains("Connection refused", failed);
+                Assert.DoesNotContain("Successful check in", failed);
+                Environment.SetEnvironmentVariable("BOOKINGHUB_URL", url);
+                screen = phone.Send("tap " + Button(failed, null, "TRY AGAIN"));
                 Assert.Contains("Label \"Successful check in\"", phone.Send("tap " + Button(screen, "Today's booking", "CHECK IN")));
             }
             finally

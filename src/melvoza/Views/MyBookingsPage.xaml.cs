@@ -192,6 +192,7 @@ public partial class MyBookingsPage : BasePage
             int index = 0;
 
             MyBookingsGrid.Children.Clear();
+            MyBookingsGrid.RowDefinitions.Clear();
             MyBookingsGrid.VerticalOptions = LayoutOptions.StartAndExpand;
 
             if (data.TodayBookings.Count > 0)
@@ -708,6 +709,8 @@ public partial class MyBookingsPage : BasePage
                                 State = PageStateType.Loading
                             });
                             await ViewModel.CheckIn(distance);
+                            if (State == PageStateType.Error)
+                                return;
                             AlertPopup pop = new AlertPopup("Successful check in", "Ok");
                             await MopupService.Instance.PushAsync(pop);
                         }
