@@ -197,7 +197,7 @@ public partial class ServicesPage : BasePage
                 CategoryName = "";
             }
 
-            if (App.AccountCode == "bts002")
+            if (App.AccountCode == "bts002" && !string.IsNullOrEmpty(CategoryName))
             {
                 ServiceCategory selectedCategory = new();
                 foreach (ServiceCategory category in data)
