@@ -11,7 +11,7 @@ namespace melvoza.Models
         [Newtonsoft.Json.JsonProperty("BA_TwitterLink")]
         public string TwitterLink { get; set; }
         [Newtonsoft.Json.JsonProperty("BA_PinterestLink")]
-        public string PrintestLink { get; set; }
+        public string PinterestLink { get; set; }
         [Newtonsoft.Json.JsonProperty("BA_InstagramLink")]
         public string InstaLink { get; set; }
         [Newtonsoft.Json.JsonProperty("BA_ShowCategory")]
@@ -172,7 +172,7 @@ namespace melvoza.Models
         [Newtonsoft.Json.JsonProperty("BA_ChangeDetailsProfileBGColor")]
         public string ChangeDetailsProfileBGColor { get; set; }
         [Newtonsoft.Json.JsonProperty("BA_ContactCloseImageTintColor")]
-        public string ContactCardBgColor { get; set; }
+        public string ContactCloseImageTintColor { get; set; }
         [Newtonsoft.Json.JsonProperty("BA_ContactWebsiteImageTintColor")]
         public string ContactWebsiteImageTintColor { get; set; }
         [Newtonsoft.Json.JsonProperty("BA_ContactMakeBookingTintColor")]
@@ -471,11 +471,11 @@ namespace melvoza.Models
 
         public string SalonID { get; set; }
         public string FirstDate { get; set; }
-        public List<APIRESQUEST_FindAppointmentItem> Items { get; set; }
+        public List<APIREQUEST_FindAppointmentItem> Items { get; set; }
 
     }
 
-    public class APIRESQUEST_FindAppointmentItem
+    public class APIREQUEST_FindAppointmentItem
     {
 
         public string ServiceID { get; set; }

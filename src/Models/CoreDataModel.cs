@@ -51,7 +51,7 @@ namespace melvoza.Models
         public string NocPointMessage { get; set; }
         public bool FromPriceEnabledOnline { get; set; }
         public string AndroidAppVersion { get; set; }
-        public string IosAppVerison { get; set; }
+        public string IosAppVersion { get; set; }
         public bool IsBEU002Ralnero { get; set; }
         public bool DisableOnlineBookingIfNoValidSkinTest { get; set; }
 

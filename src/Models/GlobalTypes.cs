@@ -244,7 +244,7 @@ public class Basket
     }
 
     // add methods
-    public void Add(Basket_AppoointmentItem apptItem)
+    public void Add(Basket_AppointmentItem apptItem)
     {
         if (Data.Type != Basket_Type.Appointment)
         {
@@ -343,7 +343,7 @@ public class Basket
         Changed();
     }
 
-    public void Remove(Basket_AppoointmentItem apptItem)
+    public void Remove(Basket_AppointmentItem apptItem)
     {
         if (Data.Type == Basket_Type.Appointment)
         {
@@ -353,8 +353,8 @@ public class Basket
             }
             else
             {
-                List<Basket_AppoointmentItem> newApptItems = new();
-                foreach (Basket_AppoointmentItem item in Data.Appointments.ApptItems)
+                List<Basket_AppointmentItem> newApptItems = new();
+                foreach (Basket_AppointmentItem item in Data.Appointments.ApptItems)
                 {
                     if (item != apptItem)
                     {
@@ -367,26 +367,26 @@ public class Basket
         }
     }
 
-    public void Rebook(List<Basket_AppoointmentItem> appoointments)
+    public void Rebook(List<Basket_AppointmentItem> appointments)
     {
         if (Data.Type != Basket_Type.Appointment)
         {
             Data.ResetBasketData(Basket_Type.Appointment);
         }
 
-        Data.Appointments.ApptItems = appoointments;
+        Data.Appointments.ApptItems = appointments;
 
         Changed(true);
     }
 
-    public void Reshedule(List<Basket_AppoointmentItem> appoointments, string BookingID)
+    public void Reschedule(List<Basket_AppointmentItem> appointments, string BookingID)
     {
         if (Data.Type != Basket_Type.Appointment)
         {
             Data.ResetBasketData(Basket_Type.Appointment);
         }
 
-        Data.Appointments.ApptItems = appoointments;
+        Data.Appointments.ApptItems = appointments;
         Data.Appointments.RescheduleID = BookingID;
 
         Changed(true);
@@ -404,24 +404,24 @@ public class Basket
 
         foreach(SelectedTimeSlotOptions item in timeSlot.Options)
         {
-			foreach (var basketIitem in Data.Appointments.ApptItems)
+			foreach (var basketItem in Data.Appointments.ApptItems)
 			{
-                if(item.ServiceID == basketIitem.ServiceID)
+                if(item.ServiceID == basketItem.ServiceID)
                 {
-                    basketIitem.StartTimeString = item.StartTimeString;
-                    basketIitem.EndTimeString = item.EndTimeString;
-                    if(item.TeamMemberID != basketIitem.TeamMemberID)
+                    basketItem.StartTimeString = item.StartTimeString;
+                    basketItem.EndTimeString = item.EndTimeString;
+                    if(item.TeamMemberID != basketItem.TeamMemberID)
                     {
-                        basketIitem.TeamMemberID = item.TeamMemberID;
+                        basketItem.TeamMemberID = item.TeamMemberID;
                     }
-                    if(item.Price != basketIitem.Price)
+                    if(item.Price != basketItem.Price)
                     {
-                        basketIitem.Price = item.Price;
+                        basketItem.Price = item.Price;
                     }
 
-                    if(!String.IsNullOrEmpty(item.RoomID) && basketIitem.RoomID != item.RoomID)
+                    if(!String.IsNullOrEmpty(item.RoomID) && basketItem.RoomID != item.RoomID)
                     {
-                        basketIitem.RoomID = item.RoomID;
+                        basketItem.RoomID = item.RoomID;
                     }
                     break;
                 }
@@ -517,7 +517,7 @@ public class BasketData
 
 public class Basket_Appointments
 {
-    public List<Basket_AppoointmentItem> ApptItems { get; set; }
+    public List<Basket_AppointmentItem> ApptItems { get; set; }
 
     public DateTime SelectedDate { get; set; }
 
@@ -542,7 +542,7 @@ public class Basket_Appointments
     public Basket_Appointments()
     {
         State = Basket_AppointmentState.Empty;
-        ApptItems = new List<Basket_AppoointmentItem>();
+        ApptItems = new List<Basket_AppointmentItem>();
     }
 }
 
@@ -568,9 +568,7 @@ public class Basket_Sundries
                 {
                     Count += item.Quantity;
 
-                    double q = item.Quantity * item.RRP;
-
-                    Total += q;
+                    Total += item.Quantity * item.RRP;
                 }
                 return new SundriesTotal { Count = Count, Total = Total };
             }
@@ -648,7 +646,7 @@ public class Basket_GiftCardSendEGC
     public string Message { get; set; }
 }
 
-public class Basket_AppoointmentItem
+public class Basket_AppointmentItem
 {
     public string ServiceID { get; set; }
     public string TeamMemberID { get; set; }

@@ -346,7 +346,7 @@ public static class CoreDataService
 
             if (DeviceInfo.Platform == DevicePlatform.iOS)
             {
-                if (int.TryParse(AppInfo.Current.VersionString.Split('.')[0], out int currentVersion) && int.TryParse(coreDataModel.Settings.IosAppVerison.Split('.')[0], out int currentValue) && currentValue > currentVersion)
+                if (int.TryParse(AppInfo.Current.VersionString.Split('.')[0], out int currentVersion) && int.TryParse(coreDataModel.Settings.IosAppVersion.Split('.')[0], out int currentValue) && currentValue > currentVersion)
                 {
                     throw new Exception("update");
                 }
@@ -2488,7 +2488,7 @@ public static class CoreDataService
             IsPostcodeLookupEnabled = apiSettings.EnablePostcodeLookup,
             IsSundriesEnabled = apiSettings.EnableSundries,
             LogoImageLink = apiSettings.LogoImage,
-            PinterestLink = apiSettings.PrintestLink,
+            PinterestLink = apiSettings.PinterestLink,
             PrivacyPolicyLink = string.IsNullOrEmpty(apiSettings.PrivacyLink) || apiSettings.PrivacyLink.StartsWith("Link") ? "https://booking-portal.example/privacy-policy/" : apiSettings.PrivacyLink,
             SellProductsOnline = apiSettings.SellProductsOnLine,
             ShopLink = apiSettings.ShopLink,
@@ -2499,7 +2499,7 @@ public static class CoreDataService
             WebsiteMessage = apiSettings.BA_ShareMessage,
             FromPriceEnabledOnline = apiSettings.FromPriceEnabledOnline,
             AndroidAppVersion = apiSettings.AndroidAppversion,
-            IosAppVerison = apiSettings.IOSAppversion,
+            IosAppVersion = apiSettings.IOSAppversion,
             DisableOnlineBookingIfNoValidSkinTest = apiSettings.DisableOnlineBookingIfNoValidSkinTest,
         };
 

@@ -186,13 +186,13 @@ namespace melvoza.ViewModels
 
             if (appt == null)
             {
-                appt = new Basket_AppoointmentItem();
+                appt = new Basket_AppointmentItem();
                 appt.TeamMemberID = "";
             }
 
             var TeamMember = Base.AnyTeamMember;
 
-            var upgrade = new Basket_AppoointmentItem()
+            var upgrade = new Basket_AppointmentItem()
             {
                 Price = upgradeService.Price,
                 ServiceID = upgradeService.ServiceId,
@@ -240,7 +240,7 @@ namespace melvoza.ViewModels
         {
             var upgradeService = Base.GetServiceForID(serviceID);
 
-            var upgrade = new Basket_AppoointmentItem()
+            var upgrade = new Basket_AppointmentItem()
             {
                 Price = upgradeService.Price,
                 ServiceID = upgradeService.ServiceId,

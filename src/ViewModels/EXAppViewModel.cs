@@ -162,7 +162,7 @@ namespace melvoza.ViewModels
             {
                 SalonID = CoreData.HomeSalon.Salon.SalonID,
                 FirstDate = fromDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture),
-                Items = Basket.Data.Appointments.ApptItems.Select(x => new APIRESQUEST_FindAppointmentItem { ServiceID = x.ServiceID, TeammemberID = x.TeamMemberID, RoomID = x.RoomID }).ToList()
+                Items = Basket.Data.Appointments.ApptItems.Select(x => new APIREQUEST_FindAppointmentItem { ServiceID = x.ServiceID, TeammemberID = x.TeamMemberID, RoomID = x.RoomID }).ToList()
             };
             return DataServices.GetTimeSlots(request, nextAvailability);
         }

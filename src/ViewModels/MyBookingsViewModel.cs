@@ -59,7 +59,7 @@ namespace melvoza.ViewModels
         {
             var (result, items) = await GetBasketItems(bookingID, "This appointment cannot be rescheduled right now.");
             if (result.Success)
-                Base.Basket.Reshedule(items, bookingID);
+                Base.Basket.Reschedule(items, bookingID);
             return result;
         }
 
@@ -76,20 +76,20 @@ namespace melvoza.ViewModels
 
         // basket items for the booking's services, each with its team member if they still work at the salon (else any team member);
         // none if a service was at another salon or is no longer offered
-        async Task<(BoolPlusString, List<Basket_AppoointmentItem>)> GetBasketItems(string bookingID, string unavailable)
+        async Task<(BoolPlusString, List<Basket_AppointmentItem>)> GetBasketItems(string bookingID, string unavailable)
         {
             var data = await RensanorAPIService.API_GetRebookData(bookingID, Base.Client.Cid);
             if (!string.IsNullOrEmpty(data.Error))
                 return (new BoolPlusString { Success = false, Message = data.Error }, null);
 
-            var items = new List<Basket_AppoointmentItem>();
+            var items = new List<Basket_AppointmentItem>();
             foreach (var service in data.Services)
             {
                 var serv = Base.GetServiceForID(service.ServiceID);
                 if (service.SalonID != Base.CoreData.HomeSalon.Salon.SalonID || string.IsNullOrEmpty(serv.ServiceId))
                     return (new BoolPlusString { Success = false, Message = unavailable }, null);
 
-                items.Add(new Basket_AppoointmentItem
+                items.Add(new Basket_AppointmentItem
                 {
                     Price = serv.Price,
                     ServiceID = serv.ServiceId,

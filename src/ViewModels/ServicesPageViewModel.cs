@@ -73,7 +73,7 @@ namespace melvoza.ViewModels
                 return;
             }
 
-            Base.Basket.Add(new Basket_AppoointmentItem
+            Base.Basket.Add(new Basket_AppointmentItem
             {
                 ServiceID = service.ServiceId,
                 TeamMemberID = teamMember.TeamMemberID,

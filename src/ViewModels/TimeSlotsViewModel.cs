@@ -46,7 +46,7 @@ namespace melvoza.ViewModels
             SalonID = Base.CoreData.HomeSalon.Salon.SalonID,
             FirstDate = date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
             Items = Base.Basket.Data.Appointments.ApptItems
-                .Select(x => new APIRESQUEST_FindAppointmentItem { ServiceID = x.ServiceID, TeammemberID = x.TeamMemberID, RoomID = x.RoomID })
+                .Select(x => new APIREQUEST_FindAppointmentItem { ServiceID = x.ServiceID, TeammemberID = x.TeamMemberID, RoomID = x.RoomID })
                 .ToList()
         };
 

@@ -78,7 +78,7 @@ public partial class BasketPage : BasePage
                 MainGrid.Add(new BoxView() { VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.Fill, HeightRequest = 1, BackgroundColor = APPServices.AddAlpha(colors.TextOnBackground, 30) }, 0, MainGrid.Children.Count);
             }
 
-            List<Basket_AppoointmentItem> itemsToRemove = new List<Basket_AppoointmentItem>();
+            List<Basket_AppointmentItem> itemsToRemove = new List<Basket_AppointmentItem>();
 
             foreach (var item in ViewModel.Base.Basket.Data.Appointments.ApptItems)
             {

@@ -235,7 +235,7 @@ public partial class CoursesPage : BasePage
 
         if (serv.CategoryID != "empty")
         {
-            var item = new Basket_AppoointmentItem
+            var item = new Basket_AppointmentItem
             {
                 Price = serv.Price,
                 ServiceID = serv.ServiceId,

@@ -225,7 +225,7 @@ namespace melvoza.Tests
         {
             var app = NewPhone();
             var viewModel = new EXAppViewModel(false) { CoreData = Task.Run(() => CoreDataService.Get()).Result };
-            viewModel.Basket.Add(new Basket_AppoointmentItem { ServiceID = "svc-cut-m", TeamMemberID = "tm-0002", Price = 25 });
+            viewModel.Basket.Add(new Basket_AppointmentItem { ServiceID = "svc-cut-m", TeamMemberID = "tm-0002", Price = 25 });
             var phone = new PhoneSession(TextWriter.Null);
             using var _p = phone;
             phone.Start(() =>

@@ -15,7 +15,7 @@ namespace melvoza.Tests
         static APIREQUEST_FindAppointments Find(DateTime day, string teamMemberID, params string[] serviceIDs) => new()
         {
             SalonID = Salon, FirstDate = day.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
-            Items = serviceIDs.Select(s => new APIRESQUEST_FindAppointmentItem { ServiceID = s, TeammemberID = teamMemberID }).ToList(),
+            Items = serviceIDs.Select(s => new APIREQUEST_FindAppointmentItem { ServiceID = s, TeammemberID = teamMemberID }).ToList(),
         };
 
         static APIRequest_MakeBooking_Obj Booking(DateTime start) => new()

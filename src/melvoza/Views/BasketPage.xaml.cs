@@ -73,7 +73,7 @@ public partial class BasketPage : BasePage
         BasePageContent.Add(pageGrid);
     }
 
-    void RemoveServiceButton_Clicked(object sender, TappedEventArgs e, Basket_AppoointmentItem item, APIService service)
+    void RemoveServiceButton_Clicked(object sender, TappedEventArgs e, Basket_AppointmentItem item, APIService service)
     {
         if (!string.IsNullOrEmpty(service.MandataroryServiceFor))
         {
@@ -85,7 +85,7 @@ public partial class BasketPage : BasePage
             {
                 if (ViewModel.Base.Basket.GetCount() > 2)
                 {
-                    Basket_AppoointmentItem mandatoryItem = new();
+                    Basket_AppointmentItem mandatoryItem = new();
                     foreach (var c in ViewModel.Base.Basket.Data.Appointments.ApptItems)
                     {
                         if (c.ServiceID == service.MandataroryServiceFor)

@@ -540,7 +540,7 @@ public partial class ServicesPage : BasePage
             bool OK = true;
             if (ViewModel.Base.Basket.GetCount() > 0)
             {
-                foreach (Basket_AppoointmentItem apptItem in ViewModel.Base.Basket.Data.Appointments.ApptItems)
+                foreach (Basket_AppointmentItem apptItem in ViewModel.Base.Basket.Data.Appointments.ApptItems)
                 {
                     foreach (string item in service.MandatoryServices)
                     {
