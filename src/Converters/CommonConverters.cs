@@ -6,7 +6,7 @@ using Microsoft.Maui.Graphics;
 
 namespace melvoza.Converters
 {
-    public class ColorToHexConvertyer : IValueConverter, IMarkupExtension
+    public class ColorToHexConverter : IValueConverter, IMarkupExtension
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
             => ((Color)value).ToHex();

@@ -336,7 +336,7 @@ public static class APPServices
 		return status;
 	}
 
-	public static List<DateTime> GetClosedDates(List<string> closedDates, int lenghtInMonths = 0)
+	public static List<DateTime> GetClosedDates(List<string> closedDates, int lengthInMonths = 0)
 	{
 		try
 		{
@@ -348,19 +348,19 @@ public static class APPServices
 				{
 					if (dateText.Length == 10)
 					{
-						bool success1 = int.TryParse(dateText.Substring(0, 2), out int small1);
-						bool success2 = int.TryParse(dateText.Substring(3, 2), out int small2);
+						bool success1 = int.TryParse(dateText.Substring(0, 2), out int month);
+						bool success2 = int.TryParse(dateText.Substring(3, 2), out int day);
 						bool success3 = int.TryParse(dateText.Substring(6), out int year);
 
 						if (success1 && success2 && success3)
 						{
-							DateTime date = new DateTime(year, small1, small2);
+							DateTime date = new DateTime(year, month, day);
 
-							if (lenghtInMonths <= 0)
+							if (lengthInMonths <= 0)
 								dates.Add(date);
 							else
 							{
-								if (date <= DateTime.Today.AddMonths(lenghtInMonths))
+								if (date <= DateTime.Today.AddMonths(lengthInMonths))
 									dates.Add(date);
 							}
 						}
@@ -394,13 +394,13 @@ public static class APPServices
 		if(!string.IsNullOrEmpty(mobile) && mobile.Length > 6)
 		{
 			char[] chars = mobile.ToCharArray();
-			bool returnx = true;
+			bool isValid = true;
 
 			foreach(char ch in chars)
 				if(!"0123456789+".Contains(ch))
-					returnx = false;
+					isValid = false;
 
-			return returnx;
+			return isValid;
 		}
 		else return false;
 	}

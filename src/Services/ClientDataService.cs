@@ -223,13 +223,13 @@ namespace melvoza.Services
                     if (string.IsNullOrEmpty(storedID))
                         throw new Exception();
 
-                    var client2 = await ClientDataAPIService.API_GetClient(storedID);
+                    var directoryClient = await ClientDataAPIService.API_GetClient(storedID);
 
-                    if (!string.IsNullOrEmpty(client2.Error))
-                        throw new Exception(client2.Error);
+                    if (!string.IsNullOrEmpty(directoryClient.Error))
+                        throw new Exception(directoryClient.Error);
 
-                    client2.IsLoggedIn = true;
-                    return client2;
+                    directoryClient.IsLoggedIn = true;
+                    return directoryClient;
                 }
 
                 bool shouldRefresh = true;

@@ -221,13 +221,13 @@ public static class CoreDataService
                         throw new Exception();
                     }
 
-                    var newRawSundries = GetSundries(getSundries, getSundriesCategories);
-                    if (!string.IsNullOrEmpty(newRawSundries.Error))
+                    var sundries = GetSundries(getSundries, getSundriesCategories);
+                    if (!string.IsNullOrEmpty(sundries.Error))
                     {
                         throw new Exception();
                     }
 
-                    homeSalon.Sundries = newRawSundries;
+                    homeSalon.Sundries = sundries;
                 }
 
 
@@ -294,30 +294,30 @@ public static class CoreDataService
                 var links = coreDataModel.HomeSalon.Salon.SocialLinks.Split(',').ToList();
                 if (links != null && links.Count > 0)
                 {
-                    foreach (var key in links)
+                    foreach (var link in links)
                     {
-                        if (key.ToLower().Contains("facebook"))
+                        if (link.ToLower().Contains("facebook"))
                         {
-                            coreDataModel.Settings.FacebookLink = key;
+                            coreDataModel.Settings.FacebookLink = link;
                         }
-                        else if (key.ToLower().Contains("insta"))
+                        else if (link.ToLower().Contains("insta"))
                         {
-                            coreDataModel.Settings.InstagramLink = key;
+                            coreDataModel.Settings.InstagramLink = link;
                         }
-                        else if (key.ToLower().Contains("twitter"))
+                        else if (link.ToLower().Contains("twitter"))
                         {
-                            coreDataModel.Settings.TwitterLink = key;
+                            coreDataModel.Settings.TwitterLink = link;
                         }
-                        else if (key.ToLower().Contains("pinterest"))
+                        else if (link.ToLower().Contains("pinterest"))
                         {
-                            coreDataModel.Settings.PinterestLink = key;
+                            coreDataModel.Settings.PinterestLink = link;
                         }
                         else
                         {
-                            if(key != coreDataModel.Settings.WebsiteLink)
+                            if(link != coreDataModel.Settings.WebsiteLink)
                             {
                                 coreDataModel.Settings.WebsiteMessage = "Home page";
-                                coreDataModel.Settings.WebsiteLink = key;
+                                coreDataModel.Settings.WebsiteLink = link;
                             }
                         }
                     }
@@ -346,14 +346,14 @@ public static class CoreDataService
 
             if (DeviceInfo.Platform == DevicePlatform.iOS)
             {
-                if (int.TryParse(AppInfo.Current.VersionString.Split('.')[0], out int currentVersion) && int.TryParse(coreDataModel.Settings.IosAppVersion.Split('.')[0], out int currentValue) && currentValue > currentVersion)
+                if (int.TryParse(AppInfo.Current.VersionString.Split('.')[0], out int currentVersion) && int.TryParse(coreDataModel.Settings.IosAppVersion.Split('.')[0], out int latestVersion) && latestVersion > currentVersion)
                 {
                     throw new Exception("update");
                 }
             }
             else if (DeviceInfo.Platform == DevicePlatform.Android)
             {
-                if (int.TryParse(AppInfo.Current.VersionString.Split('.')[0], out int currentVersion) && int.TryParse(coreDataModel.Settings.AndroidAppVersion.Split('.')[0], out int currentValue) && currentValue > currentVersion)
+                if (int.TryParse(AppInfo.Current.VersionString.Split('.')[0], out int currentVersion) && int.TryParse(coreDataModel.Settings.AndroidAppVersion.Split('.')[0], out int latestVersion) && latestVersion > currentVersion)
                 {
                     throw new Exception("update");
                 }
@@ -2606,8 +2606,7 @@ public static class CoreDataService
 
                         newHex = "#"+newHex;
 
-                        Color color = Color.FromArgb(newHex).MultiplyAlpha(opacity);
-                        Application.Current.Resources[resource] = color;
+                        Application.Current.Resources[resource] = Color.FromArgb(newHex).MultiplyAlpha(opacity);
                     }
 
                 }
@@ -2882,8 +2881,7 @@ public static class CoreDataService
 
             if (!inHrefTag)
             {
-                Char currentChar = rawMessage[p];
-                newString += currentChar;
+                newString += rawMessage[p];
             }
         }
 
@@ -2900,7 +2898,7 @@ public static class CoreDataService
             var styles = DateTimeStyles.None;
 
             var apiDate = await CoreDataAPIService.API_GetLastUpdatedDate();
-            if (!DateTime.TryParseExact(apiDate, format, culture, styles, out DateTime APIDate))
+            if (!DateTime.TryParseExact(apiDate, format, culture, styles, out DateTime apiUpdatedDate))
             {
                 throw new Exception(apiDate);
             }
@@ -2912,7 +2910,7 @@ public static class CoreDataService
                 // No local refresh date; save best-effort and return true to refresh
                 #pragma warning disable CS4014 // Do not await, just invoke storage
 
-                LocalStorageService.APIRefreshedOnStorage.Save(APIDate.ToString("dd/MM/yyyy HH:mm:ss"));
+                LocalStorageService.APIRefreshedOnStorage.Save(apiUpdatedDate.ToString("dd/MM/yyyy HH:mm:ss"));
                 #pragma warning restore CS4014
 
                 return new BoolPlusString() { Success = true, Message = true.ToString() };
@@ -2920,11 +2918,11 @@ public static class CoreDataService
             else
             {
                 DateTime.TryParseExact(storedAPIRefreshedOn, "dd/MM/yyyy HH:mm:ss", culture, styles, out DateTime storedDate);
-                if (storedDate < APIDate.AddDays(-1))
+                if (storedDate < apiUpdatedDate.AddDays(-1))
                 {
                     #pragma warning disable CS4014 // Do not await, just invoke storage
 
-                    LocalStorageService.APIRefreshedOnStorage.Save(APIDate.ToString("dd/MM/yyyy HH:mm:ss"));
+                    LocalStorageService.APIRefreshedOnStorage.Save(apiUpdatedDate.ToString("dd/MM/yyyy HH:mm:ss"));
 
 #pragma warning restore CS4014 
                     return new BoolPlusString() { Success = true, Message = true.ToString() };

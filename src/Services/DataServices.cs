@@ -132,17 +132,17 @@ namespace melvoza.Services
                             {
                                 if (sundriesForBooking.Count > 0)
                                 {
-                                    bool foundSundriesItemWithSamePricingTier = false;
+                                    bool foundSundriesItemWithSameStatus = false;
                                     foreach (var sundriesItem in sundriesForBooking)
                                     {
                                         if (sundriesItem.SundriesID == orderSundriesItem.SundriesID && sundriesItem.StatusD == orderSundriesItem.StatusD)
                                         {
-                                            foundSundriesItemWithSamePricingTier = true;
+                                            foundSundriesItemWithSameStatus = true;
                                             sundriesItem.Quantity += orderSundriesItem.Quantity;
                                             break;
                                         }
                                     }
-                                    if (!foundSundriesItemWithSamePricingTier)
+                                    if (!foundSundriesItemWithSameStatus)
                                     {
                                         sundriesForBooking.Add(orderSundriesItem);
                                     }

@@ -12,9 +12,6 @@ public static class RensanorAPIService
     {
         try
         {
-            API_FindAppointments_Data result = new API_FindAppointments_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA
@@ -62,9 +59,6 @@ public static class RensanorAPIService
     {
         try
         {
-            API_GetMyBookings_Data result = new API_GetMyBookings_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA
@@ -111,9 +105,6 @@ public static class RensanorAPIService
     {
         try
         {
-            API_GetServices_Data result = new API_GetServices_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA
@@ -161,9 +152,6 @@ public static class RensanorAPIService
     {
         try
         {
-            DepositData result = new DepositData();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA
@@ -409,9 +397,6 @@ public static class RensanorAPIService
     {
         try
         {
-            API_Rebook_Data result = new API_Rebook_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA
@@ -459,9 +444,6 @@ public static class RensanorAPIService
     {
         try
         {
-            API_CheckIn_Data result = new API_CheckIn_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA
@@ -561,9 +543,6 @@ public static class RensanorAPIService
     {
         try
         {
-            API_SavedCards_Data result = new API_SavedCards_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA
@@ -703,9 +682,6 @@ public static class RensanorAPIService
     {
         try
         {
-            API_GetTMsForService_Data result = new API_GetTMsForService_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA

@@ -345,7 +345,7 @@ namespace melvoza.ViewModels
         {
             Loading = true;
 
-            var result = await ClientDataAPIService.API_ForgetME(Base.Client.Cid);
+            var result = await ClientDataAPIService.API_ForgetMe(Base.Client.Cid);
             if (result.Success)
             {
                 ClientDataService.LogOut();

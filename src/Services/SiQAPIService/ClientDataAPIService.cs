@@ -107,9 +107,6 @@ public static class ClientDataAPIService
     {
         try
         {
-            APIClient result = new APIClient();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 if (String.IsNullOrEmpty(clientID))
@@ -155,7 +152,7 @@ public static class ClientDataAPIService
         }
     }
 
-    public static async Task<BoolPlusString> API_ForgetME(string clientID)
+    public static async Task<BoolPlusString> API_ForgetMe(string clientID)
     {
         try
         {
@@ -257,9 +254,6 @@ public static class ClientDataAPIService
     {
         try
         {
-            API_GetLoyalty_Data result = new API_GetLoyalty_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 if (String.IsNullOrEmpty(clientID))
@@ -367,9 +361,6 @@ public static class ClientDataAPIService
     {
         try
         {
-            API_MyGiftCards_Data result = new API_MyGiftCards_Data();
-            result.Error = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 //POST DATA
@@ -465,9 +456,6 @@ public static class ClientDataAPIService
     {
         try
         {
-            BoolPlusString result = new BoolPlusString();
-            result.Message = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 if (String.IsNullOrEmpty(clientID))
@@ -476,19 +464,19 @@ public static class ClientDataAPIService
                 //Content
                 var multicontent = new MultipartFormDataContent();
 
-                ByteArrayContent bytContent = new ByteArrayContent(image ?? new byte[] { });
+                ByteArrayContent byteContent = new ByteArrayContent(image ?? new byte[] { });
                 using (HttpClient client = new HttpClient())
                 {
-                    bytContent.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("text/csv");
-                    bytContent.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("attachment");
-                    bytContent.Headers.ContentDisposition.FileName = filename;
-                    bytContent.Headers.ContentDisposition.DispositionType = "attachment";
-                    bytContent.Headers.ContentDisposition.Name = filename;
+                    byteContent.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("text/csv");
+                    byteContent.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("attachment");
+                    byteContent.Headers.ContentDisposition.FileName = filename;
+                    byteContent.Headers.ContentDisposition.DispositionType = "attachment";
+                    byteContent.Headers.ContentDisposition.Name = filename;
 
                     client.BaseAddress = new Uri(APPServices.GetImageUploadURL(clientID));
 
                     //the file
-                    multicontent.Add(bytContent);
+                    multicontent.Add(byteContent);
 
                     //POST DATA 
                     var response = await client.PostAsync("", multicontent);
@@ -572,9 +560,6 @@ public static class ClientDataAPIService
     {
         try
         {
-            BoolPlusString result = new BoolPlusString();
-            result.Message = "not ready";
-
             if (await BaseAPIService.HasInternet())
             {
                 if (String.IsNullOrEmpty(clientID))

@@ -66,9 +66,6 @@ namespace melvoza.Services.SiQAPIService
         {
             try
             {
-                APISettings apiData = new APISettings();
-                apiData.Error = "not ready";
-                
                 var content = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
                     {"tokenid", APPServices.GetTokenID()},
@@ -248,9 +245,6 @@ namespace melvoza.Services.SiQAPIService
         {
             try
             {
-                API_GetServices_Data apiData = new API_GetServices_Data();
-                apiData.Error = "not ready";
-                
                 var content = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
                     {"tokenid", APPServices.GetTokenID()},
@@ -306,9 +300,6 @@ namespace melvoza.Services.SiQAPIService
         {
             try
             {
-                API_GetCourses_Data apiData = new API_GetCourses_Data();
-                apiData.Error = "not ready";
-                
                 var content = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
                     {"tokenid", APPServices.GetTokenID()},
@@ -360,9 +351,6 @@ namespace melvoza.Services.SiQAPIService
         {
             try
             {
-                API_GetSundries_Data apiData = new API_GetSundries_Data();
-                apiData.Error = "not ready";
-                
                 var content = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
                     {"tokenid", APPServices.GetTokenID()},
@@ -412,9 +400,6 @@ namespace melvoza.Services.SiQAPIService
         {
             try
             {
-                API_GetSundriesCategories_Data apiData = new API_GetSundriesCategories_Data();
-                apiData.Error = "not ready";
-                
                 var content = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
                     { "tokenid", APPServices.GetTokenID()},
@@ -463,9 +448,6 @@ namespace melvoza.Services.SiQAPIService
         {
             try
             {
-                API_GetGiftCards_Data apiData = new API_GetGiftCards_Data();
-                apiData.Error = "not ready";
-                
                 var content = new FormUrlEncodedContent(new Dictionary<string, string>
                 {
                     {"tokenid", APPServices.GetTokenID()},
