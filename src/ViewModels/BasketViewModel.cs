@@ -179,7 +179,7 @@ namespace melvoza.ViewModels
             }
         }
 
-        public async Task AppUpgradeToBasketWithPrice(string serviceID)
+        public async Task AddUpgradeToBasketWithPrice(string serviceID)
         {
             var upgradeService = Base.GetServiceForID(serviceID);
             var appt = Base.Basket.Data.Appointments.ApptItems.FirstOrDefault();
@@ -190,13 +190,13 @@ namespace melvoza.ViewModels
                 appt.TeamMemberID = "";
             }
 
-            var TeamMember = Base.AnyTeamMember;
+            var teamMember = Base.AnyTeamMember;
 
             var upgrade = new Basket_AppointmentItem()
             {
                 Price = upgradeService.Price,
                 ServiceID = upgradeService.ServiceId,
-                TeamMemberID = TeamMember.TeamMemberID,
+                TeamMemberID = teamMember.TeamMemberID,
                 UpgradeServiceIDs = new List<string>()
             };
 
@@ -208,15 +208,15 @@ namespace melvoza.ViewModels
                     {
                         if (appt.TeamMemberID == tm.TeamMemberID)
                         {
-                            TeamMember = tm;
+                            teamMember = tm;
                             break;
                         }
                     }
 
-                if (TeamMember.TeamMemberID != Base.AnyTeamMember.TeamMemberID)
+                if (teamMember.TeamMemberID != Base.AnyTeamMember.TeamMemberID)
                 {
-                    upgrade.TeamMemberID = TeamMember.TeamMemberID;
-                    upgrade.Price = TeamMember.PriceDouble;
+                    upgrade.TeamMemberID = teamMember.TeamMemberID;
+                    upgrade.Price = teamMember.PriceDouble;
                 }
             }
 
@@ -289,7 +289,7 @@ namespace melvoza.ViewModels
             }
         }
 
-        public void ResetSudries()
+        public void ResetSundries()
         {
             Base.Basket.Data.ResetBasketData(Basket_Type.Sundries);
         }

@@ -103,13 +103,13 @@ namespace melvoza.ViewModels
             return MakePaymentType.NONE;
         }
 
-        public async Task Purchase(string isKlarnaString)
+        public async Task Purchase(string paymentMethod)
         {
             Loading = true;
 
             try
             {
-                Base.Basket.Data.IsKlarnaPayment = isKlarnaString == "klarna";
+                Base.Basket.Data.IsKlarnaPayment = paymentMethod == "klarna";
                 var isStripeExpressPayment = Base.CoreData.HomeSalon.Salon.EnablePayment;
 
                 if (GiftCard != null)
@@ -195,7 +195,7 @@ namespace melvoza.ViewModels
                         };
 
                         Base.Basket.Add(basketData);
-                        Base.Basket.Data.IsKlarnaPayment = isKlarnaString == "klarna";
+                        Base.Basket.Data.IsKlarnaPayment = paymentMethod == "klarna";
                         Purchasing?.Invoke(null, new BuySingleItemActionArgs()
                         {
                             Success = true,
@@ -259,7 +259,7 @@ namespace melvoza.ViewModels
                         };
 
                         Base.Basket.Add(basketData);
-                        Base.Basket.Data.IsKlarnaPayment = isKlarnaString == "klarna";
+                        Base.Basket.Data.IsKlarnaPayment = paymentMethod == "klarna";
                         Purchasing?.Invoke(null, new BuySingleItemActionArgs()
                         {
                             Success = true,
@@ -292,7 +292,7 @@ namespace melvoza.ViewModels
                     };
 
                     Base.Basket.Add(basketData);
-                    Base.Basket.Data.IsKlarnaPayment = isKlarnaString == "klarna";
+                    Base.Basket.Data.IsKlarnaPayment = paymentMethod == "klarna";
                     Purchasing?.Invoke(null, new BuySingleItemActionArgs()
                     {
                         Success = true,

@@ -10,7 +10,7 @@ namespace melvoza.ViewModels
     {
         public LoyaltyViewModel(EXAppViewModel basePageViewModel) : base(basePageViewModel)
         {
-            RefreshCommand = new Command<string>(async (message) => await GetData(message));
+            RefreshCommand = new Command<string>(async (mode) => await GetData(mode));
         }
 
         public EventHandler<BaseStateChangedEventArgs> StateChanged;
@@ -18,11 +18,11 @@ namespace melvoza.ViewModels
         public SalonLoyalty SalonLoyalty { get; set; }
 
         /// <summary>"Points" (and reg001, whose page shows its perks) reloads the client and their bookings; otherwise the stamp cards.</summary>
-        public async Task GetData(string message)
+        public async Task GetData(string mode)
         {
             SetState(new BaseStateChangedEventArgs { State = PageStateType.Loading });
 
-            if (message == "Points" || App.AccountCode == "reg001")
+            if (mode == "Points" || App.AccountCode == "reg001")
             {
                 var client = await ClientDataService.GetClient(true);
                 if (!string.IsNullOrEmpty(client.Error))

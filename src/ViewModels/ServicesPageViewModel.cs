@@ -9,9 +9,9 @@ namespace melvoza.ViewModels
     {
         bool HasAppeared;
 
-        public ServicesPageViewModel(EXAppViewModel basePageViewModel, string searchExpr = "") : base(basePageViewModel)
+        public ServicesPageViewModel(EXAppViewModel basePageViewModel, string teamMemberID = "") : base(basePageViewModel)
         {
-            TeamMemberID = searchExpr;
+            TeamMemberID = teamMemberID;
             RefreshCommand = new Command(async () => await GetData());
         }
 

@@ -102,7 +102,7 @@ namespace melvoza.Views
 
 			if (!string.IsNullOrEmpty(button.AutomationId))
 			{
-				await ViewModel.AppUpgradeToBasketWithPrice(button.AutomationId);
+				await ViewModel.AddUpgradeToBasketWithPrice(button.AutomationId);
 			}
 		}
 	}

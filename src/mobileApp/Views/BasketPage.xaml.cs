@@ -136,7 +136,7 @@ public partial class BasketPage : BasePage
                         upgradeButton.HeightRequest = -1;
                         upgradeButton.Clicked += async (s, e) =>
                         {
-                            await ViewModel.AppUpgradeToBasketWithPrice(upgradeService.ServiceId);
+                            await ViewModel.AddUpgradeToBasketWithPrice(upgradeService.ServiceId);
                         };
                         upgradeStk.Children.Add(upgradeButton);
                     }
