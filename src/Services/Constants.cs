@@ -19,7 +19,7 @@ namespace melvoza.Services
                     case DebugMessageType.API_Request:                        
                         if (!string.IsNullOrEmpty(message.Location))
                         {
-                            Log($"{message.Location}", ErrorType.APIRequest);
+                            Log(message.Location, ErrorType.APIRequest);
                         }
 
                         try
@@ -30,7 +30,7 @@ namespace melvoza.Services
                             {
                                 if (!str.Contains('{'))
                                 {
-                                    formattedMessage.Add($"{str}");
+                                    formattedMessage.Add(str);
                                 }
                                 else
                                 {
@@ -45,18 +45,18 @@ namespace melvoza.Services
                                             var m = x.Remove(0, 1);
                                             formattedMessage.Add(GetTabs(counter) + "{");
                                             counter++;
-                                            formattedMessage.Add(GetTabs(counter) + $"{m}");
+                                            formattedMessage.Add(GetTabs(counter) + m);
                                         }
                                         else if (x.EndsWith("}"))
                                         {
                                             var m = x.Remove(x.Length - 1, 1);
-                                            formattedMessage.Add(GetTabs(counter) + $"{m}");
+                                            formattedMessage.Add(GetTabs(counter) + m);
                                             counter--;
                                             formattedMessage.Add(GetTabs(counter) + "}");
                                         }
                                         else
                                         {
-                                            formattedMessage.Add(GetTabs(counter) + $"{x}");
+                                            formattedMessage.Add(GetTabs(counter) + x);
                                         }
                                     }
                                 }
@@ -73,7 +73,7 @@ namespace melvoza.Services
                     case DebugMessageType.API_Response:
                         if (!string.IsNullOrEmpty(message.Location))
                         {
-                            Log($"{message.Location}", ErrorType.APIResponse);
+                            Log(message.Location, ErrorType.APIResponse);
                         }
 
                         try
