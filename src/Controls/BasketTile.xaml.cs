@@ -39,19 +39,19 @@ public partial class BasketTile : ContentView
             menuItemImage = ViewModel.Base.CoreData.ImageURLs.TilesEditAppointmentButton;
         }
 
-        bool shouldHaveOtherImage = !string.IsNullOrEmpty(menuItemImage);
-        if(shouldHaveOtherImage)
+        bool hasMenuImage = !string.IsNullOrEmpty(menuItemImage);
+        if(hasMenuImage)
         {
-            OtherRow.Height = GridLength.Auto;
+            MenuImageRow.Height = GridLength.Auto;
             IsTappable = true;
-            myImage.Source = @$"{APPServices.GetURL()}Content/Images/{menuItemImage}";
+            MenuImage.Source = @$"{APPServices.GetURL()}Content/Images/{menuItemImage}";
         }
         else
         {
-            OtherRow.Height = 0;
+            MenuImageRow.Height = 0;
             IsTappable = false;
         }
-        ImageRow.Height = shouldHaveOtherImage ? AppConstants.GetValueByScreenSize(30, 25, 20) : AppConstants.GetValueByScreenSize(40, 35, 30);
+        HeaderRow.Height = hasMenuImage ? AppConstants.GetValueByScreenSize(30, 25, 20) : AppConstants.GetValueByScreenSize(40, 35, 30);
 
         int totalItems = 0;
         double totalPrice = 0;
@@ -116,10 +116,10 @@ public partial class BasketTile : ContentView
         else if(App.AccountCode == "fro001")
         {
             totalItems = ViewModel.Base.Basket.Data.Appointments.ApptItems.Count;
-            totalPrice = ViewModel.Base.Basket.Data.Appointments.ApptItems.Sum(X => X.Price);
-            totalPayNow = ViewModel.Base.Basket.Data.Appointments.ApptItems.Sum(X => X.Deposit);
+            totalPrice = ViewModel.Base.Basket.Data.Appointments.ApptItems.Sum(x => x.Price);
+            totalPayNow = ViewModel.Base.Basket.Data.Appointments.ApptItems.Sum(x => x.Deposit);
 
-            ImageRow.Height = 0;
+            HeaderRow.Height = 0;
             IsTappable = false;
         }
 
@@ -179,7 +179,7 @@ public partial class BasketTile : ContentView
                 }
                 else
                 {
-                    BasketText.Text = $"Not On Appointment!";
+                    BasketText.Text = "Not On Appointment!";
                 }
                 onlyPaysDepositText.IsVisible = false;
                 break;
@@ -204,7 +204,7 @@ public partial class BasketTile : ContentView
                 }
                 else
                 {
-                    BasketText.Text = $"Basket is currently empty";
+                    BasketText.Text = "Basket is currently empty";
                 }
                 onlyPaysDepositText.IsVisible = false;
                 break;
@@ -224,7 +224,7 @@ public partial class BasketTile : ContentView
                         if (totalItems != 1)
                         {
                             dateString = $"{fonts.Bold}:{fonts.Regular}:||{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}:,,,{fonts.Bold}:{fonts.Bold}:||{fontSizes.Small}:{fonts.Regular}:{fonts.Bold}:{fontSizes.Medium}:{colors.TextOnBackground}";
-                            startString = $"Finishing from |<0>~||</0>|~|";
+                            startString = "Finishing from |<0>~||</0>|~|";
                             endString = APPServices.StyleCommaString(ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString, dateString);
                             BasketText.Text = $"{startString} until ||<0>~|{endString}|</0>";
                         }
@@ -238,7 +238,7 @@ public partial class BasketTile : ContentView
                 }
                 else
                 {
-                    BasketText.Text = $"Basket is currently empty";
+                    BasketText.Text = "Basket is currently empty";
                 }
                 onlyPaysDepositText.IsVisible = false;
                 break;

@@ -76,12 +76,11 @@ namespace melvoza.Controls
                         this.SelectedCell = cell;
                     }
 
-                    cell.DaySelected += (object s, CalendarDay d) =>
+                    cell.DaySelected += (object s, CalendarDay selectedDay) =>
                     {
                         this.SelectedCell.Deselect();
                         SelectedCell = cell;
 
-                        var selectedDay = d;
                         if (selectedDay.HasAlreadyBooked)
                         {
                             // Show warning message

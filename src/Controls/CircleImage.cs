@@ -7,6 +7,5 @@ void TransformThis(){if(IsCircle) Transformations=new List<ITransformation> { ne
 protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName=null){base.OnPropertyChanged(propertyName);if(propertyName==IsCircleProperty.PropertyName||propertyName==OverlayColorProperty.PropertyName||propertyName==HasBGColorProperty.PropertyName||propertyName==BGColorProperty.PropertyName)TransformThis();}
 public bool HasBGColor{get{return(bool)GetValue(HasBGColorProperty);}set{SetValue(HasBGColorProperty,value);}}public Color BGColor{get{return(Color)GetValue(BGColorProperty);}set{SetValue(BGColorProperty,value);}}
 public bool IsCircle{get{return(bool)GetValue(IsCircleProperty);}set{SetValue(IsCircleProperty,value);}}public Color OverlayColor{get{return(Color)GetValue(OverlayColorProperty);}set{SetValue(OverlayColorProperty,value);}}
-//End of class methods
 }
 }

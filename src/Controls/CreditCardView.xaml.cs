@@ -101,7 +101,7 @@ BindableProperty.Create(nameof(Cvc), typeof(string), typeof(CreditCardView), str
 
     }
 
-	private void ExpCompleted(object sende, EventArgs e)
+	private void ExpCompleted(object sender, EventArgs e)
 	{
 		CvcEntry.Focus();
 

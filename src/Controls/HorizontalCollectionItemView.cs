@@ -21,7 +21,7 @@ public class HorizontalCollectionItemView : Border
             CornerRadius = new CornerRadius(5.0)
         };
         Padding = 0.0;
-        BackgroundColor = (Color) AppConstants.GetColors().Primary;
+        BackgroundColor = AppConstants.GetColors().Primary;
 
         var stackLayout = new StackLayout {
             Spacing = 0.0,
@@ -53,12 +53,12 @@ public class HorizontalCollectionItemView : Border
                         Source = image,
                         Aspect = Aspect.AspectFill
                     },
-                (View) new StackLayout {
+                new StackLayout {
                     BackgroundColor = AppConstants.GetColors().Primary,
                     VerticalOptions = LayoutOptions.EndAndExpand,
                     HeightRequest = 25.0,
                     Children = {
-                        (IView) new Label {
+                        new Label {
                             Text = title.Trim(),
                             Margin = new Thickness(10.0, 3.0, 0.0, 0.0),
                             VerticalOptions = LayoutOptions.Center,

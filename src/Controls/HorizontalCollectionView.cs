@@ -40,7 +40,7 @@ public class HorizontalCollectionView : Border
                 }
             }
         };
-        grid.Add((IView) new Label
+        grid.Add(new Label
         {
             TextColor = AppConstants.GetColors().TextOnBackground,
             Text = title,
@@ -63,7 +63,7 @@ public class HorizontalCollectionView : Border
             HorizontalScrollBarVisibility = ScrollBarVisibility.Never,
             VerticalScrollBarVisibility = ScrollBarVisibility.Never,
             Orientation = ScrollOrientation.Horizontal,
-            Content = (View) CollectionGrid
+            Content = CollectionGrid
         }).Scrolled += (object s, ScrolledEventArgs e) =>
         {
             LeftArrowBg.IsVisible = e.ScrollX > 0.0;
@@ -159,11 +159,11 @@ public class HorizontalCollectionView : Border
                 VerticalOptions = LayoutOptions.Center
             }
         };
-        CollectionFrameGrid.Add((IView) CollectionScroll, 0, 0);
-        CollectionFrameGrid.Add((IView) LeftArrowBg, 0, 0);
-        CollectionFrameGrid.Add((IView) LeftArrowView, 0, 0);
-        CollectionFrameGrid.Add((IView) RightArrowBg, 0, 0);
-        CollectionFrameGrid.Add((IView) RightArrowView, 0, 0);
+        CollectionFrameGrid.Add(CollectionScroll, 0, 0);
+        CollectionFrameGrid.Add(LeftArrowBg, 0, 0);
+        CollectionFrameGrid.Add(LeftArrowView, 0, 0);
+        CollectionFrameGrid.Add(RightArrowBg, 0, 0);
+        CollectionFrameGrid.Add(RightArrowView, 0, 0);
         
         grid.Add(CollectionFrameGrid, 0, 1);
         
@@ -174,15 +174,15 @@ public class HorizontalCollectionView : Border
         };
         HorizontalOptions = LayoutOptions.FillAndExpand;
         VerticalOptions = LayoutOptions.StartAndExpand;
-        Content = (View) grid;
+        Content = grid;
     }
     
     public async Task AddView(HorizontalCollectionItemView view)
     {
-        ((DefinitionCollection<ColumnDefinition>) CollectionGrid.ColumnDefinitions).Add(new ColumnDefinition {
+        CollectionGrid.ColumnDefinitions.Add(new ColumnDefinition {
             Width = 150.0
         });
-        CollectionGrid.Add((IView) view, ((Layout) CollectionGrid).Children.Count, 0);
+        CollectionGrid.Add(view, CollectionGrid.Children.Count, 0);
         await Task.Delay(10);
     }
 
@@ -192,9 +192,9 @@ public class HorizontalCollectionView : Border
         CollectionScroll.ScaleY = scaleTo;
     }
 
-    public async Task ScaleScrollerTo(double scaleTo, uint lenght = 500u)
+    public async Task ScaleScrollerTo(double scaleTo, uint length = 500u)
     {
-        await Task.WhenAll(Task.Run(async () => await CollectionScroll.ScaleXTo(scaleTo, lenght, Easing.Linear)),
-            Task.Run(async () => await CollectionScroll.ScaleYTo(scaleTo, lenght, Easing.Linear)));
+        await Task.WhenAll(Task.Run(async () => await CollectionScroll.ScaleXTo(scaleTo, length, Easing.Linear)),
+            Task.Run(async () => await CollectionScroll.ScaleYTo(scaleTo, length, Easing.Linear)));
     }
 }

@@ -30,8 +30,8 @@ namespace melvoza.Controls
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
                     this.IsVisible = !string.IsNullOrEmpty(Text);
-                    Label.Text = ((App.AccountCode.StartsWith("hob")) || App.AccountCode == "sak003") ? Text.ToUpper() : Text;
-                    Label.TextColor = AppConstants.GetColors().TextOnPrimary;
+                    TitleLabel.Text = ((App.AccountCode.StartsWith("hob")) || App.AccountCode == "sak003") ? Text.ToUpper() : Text;
+                    TitleLabel.TextColor = AppConstants.GetColors().TextOnPrimary;
 
                 });
 
@@ -40,17 +40,17 @@ namespace melvoza.Controls
             {
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    Label.FontSize = IsJALMETRAMainPageTitle ? AppConstants.GetLabelFontSizes().Large : AppConstants.GetLabelFontSizes().Medium;
+                    TitleLabel.FontSize = IsJALMETRAMainPageTitle ? AppConstants.GetLabelFontSizes().Large : AppConstants.GetLabelFontSizes().Medium;
 
                 });
 
             }
             if (App.AccountCode == "ots002" && this.BackgroundColor == AppConstants.GetColors().TextOnBackground)
             {
-                Label.TextColor = AppConstants.GetColors().Background;
+                TitleLabel.TextColor = AppConstants.GetColors().Background;
             }
         }
-        private Label Label;
+        private Label TitleLabel;
 
         public PageTitle()
         {
@@ -68,10 +68,10 @@ namespace melvoza.Controls
                 FontSize = AppConstants.GetLabelFontSizes().Medium
             };
             this.Content = label;
-            Label = label;
+            TitleLabel = label;
             if(App.AccountCode == "hab002")
             {
-                Label.FontSize = AppConstants.GetLabelFontSizes().Large;
+                TitleLabel.FontSize = AppConstants.GetLabelFontSizes().Large;
             }
         }
     }

@@ -37,7 +37,7 @@ namespace melvoza.Controls
                     new ColumnDefinition {Width = GridLength.Star}
                 }
             };
-            var imageContainer = new Grid { HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, RowDefinitions = { new RowDefinition { Height = GridLength.Auto } } };
+            var textContainer = new Grid { HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, RowDefinitions = { new RowDefinition { Height = GridLength.Auto } } };
             var label = new Label
             {
                 FontSize = AppConstants.GetLabelFontSizes().Large,
@@ -58,7 +58,7 @@ namespace melvoza.Controls
             {
                 label.FontSize = 20;
             }
-            imageContainer.Add(label, 0, 0);
+            textContainer.Add(label, 0, 0);
             if (!string.IsNullOrEmpty(data.Name))
             {
                 var labelOne = new Label
@@ -69,8 +69,8 @@ namespace melvoza.Controls
                     HorizontalTextAlignment = TextAlignment.Center,
                     Text = data.Name,
                 };
-                imageContainer.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                imageContainer.Add(labelOne, 0, 1);
+                textContainer.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                textContainer.Add(labelOne, 0, 1);
             }
             var image = new Image
             {
@@ -82,7 +82,7 @@ namespace melvoza.Controls
                 Source = data.ImageSrc,
             };
             grid.Add(image, 0, 0);
-            grid.Add(imageContainer, 1, 0);
+            grid.Add(textContainer, 1, 0);
             if (!string.IsNullOrEmpty(data.Description) & clickable)
             {
             

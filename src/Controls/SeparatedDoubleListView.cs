@@ -84,13 +84,13 @@ public class SeparatedDoubleListView : Grid
 	        }
 
 
-            bool isTermedModel = (App.AccountCode == "kao001" || App.AccountCode.StartsWith("hob") || App.AccountCode == "bnd001" || App.AccountCode == "hai074" || App.AccountCode == "wst001" || App.AccountCode == "sar001" || App.IsJALMETRAApp);
+            bool useTextItems = (App.AccountCode == "kao001" || App.AccountCode.StartsWith("hob") || App.AccountCode == "bnd001" || App.AccountCode == "hai074" || App.AccountCode == "wst001" || App.AccountCode == "sar001" || App.IsJALMETRAApp);
 
             var leftItemCount = leftColumn.Count;
             var rightItemCount = rightColumn.Count;
             var maxItems = leftItemCount >= rightItemCount ? leftItemCount : rightItemCount;
 
-            if (isTermedModel)
+            if (useTextItems)
             {
                 LeftGrid.RowSpacing = 0;
                 RightGrid.RowSpacing = 0;
@@ -102,7 +102,7 @@ public class SeparatedDoubleListView : Grid
                 if (i < leftItemCount)
                 {
                     View itemView;
-                    if (isTermedModel || App.AccountCode == "spi005" || App.AccountCode == "hgl001")
+                    if (useTextItems || App.AccountCode == "spi005" || App.AccountCode == "hgl001")
                     {
                         itemView = new DoubleListTextItemView(leftColumn[i], (i < leftItemCount - 1), w);
                     }
@@ -110,7 +110,7 @@ public class SeparatedDoubleListView : Grid
                     {
                         itemView = new DoubleListItemView(leftColumn[i], w);
                     }
-                    LeftGrid.RowDefinitions.Add(new RowDefinition { Height = isTermedModel || App.AccountCode == "spi005" || App.AccountCode == "hgl001" ? GridLength.Auto : w });
+                    LeftGrid.RowDefinitions.Add(new RowDefinition { Height = useTextItems || App.AccountCode == "spi005" || App.AccountCode == "hgl001" ? GridLength.Auto : w });
                     this.LeftGrid.Add(itemView, 0, i);
                     Views.Add(itemView);
                 }
@@ -119,7 +119,7 @@ public class SeparatedDoubleListView : Grid
                 if (i < rightItemCount)
                 {
                     View itemView;
-                    if (isTermedModel)
+                    if (useTextItems)
                     {
                         itemView = new DoubleListTextItemView(rightColumn[i], (i < rightItemCount - 1), w);
                     }
@@ -127,7 +127,7 @@ public class SeparatedDoubleListView : Grid
                     {
                         itemView = new DoubleListItemView(rightColumn[i], w);
                     }
-                    RightGrid.RowDefinitions.Add(new RowDefinition { Height = isTermedModel ? GridLength.Auto : w });
+                    RightGrid.RowDefinitions.Add(new RowDefinition { Height = useTextItems ? GridLength.Auto : w });
                     this.RightGrid.Add(itemView, 0, i);
                     Views.Add(itemView);
                 }

@@ -116,16 +116,16 @@ namespace melvoza.Controls
                 }
             }
 
-            var HexColor = App.AccountCode == "sak003" ? Color.FromArgb("#D1CCBD") : App.AccountCode == "hgl001" ? Colors.Transparent : App.AccountCode == "sbk001" || App.AccountCode == "tay002" || App.AccountCode == "sjo001" ? AppConstants.GetColors().Button : AppConstants.GetColors().TextOnBackground;
+            var overlayColor = App.AccountCode == "sak003" ? Color.FromArgb("#D1CCBD") : App.AccountCode == "hgl001" ? Colors.Transparent : App.AccountCode == "sbk001" || App.AccountCode == "tay002" || App.AccountCode == "sjo001" ? AppConstants.GetColors().Button : AppConstants.GetColors().TextOnBackground;
 
             if (App.IsJALMETRAApp)
             {
-                HexColor = AppConstants.GetColors().TextOnBackground;
+                overlayColor = AppConstants.GetColors().TextOnBackground;
             }
 
             grid.Add(new StackLayout
             {
-                BackgroundColor = HexColor.AddAlpha(70),
+                BackgroundColor = overlayColor.AddAlpha(70),
                 VerticalOptions = LayoutOptions.EndAndExpand,
                 IsVisible = (!string.IsNullOrEmpty(item.Image) && "0123456789".Contains(item.Image[0])) || string.IsNullOrEmpty(item.Title) ? false : true,
                 Children =
