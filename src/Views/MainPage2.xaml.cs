@@ -157,7 +157,7 @@ public partial class MainPage2 : BasePage
                 var dateToUse = DateTime.Today;
                 if (returnData.Success && DateTime.TryParse(returnData.Message, out var dt))
                     dateToUse = dt;
-                var regisAlert = new PopUps.SoltaTia(returnData.Success, dateToUse);
+                var regisAlert = new PopUps.PerksReminderPopUp(returnData.Success, dateToUse);
                 regisAlert.BookNow += async (s, e) =>
                 {
                     await Navigation.PushAsync(new ServicesPage(CoreData, new BoolPlusString { Success = false, Message = "" }));
@@ -166,10 +166,10 @@ public partial class MainPage2 : BasePage
             }
             App.Version += "0";
         }
-        if (App.AccountCode == "tay002" && ViewModel.Base.Client.IsLoggedIn == false && ZalriroAlerted == false)
+        if (App.AccountCode == "tay002" && ViewModel.Base.Client.IsLoggedIn == false && NewBookingSystemAlerted == false)
         {
-            ZalriroAlerted = true;
-            var tayAlert = new PopUps.ZalriroAlertPopup("This is the new booking system." + Environment.NewLine + "Please create a new account!" + Environment.NewLine + "Thank you.", "Close");
+            NewBookingSystemAlerted = true;
+            var tayAlert = new PopUps.NewBookingSystemAlertPopup("This is the new booking system." + Environment.NewLine + "Please create a new account!" + Environment.NewLine + "Thank you.", "Close");
             tayAlert.Register += async (s, e) =>
             {
                 await Navigation.PushAsync(new RegisterPage(CoreData, false, ""));

@@ -1,7 +1,6 @@
 using melvoza.Models;
 using melvoza.ViewModels;
 using melvoza.Views.PopUps;
-using MiriVan.Views.PopUps;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;

@@ -119,7 +119,7 @@ namespace melvoza.Tests
             using var _ = phone;
             var last = $"Your most recent Northfield Perks Service was booked at {DateTime.Today.AddDays(-14):d MMMM}";
 
-            Assert.StartsWith("== popup SoltaTia ==", perks);
+            Assert.StartsWith("== popup PerksReminderPopUp ==", perks);
             Assert.Contains(last, perks);
             Assert.Contains(last, phone.Send("tap " + TestHub.Input(phone.Send("tap 2"), "Label \"REWARDS\"")));
         }

@@ -152,14 +152,14 @@ public partial class TimeSlotsPopUp : PopupPage
                         var grid = new TimeSlotView(AndroidDay.TimeSlots[i]);
                         grid.TimeSlotSelected += async (object sender, List<SelectedTimeSlotOptions> eargs) =>
                         {
-                            var timeSlot = new SelectedTimeSlot
+                            var selectedTimeSlot = new SelectedTimeSlot
                             {
                                 SelectedDate = ViewModel.SelectedDate,
                                 Options = eargs
                             };
 
-                            Selected = timeSlot;
-                            ViewModel.Base.Basket.SetAppointmentDate(timeSlot);
+                            Selected = selectedTimeSlot;
+                            ViewModel.Base.Basket.SetAppointmentDate(selectedTimeSlot);
                             await MopupService.Instance.PopAllAsync(true);
 
                         };
@@ -189,14 +189,14 @@ public partial class TimeSlotsPopUp : PopupPage
                     var grid = new TimeSlotView(AndroidDay.TimeSlots[i]);
                     grid.TimeSlotSelected += async (object sender, List<SelectedTimeSlotOptions> eargs) =>
                     {
-                        var timeSlot = new SelectedTimeSlot
+                        var selectedTimeSlot = new SelectedTimeSlot
                         {
                             SelectedDate = ViewModel.SelectedDate,
                             Options = eargs
                         };
 
-                        Selected = timeSlot;
-                        ViewModel.Base.Basket.SetAppointmentDate(timeSlot);
+                        Selected = selectedTimeSlot;
+                        ViewModel.Base.Basket.SetAppointmentDate(selectedTimeSlot);
                         await MopupService.Instance.PopAllAsync(true);
 
                     };
@@ -220,14 +220,14 @@ public partial class TimeSlotsPopUp : PopupPage
                     var grid = new TimeSlotView(timeSlot);
                     grid.TimeSlotSelected += async (object sender, List<SelectedTimeSlotOptions> eargs) =>
                     {
-                        var timeSlot = new SelectedTimeSlot
+                        var selectedTimeSlot = new SelectedTimeSlot
                         {
                             SelectedDate = ViewModel.SelectedDate,
                             Options = eargs
                         };
 
-                        Selected = timeSlot;
-                        ViewModel.Base.Basket.SetAppointmentDate(timeSlot);
+                        Selected = selectedTimeSlot;
+                        ViewModel.Base.Basket.SetAppointmentDate(selectedTimeSlot);
                         await MopupService.Instance.PopAllAsync(true);
 
                     };
@@ -292,7 +292,7 @@ public partial class TimeSlotsPopUp : PopupPage
                     };
                     callLadies.Clicked += async (object s, EventArgs e) =>
                     {
-                        await Launcher.TryOpenAsync(new Uri($"tel:{"01632960001"}"));
+                        await Launcher.TryOpenAsync(new Uri("tel:01632960001"));
                     };
                     TimeSlotGrid.Add(callLadies, 0, 3);
 
@@ -307,7 +307,7 @@ public partial class TimeSlotsPopUp : PopupPage
                     };
                     callGents.Clicked += async (object s, EventArgs e) =>
                     {
-                        await Launcher.TryOpenAsync(new Uri($"tel:{"01632960002"}"));
+                        await Launcher.TryOpenAsync(new Uri("tel:01632960002"));
                     };
                     TimeSlotGrid.Add(callGents, 0, 4);
                 }

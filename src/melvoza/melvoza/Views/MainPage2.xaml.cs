@@ -23,7 +23,7 @@ namespace melvoza.Views
 	public partial class MainPage2 : BasePage
 	{
 		bool FromNotification;
-		bool ZalriroAlerted;
+		bool NewBookingSystemAlerted;
 		PageStateType State;
 		double _Width;
 		double _Height;

@@ -3,11 +3,11 @@ using Mopups.Services;
 namespace melvoza.Views.PopUps
 {
     /// <summary>reg001's "Northfield Perks" reminder: book again within 42 days of the last perks service for 10% off; Book now raises BookNow.</summary>
-    public class SoltaTia : Mopups.Pages.PopupPage
+    public class PerksReminderPopUp : Mopups.Pages.PopupPage
     {
         public event EventHandler BookNow;
 
-        public SoltaTia(bool success, DateTime date)
+        public PerksReminderPopUp(bool success, DateTime date)
         {
             BackgroundColor = Color.FromArgb("#80000000");
 

@@ -173,7 +173,7 @@ namespace melvoza.Views.PopUps
                     }
                 };
 
-                var borderGrid = new Border
+                var imageBorder = new Border
                 {
                     HeightRequest = 40,
                     WidthRequest = 40,
@@ -198,10 +198,10 @@ namespace melvoza.Views.PopUps
                     }
                 };
 
-                Add(borderGrid, 0, 0);
+                Add(imageBorder, 0, 0);
 
-                var infoGrid = new StackLayout() { Spacing = 10, Orientation = StackOrientation.Vertical };
-                infoGrid.Children.Add(new Label()
+                var infoStack = new StackLayout() { Spacing = 10, Orientation = StackOrientation.Vertical };
+                infoStack.Children.Add(new Label()
                 {
                     Text = data.Service,
                     LineBreakMode = LineBreakMode.WordWrap,
@@ -210,7 +210,7 @@ namespace melvoza.Views.PopUps
                     TextColor = AppConstants.GetColors().TextOnBackground
                 });
 
-                infoGrid.Children.Add(new Label()
+                infoStack.Children.Add(new Label()
                 {
                     Text = "with " + data.TmName,
                     Margin = new Thickness(10, 0, 0, 0),
@@ -219,7 +219,7 @@ namespace melvoza.Views.PopUps
                     FontFamily = AppConstants.GetFonts().Regular
                 });
 
-                Add(infoGrid, 1, 0);            
+                Add(infoStack, 1, 0);            
 
                 if (!string.IsNullOrEmpty(data.Price))
                 {

@@ -37,7 +37,7 @@ public partial class SelectMandatoryServicePopUp : PopupPage
 
         }
 
-    public Task<string> GetTeamMember( string serviceName )
+    public Task<string> GetMandatoryService( string serviceName )
         {
         this.MainGrid.Children.Clear();
         this.MainGrid.RowDefinitions.Add( new RowDefinition { Height = GridLength.Auto } );

@@ -63,7 +63,7 @@ namespace melvoza.Views.PopUps
                 }
             };
 
-            var grid = new StackLayout()
+            var stack = new StackLayout()
             {
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill,
@@ -93,7 +93,7 @@ namespace melvoza.Views.PopUps
                 }
             };
 
-            border.Content = grid;
+            border.Content = stack;
 
             Content = border;
         }

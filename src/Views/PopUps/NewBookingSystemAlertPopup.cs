@@ -3,11 +3,11 @@ using Mopups.Services;
 namespace melvoza.Views.PopUps
 {
     /// <summary>tay002's alert for clients of the old booking system: Register raises Register, the other button only closes.</summary>
-    public class ZalriroAlertPopup : Mopups.Pages.PopupPage
+    public class NewBookingSystemAlertPopup : Mopups.Pages.PopupPage
     {
         public event EventHandler Register;
 
-        public ZalriroAlertPopup(string message, string buttonText)
+        public NewBookingSystemAlertPopup(string message, string buttonText)
         {
             CloseWhenBackgroundIsClicked = false;
             BackgroundColor = Color.FromArgb("#80000000");

@@ -6,12 +6,12 @@ using Microsoft.Maui.Controls.Shapes;
 using melvoza.Controls;
 using melvoza.Services.Constants;
 
-namespace MiriVan.Views.PopUps;
+namespace melvoza.Views.PopUps;
 
 public class SelectImageSourcePopUp : PopupPage
 {
 	public EventHandler<int> Completed;
-	private int Action;
+	private int Choice;
 
 	public SelectImageSourcePopUp()
 	{
@@ -36,7 +36,7 @@ public class SelectImageSourcePopUp : PopupPage
 		};
 		btnCamera.Clicked += (s, e) =>
 		{
-			Action = 1;
+			Choice = 1;
 			Close();
 		};
 
@@ -50,7 +50,7 @@ public class SelectImageSourcePopUp : PopupPage
 		};
 		btnBrowser.Clicked += (s, e) =>
 		{
-			Action = 2;
+			Choice = 2;
 			Close();
 		};
 
@@ -102,6 +102,6 @@ public class SelectImageSourcePopUp : PopupPage
 	protected override void OnDisappearing()
 	{
 		base.OnDisappearing();
-		Completed?.Invoke(default, Action);
+		Completed?.Invoke(default, Choice);
 	}
 }

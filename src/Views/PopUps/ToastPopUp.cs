@@ -11,7 +11,7 @@ namespace melvoza.Views.PopUps
 {
     public class ToastPopUp : Mopups.Pages.PopupPage
     {
-        public EventHandler Dissapeared;
+        public EventHandler Disappeared;
 
         public ToastPopUp(string message)
         {
@@ -60,7 +60,7 @@ namespace melvoza.Views.PopUps
         {
             base.OnDisappearing();
 
-            Dissapeared?.Invoke(null, null);
+            Disappeared?.Invoke(null, null);
         }
     }
 
@@ -78,21 +78,21 @@ namespace melvoza.Views.PopUps
 
                 await MopupService.Instance.PushAsync(popup);
 
-                System.Timers.Timer Timer = new System.Timers.Timer()
+                System.Timers.Timer timer = new System.Timers.Timer()
                 {
                     Interval = interval,
                     Enabled = true,
                     AutoReset = false
                 };
 
-                Timer.Elapsed += async (s, e) =>
+                timer.Elapsed += async (s, e) =>
                 {
                     await Close();
                 };
 
-                popup.Dissapeared += (sender, ea) =>
+                popup.Disappeared += (sender, ea) =>
                 {
-                    Timer.Elapsed -= async (s, e) =>
+                    timer.Elapsed -= async (s, e) =>
                     {
                         await Close();
                     };
