@@ -54,7 +54,7 @@ public partial class MainPage2 : BasePage
 
     #region launch pages from tiles
 
-    async void ButtonDelay_Clicked(object sender, EventArgs eventArgs, bool isCllTips, bool isWooTips, bool isLeo, string shoplink)
+    async void BookNowClicked(object sender, EventArgs eventArgs, bool isCllTips, bool isWooTips, bool isLeo, string shoplink)
     {
         if ((isCllTips || isWooTips) && !App.IsJALMETRAApp)
         {

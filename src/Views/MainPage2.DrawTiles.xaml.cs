@@ -23,10 +23,10 @@ public partial class MainPage2 : BasePage
         {
             PageTitle.IsVisible = true;
             PageTitle.IsJALMETRAMainPageTitle = true;
-            PageTitle.Text = CoreData.HomeSalon.Salon.Name;
+            PageTitle.Text = AppViewModel.HomeSalon.Salon.Name;
         }
         Tiles.RemoveRange(0, Tiles.Count);
-        var big_tile_width = (double)_Width - 30;
+        var big_tile_width = _Width - 30;
         var small_tile_width = (big_tile_width / 2) - 7.5;
         var big_tile_height = big_tile_width * 0.5;
         var small_tile_height = small_tile_width * 0.75;
@@ -71,7 +71,7 @@ public partial class MainPage2 : BasePage
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
             MainGrid.Add(bookNowGrid, 0, MainGrid.Children.Count);
 
-            if (data.HasOnlineShop && CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
+            if (data.HasOnlineShop && AppViewModel.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
             {
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = small_tile_height });
 
@@ -94,18 +94,18 @@ public partial class MainPage2 : BasePage
             else if (data.HasOnlineShop)
             {
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
-                var gcLink = data.OnlineShopLink;
-                MainGrid.Add(GetTile(MainPageTile.MainPageTileType.SHOP, big_tile_width, big_tile_height, gcLink), 0, MainGrid.Children.Count);
+                var shopLink = data.OnlineShopLink;
+                MainGrid.Add(GetTile(MainPageTile.MainPageTileType.SHOP, big_tile_width, big_tile_height, shopLink), 0, MainGrid.Children.Count);
             }
 
 
-            else if (CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
+            else if (AppViewModel.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
             {
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
                 MainGrid.Add(GetTile(MainPageTile.MainPageTileType.GIFTCARDS, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
             }
 
-            if (CoreData.HomeSalon.Courses != null && CoreData.HomeSalon.Courses.Courses.Count > 0)
+            if (AppViewModel.HomeSalon.Courses != null && AppViewModel.HomeSalon.Courses.Courses.Count > 0)
             {
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
                 MainGrid.Add(GetTile(MainPageTile.MainPageTileType.COURSES, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
@@ -151,7 +151,7 @@ public partial class MainPage2 : BasePage
         }
         if (App.AccountCode == "reg001" && ViewModel.Base.Client.IsLoggedIn && App.Version == "2.0")
         {
-            var returnData = CoreData.GetRegisBookingData();
+            var returnData = AppViewModel.GetRegisBookingData();
             if (returnData.Message != "dontshow")
             {
                 var dateToUse = DateTime.Today;
@@ -160,7 +160,7 @@ public partial class MainPage2 : BasePage
                 var regisAlert = new PopUps.PerksReminderPopUp(returnData.Success, dateToUse);
                 regisAlert.BookNow += async (s, e) =>
                 {
-                    await Navigation.PushAsync(new ServicesPage(CoreData, new BoolPlusString { Success = false, Message = "" }));
+                    await Navigation.PushAsync(new ServicesPage(AppViewModel, new BoolPlusString { Success = false, Message = "" }));
                 };
                 await MopupService.Instance.PushAsync(regisAlert, true);
             }
@@ -172,7 +172,7 @@ public partial class MainPage2 : BasePage
             var tayAlert = new PopUps.NewBookingSystemAlertPopup("This is the new booking system." + Environment.NewLine + "Please create a new account!" + Environment.NewLine + "Thank you.", "Close");
             tayAlert.Register += async (s, e) =>
             {
-                await Navigation.PushAsync(new RegisterPage(CoreData, false, ""));
+                await Navigation.PushAsync(new RegisterPage(AppViewModel, false, ""));
             };
             await MopupService.Instance.PushAsync(tayAlert, true);
         }
@@ -194,7 +194,7 @@ public partial class MainPage2 : BasePage
 
 
             var myTileGrid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
-            myTileGrid.Add(CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height), 0, 0);
+            myTileGrid.Add(AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height), 0, 0);
             myTileGrid.Add(GetTile(MainPageTile.MainPageTileType.GIFTCARDS, small_tile_width, small_tile_height), 1, 0);
 
             var bigMenuGrid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
@@ -232,7 +232,7 @@ public partial class MainPage2 : BasePage
 
 
             var bigMenuGrid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
-            var btn = (CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height));
+            var btn = (AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height));
             bigMenuGrid.Add(btn, 0, 0);
             bigMenuGrid.Add(GetTile(MainPageTile.MainPageTileType.GIFTCARDS, small_tile_width, small_tile_height), 1, 0);
 
@@ -296,15 +296,15 @@ public partial class MainPage2 : BasePage
             var bsGrid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
 
 
-            bsGrid.Add(CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height), 0, 0);
-            bsGrid.Add(CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_ACCOUNT, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.REGISTER, small_tile_width, small_tile_height), 1, 0);
+            bsGrid.Add(AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height), 0, 0);
+            bsGrid.Add(AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_ACCOUNT, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.REGISTER, small_tile_width, small_tile_height), 1, 0);
             MainGrid.Add(bsGrid, 0, MainGrid.Children.Count);
 
         }
         else if (App.AccountCode == "tri003")
         {
             var gridZero = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
-            var numberOne = CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height);
+            var numberOne = AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height);
             gridZero.Add(numberOne, 0, 0);
             gridZero.Add(GetTile(MainPageTile.MainPageTileType.MY_SALON, small_tile_width, small_tile_height), 1, 0);
 
@@ -336,7 +336,7 @@ public partial class MainPage2 : BasePage
             var grid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
             grid.Add(GetTile(MainPageTile.MainPageTileType.LOYALTY, small_tile_width, small_tile_height), 0, 0);
 
-            grid.Add(CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_ACCOUNT, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.REGISTER, small_tile_width, small_tile_height), 1, 0);
+            grid.Add(AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_ACCOUNT, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.REGISTER, small_tile_width, small_tile_height), 1, 0);
 
             MainGrid.Add(grid, 0, MainGrid.Children.Count);
         }
@@ -344,7 +344,7 @@ public partial class MainPage2 : BasePage
         else if (App.AccountCode == "sar001")
         {
             var gridZero = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
-            var numberOne = CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height);
+            var numberOne = AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, small_tile_width, small_tile_height);
             gridZero.Add(numberOne, 0, 0);
             gridZero.Add(GetTile(MainPageTile.MainPageTileType.LOYALTY, small_tile_width, small_tile_height), 1, 0);
 
@@ -370,7 +370,7 @@ public partial class MainPage2 : BasePage
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = small_tile_height });
             var menuTileGrid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
             menuTileGrid.Add(GetTile(MainPageTile.MainPageTileType.MY_SALON, small_tile_width, small_tile_height), 0, 0);
-            menuTileGrid.Add(GetTile((CoreData.Client.IsLoggedIn ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.LOGIN), small_tile_width, small_tile_height), 1, 0);
+            menuTileGrid.Add(GetTile((AppViewModel.Client.IsLoggedIn ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.LOGIN), small_tile_width, small_tile_height), 1, 0);
             MainGrid.Add(menuTileGrid, 0, MainGrid.Children.Count);
 
 
@@ -379,7 +379,7 @@ public partial class MainPage2 : BasePage
         else if (App.AccountCode == "leo001")
         {
             var gridZero = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
-            var registerTile = (CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_ACCOUNT, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.REGISTER, small_tile_width, small_tile_height));
+            var registerTile = (AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_ACCOUNT, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.REGISTER, small_tile_width, small_tile_height));
             gridZero.Add(GetTile(MainPageTile.MainPageTileType.MY_SALON, small_tile_width, small_tile_height), 0, 0);
             gridZero.Add(registerTile, 1, 0);
 
@@ -402,7 +402,7 @@ public partial class MainPage2 : BasePage
             MainGrid.Add(gridOne, 0, MainGrid.Children.Count);
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
 
-            var numberOne = (CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, big_tile_width, big_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, big_tile_width, big_tile_height));
+            var numberOne = (AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_BOOKINGS, big_tile_width, big_tile_height) : GetTile(MainPageTile.MainPageTileType.LOGIN, big_tile_width, big_tile_height));
             MainGrid.Add(numberOne, 0, MainGrid.Children.Count);
 
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = small_tile_height });
@@ -445,13 +445,13 @@ public partial class MainPage2 : BasePage
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
             MainGrid.Add(GetTile(MainPageTile.MainPageTileType.BOOK_NOW, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
-            MainGrid.Add(GetTile((CoreData.Client.IsLoggedIn ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.REGISTER), big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
+            MainGrid.Add(GetTile((AppViewModel.Client.IsLoggedIn ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.REGISTER), big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
             MainGrid.Add(GetTile(MainPageTile.MainPageTileType.POINTS, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
 
             var gridOther = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
             gridOther.Add(GetTile(MainPageTile.MainPageTileType.MY_SALON, small_tile_width, small_tile_height), 0, 0);
-            gridOther.Add(GetTile((CoreData.Client.IsLoggedIn ? MainPageTile.MainPageTileType.WEBSITE : MainPageTile.MainPageTileType.LOGIN), small_tile_width, small_tile_height), 1, 0);
+            gridOther.Add(GetTile((AppViewModel.Client.IsLoggedIn ? MainPageTile.MainPageTileType.WEBSITE : MainPageTile.MainPageTileType.LOGIN), small_tile_width, small_tile_height), 1, 0);
             MainGrid.RowDefinitions.Add(new RowDefinition { Height = small_tile_height });
             MainGrid.Add(gridOther, 0, MainGrid.Children.Count);
 
@@ -507,16 +507,16 @@ public partial class MainPage2 : BasePage
             if (App.AccountCode == "hai074")
             {
                 var twoGrid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
-                var registerTile = (CoreData.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_ACCOUNT, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.REGISTER, small_tile_width, small_tile_height));
+                var registerTile = (AppViewModel.Client.IsLoggedIn ? GetTile(MainPageTile.MainPageTileType.MY_ACCOUNT, small_tile_width, small_tile_height) : GetTile(MainPageTile.MainPageTileType.REGISTER, small_tile_width, small_tile_height));
                 twoGrid.Add(registerTile, 0, 0);
-                twoGrid.Add(GetTile((!CoreData.Client.IsLoggedIn ? MainPageTile.MainPageTileType.LOGIN : CoreData.Settings.IsPointsEnabled ? MainPageTile.MainPageTileType.POINTS : MainPageTile.MainPageTileType.LOYALTY), small_tile_width, small_tile_height), 1, 0);
+                twoGrid.Add(GetTile((!AppViewModel.Client.IsLoggedIn ? MainPageTile.MainPageTileType.LOGIN : AppViewModel.Settings.IsPointsEnabled ? MainPageTile.MainPageTileType.POINTS : MainPageTile.MainPageTileType.LOYALTY), small_tile_width, small_tile_height), 1, 0);
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = small_tile_height });
                 MainGrid.Add(twoGrid, 0, 0);
             }
             else if (App.AccountCode == "bts002")
             {
                 var twoGrid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
-                twoGrid.Add(GetTile((CoreData.Client.IsLoggedIn ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.REGISTER), small_tile_width, small_tile_height), 0, 0);
+                twoGrid.Add(GetTile((AppViewModel.Client.IsLoggedIn ? MainPageTile.MainPageTileType.MY_ACCOUNT : MainPageTile.MainPageTileType.REGISTER), small_tile_width, small_tile_height), 0, 0);
                 twoGrid.Add(GetTile(MainPageTile.MainPageTileType.LOYALTY, small_tile_width, small_tile_height), 1, 0);
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = small_tile_height });
                 MainGrid.Add(twoGrid, 0, 0);
@@ -543,7 +543,7 @@ public partial class MainPage2 : BasePage
             {
                 var salonLoyaltyGrid = new Grid { ColumnSpacing = 15, HeightRequest = small_tile_height, WidthRequest = big_tile_width, ColumnDefinitions = new() { new() { Width = small_tile_width }, new() { Width = small_tile_width } } };
                 salonLoyaltyGrid.Add(GetTile(MainPageTile.MainPageTileType.MY_SALON, small_tile_width, small_tile_height), 0, 0);
-                salonLoyaltyGrid.Add(GetTile((CoreData.Client.IsLoggedIn ? MainPageTile.MainPageTileType.WEBSITE : MainPageTile.MainPageTileType.REGISTER), small_tile_width, small_tile_height), 1, 0);
+                salonLoyaltyGrid.Add(GetTile((AppViewModel.Client.IsLoggedIn ? MainPageTile.MainPageTileType.WEBSITE : MainPageTile.MainPageTileType.REGISTER), small_tile_width, small_tile_height), 1, 0);
 
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = small_tile_height });
                 MainGrid.Add(salonLoyaltyGrid, 0, 0);
@@ -699,8 +699,8 @@ public partial class MainPage2 : BasePage
                 var loyaltyLink = (App.AccountCode == "sbk001" || App.AccountCode == "zen004") ? data.OnlineShopLink :
                     (App.AccountCode == "gry001") ? "https://salon03.example/promotions/" :
                     (App.AccountCode == "ygh001") ? "https://savings-club.salon04.example/" :
-                    (App.AccountCode == "udh001" && CoreData.HomeSalon.Salon.Name.ToLower().Contains("solent")) ? "https://www.google.com/search?client=safari&sca_esv=ea2cb3181ae7dcdc&sca_upv=1&q=salon+reviews&uds=ADvngMi0bTU_4h28iSJw3jGI1V6zh-8Rm0ou7CzhgtAKfS5rDQ9DHAz5wmE2ZgLAxv3cKqhGUwWEmiiRrtoLncmWkEN9YcyG5tnjC12CZPE3tht52xcw8-HtYdgH6JYqb0N3vR7XRfBxIESYRkBbqEXXoh_JUDZ7dwhbDZ-nw_iH3dMW0-rRBOIflI9hQE8nLWFdVwDzQSV6bQf4-6os5NS9atKeHhpnXBwMI6uX0K7xCKPv8iRSunjfTAko4-GW-AZ8mZ8y9wxrg0DU_2FF4hgB2Znw-CUgQS_93ugVX2pBEULp8pkWBv-nnaHqCsSrc9qMSYu-mDU4irEMw2zbLr3_t3bSTZYpl4ADCOi8S4rfZNbALthXPB4hoyfWj5bClc4pn6vX1H3mMGg0cA5EnzxLEbezK0hHowc-a0OitGrvl0yVUtWC6oMAMFmoGOgzdSbcQ5O6Eh20Sh8bpR81c3CwWTvw8LhhKAipi6pUa5UDPgvyawaM-2o&si=ACC90nzcy7sviKw0NTZoUBUzhQehr3jouizIrVSf6avWI23m1bbgqruAaV8tmnHG3yqKoK32HVK68tnAjvgnB5_1Yb4OSui-oeKOvxWBW1g0qG5gNCuLeGexgreyXE2Io21fXcHo0Deo&sa=X&ictx=1&lei=SLTHZr6ICoy0hbIPoIrZqA4" :
-                    (App.AccountCode == "udh001" && CoreData.HomeSalon.Salon.Name.ToLower().Contains("water")) ? "https://www.google.com/localservices/preprofile?spp=CgsvZy8xdHBjN2Y4XxoUEhIJJ2t11VVAdEgRhArPgA0i1J86PFdoZ1FBU0lVZDJGMFpYSnNiMjkyYVd4c1pTQnpZV3h2Ym5PcUFRNFFBU29LSWdaellXeHZibk1vQUE9PQ%3D%3D&scp=ChFnY2lkOmJlYXV0eV9zYWxvbhIUEhIJJ2t11VVAdEgRhArPgA0i1J8aBnNhbG" :
+                    (App.AccountCode == "udh001" && AppViewModel.HomeSalon.Salon.Name.ToLower().Contains("solent")) ? "https://www.google.com/search?client=safari&sca_esv=ea2cb3181ae7dcdc&sca_upv=1&q=salon+reviews&uds=ADvngMi0bTU_4h28iSJw3jGI1V6zh-8Rm0ou7CzhgtAKfS5rDQ9DHAz5wmE2ZgLAxv3cKqhGUwWEmiiRrtoLncmWkEN9YcyG5tnjC12CZPE3tht52xcw8-HtYdgH6JYqb0N3vR7XRfBxIESYRkBbqEXXoh_JUDZ7dwhbDZ-nw_iH3dMW0-rRBOIflI9hQE8nLWFdVwDzQSV6bQf4-6os5NS9atKeHhpnXBwMI6uX0K7xCKPv8iRSunjfTAko4-GW-AZ8mZ8y9wxrg0DU_2FF4hgB2Znw-CUgQS_93ugVX2pBEULp8pkWBv-nnaHqCsSrc9qMSYu-mDU4irEMw2zbLr3_t3bSTZYpl4ADCOi8S4rfZNbALthXPB4hoyfWj5bClc4pn6vX1H3mMGg0cA5EnzxLEbezK0hHowc-a0OitGrvl0yVUtWC6oMAMFmoGOgzdSbcQ5O6Eh20Sh8bpR81c3CwWTvw8LhhKAipi6pUa5UDPgvyawaM-2o&si=ACC90nzcy7sviKw0NTZoUBUzhQehr3jouizIrVSf6avWI23m1bbgqruAaV8tmnHG3yqKoK32HVK68tnAjvgnB5_1Yb4OSui-oeKOvxWBW1g0qG5gNCuLeGexgreyXE2Io21fXcHo0Deo&sa=X&ictx=1&lei=SLTHZr6ICoy0hbIPoIrZqA4" :
+                    (App.AccountCode == "udh001" && AppViewModel.HomeSalon.Salon.Name.ToLower().Contains("water")) ? "https://www.google.com/localservices/preprofile?spp=CgsvZy8xdHBjN2Y4XxoUEhIJJ2t11VVAdEgRhArPgA0i1J86PFdoZ1FBU0lVZDJGMFpYSnNiMjkyYVd4c1pTQnpZV3h2Ym5PcUFRNFFBU29LSWdaellXeHZibk1vQUE9PQ%3D%3D&scp=ChFnY2lkOmJlYXV0eV9zYWxvbhIUEhIJJ2t11VVAdEgRhArPgA0i1J8aBnNhbG" :
                     (App.AccountCode == "tbe002" && data.HasOnlineShop) ? data.OnlineShopLink :
                     "";
                 twoGrid.Add(GetTile(loyaltyTileType, small_tile_width, small_tile_height, loyaltyLink), 1, 0);
@@ -768,7 +768,7 @@ public partial class MainPage2 : BasePage
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
                 MainGrid.Add(GetTile(MainPageTile.MainPageTileType.SOCIAL, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
             }
-            if (App.AccountCode == "tsy001" && CoreData.Settings.GiftCardType == Models.GiftCardType.DISABLED)
+            if (App.AccountCode == "tsy001" && AppViewModel.Settings.GiftCardType == Models.GiftCardType.DISABLED)
             {
 
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
@@ -945,15 +945,15 @@ public partial class MainPage2 : BasePage
                 shopTileGrid.Add(GetTile(MainPageTile.MainPageTileType.OFFERS, small_tile_width, small_tile_height, offersLink), 1, 0);
                 MainGrid.Add(shopTileGrid, 0, MainGrid.Children.Count);
             }
-            else if (((data.HasOnlineShop && CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0) && App.AccountCode != "tbe002" && App.AccountCode != "dgh002" && App.AccountCode != "mci001" && App.AccountCode != "kkh001" && App.AccountCode != "dac001") ||
+            else if (((data.HasOnlineShop && AppViewModel.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0) && App.AccountCode != "tbe002" && App.AccountCode != "dgh002" && App.AccountCode != "mci001" && App.AccountCode != "kkh001" && App.AccountCode != "dac001") ||
                 App.IsPromoApp)
             {
-                var isCao = (App.AccountCode == "cho001");
+                var isCho = (App.AccountCode == "cho001");
 
-                MainGrid.RowDefinitions.Add(new RowDefinition { Height = isCao ? (small_tile_width * 1.25) : small_tile_height });
+                MainGrid.RowDefinitions.Add(new RowDefinition { Height = isCho ? (small_tile_width * 1.25) : small_tile_height });
                 var twingrid = new Grid
                 {
-                    HeightRequest = isCao ? (small_tile_width * 1.25) : small_tile_height,
+                    HeightRequest = isCho ? (small_tile_width * 1.25) : small_tile_height,
                     WidthRequest = big_tile_width,
                     ColumnSpacing = 15,
                     ColumnDefinitions = new()
@@ -963,10 +963,9 @@ public partial class MainPage2 : BasePage
                     }
                 };
 
-                var gcLink = MainPageTile.MainPageTileType.GIFTCARDS;
-                twingrid.Add(GetTile(gcLink, small_tile_width, (isCao ? (small_tile_width * 1.25) : small_tile_height)), 0, 0);
+                twingrid.Add(GetTile(MainPageTile.MainPageTileType.GIFTCARDS, small_tile_width, (isCho ? (small_tile_width * 1.25) : small_tile_height)), 0, 0);
                 var shopLink = (App.AccountCode == "ico001" || App.IsPromoApp) ? "https://salon19.example/shop/" : data.OnlineShopLink;
-                twingrid.Add(GetTile(MainPageTile.MainPageTileType.SHOP, small_tile_width, (isCao ? (small_tile_width * 1.25) : small_tile_height), shopLink), 1, 0);
+                twingrid.Add(GetTile(MainPageTile.MainPageTileType.SHOP, small_tile_width, (isCho ? (small_tile_width * 1.25) : small_tile_height), shopLink), 1, 0);
                 MainGrid.Add(twingrid, 0, MainGrid.Children.Count);
 
             }
@@ -1027,7 +1026,7 @@ public partial class MainPage2 : BasePage
                 var shopLink = (App.AccountCode == "ico001") ? "https://salon19.example/shop/" : data.OnlineShopLink;
                 MainGrid.Add(GetTile(MainPageTile.MainPageTileType.SHOP, big_tile_width, big_tile_height, shopLink), 0, MainGrid.Children.Count);
             }
-            else if (CoreData.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0 &&
+            else if (AppViewModel.Settings.GiftCardType != Models.GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0 &&
                 App.AccountCode != "spi005" && App.AccountCode != "tbe002" && App.AccountCode != "hus002" && App.AccountCode != "asa001" && App.AccountCode != "kkh001" && App.AccountCode != "zap001" && App.AccountCode != "dgh002" && App.AccountCode != "mci001" && App.AccountCode != "dac001")
             {
                 if (App.AccountCode == "leh001" || App.AccountCode == "grm001" || App.AccountCode == "ygh001")
@@ -1115,7 +1114,7 @@ public partial class MainPage2 : BasePage
                     }
                 }
             }
-            if (data.Sundries != null && data.Sundries.SundriesCategories.Count > 0 && CoreData.Settings.IsSundriesEnabled && App.AccountCode == "cll001")
+            if (data.Sundries != null && data.Sundries.SundriesCategories.Count > 0 && AppViewModel.Settings.IsSundriesEnabled && App.AccountCode == "cll001")
             {
                 MainGrid.RowDefinitions.Add(new RowDefinition { Height = big_tile_height });
                 MainGrid.Add(GetTile(MainPageTile.MainPageTileType.REFRESHMENTS, big_tile_width, big_tile_height), 0, MainGrid.Children.Count);
@@ -1351,23 +1350,23 @@ public partial class MainPage2 : BasePage
                     MainGrid.RowDefinitions.Add(new RowDefinition { Height = 60 });
                     var tipStk = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 60, BackgroundColor = AppConstants.GetColors().TextOnBackground, Padding = new(10), ScaleX = 0, ScaleY = 0, RotationY = 180.0, Children = { new CachedImage { HeightRequest = 40, HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, Source = "etip", Aspect = Microsoft.Maui.Aspect.AspectFit } } };
                     Tiles.Add(tipStk);
-                    var tap79 = new TapGestureRecognizer();
-                    tap79.Tapped += async (s, e) =>
+                    var reviewTap = new TapGestureRecognizer();
+                    reviewTap.Tapped += async (s, e) =>
                     {
                         await tipStk.ScaleTo(0.96, 65, Easing.CubicInOut);
                         await tipStk.ScaleTo(1, 65, Easing.CubicInOut);
-                        string thing = "";
-                        if (CoreData.HomeSalon.Salon.Name.ToLower().Contains("esher"))
+                        string reviewUrl = "";
+                        if (AppViewModel.HomeSalon.Salon.Name.ToLower().Contains("esher"))
                         {
-                            thing = "https://g.co/kgs/pFcw4GE";
+                            reviewUrl = "https://g.co/kgs/pFcw4GE";
                         }
                         else
                         {
-                            thing = "https://www.google.com/search?si=ACC90nzZwgO0P4Qu3-A0NldYnwAKwrAmvjJXmiihL2mEqps3A7_-EHUEHoxjpZUaIqrBpE88XgOw5kZn-iabAde-b02U6eKsXAOvcRfto4uFcGxlZdAgM0IbDw6YeG1OWGX62YXj4xOX&hl=en-GB&q=salon+reviews&kgs=cd317a49857fdccd&shndl=30&shem=lcbsha&source=sh/x/loc/osrp/m5/3";
+                            reviewUrl = "https://www.google.com/search?si=ACC90nzZwgO0P4Qu3-A0NldYnwAKwrAmvjJXmiihL2mEqps3A7_-EHUEHoxjpZUaIqrBpE88XgOw5kZn-iabAde-b02U6eKsXAOvcRfto4uFcGxlZdAgM0IbDw6YeG1OWGX62YXj4xOX&hl=en-GB&q=salon+reviews&kgs=cd317a49857fdccd&shndl=30&shem=lcbsha&source=sh/x/loc/osrp/m5/3";
                         }
-                        await Launcher.OpenAsync(thing);
+                        await Launcher.OpenAsync(reviewUrl);
                     };
-                    tipStk.GestureRecognizers.Add(tap79);
+                    tipStk.GestureRecognizers.Add(reviewTap);
                     MainGrid.Add(tipStk, 0, MainGrid.Children.Count);
                 }
             }

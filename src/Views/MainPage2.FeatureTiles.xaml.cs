@@ -12,18 +12,18 @@ namespace melvoza.Views;
 
 public partial class MainPage2 : BasePage
 {
-    async void OnFeatureTapped(object sender, EventArgs e)
+    async void OnExternalInAppTileTapped(object sender, EventArgs e)
     {
         if (string.IsNullOrEmpty(shoplink)) return;
         await Navigation.PushAsync(new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.NONE, shoplink));
     }
 
-    async void OnFeatureTapped2(object sender, EventArgs e)
+    async void OnColourClubTileTapped(object sender, EventArgs e)
     {
         await Navigation.PushAsync(new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.NONE, "https://salon-one.example/the-colour-club"));
     }
 
-    async void OnFeatureTapped3(object sender, EventArgs e)
+    async void OnExternalTileTapped(object sender, EventArgs e)
     {
         if (App.AccountCode == "hab002")
         {
@@ -117,7 +117,7 @@ public partial class MainPage2 : BasePage
             await Launcher.OpenAsync(shoplink); // opens URL in browser
         }
     }
-    async void OnFeatureTapped6(object sender, EventArgs e)
+    async void OnCoursesTileTapped(object sender, EventArgs e)
     {
         if (App.AccountCode == "mad003")
         {
@@ -150,7 +150,7 @@ public partial class MainPage2 : BasePage
         await Navigation.PushAsync(new LoginPage(ViewModel.Base, null, null));
     }
 
-    async void OnFeatureTapped8(object sender, EventArgs e)
+    async void OnOffersTileTapped(object sender, EventArgs e)
     {
         if ((App.AccountCode == "spa001" || App.AccountCode == "hus002" || App.AccountCode == "hlg001") && !string.IsNullOrEmpty(shoplink))
         {

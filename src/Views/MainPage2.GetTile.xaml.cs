@@ -153,7 +153,7 @@ public partial class MainPage2 : BasePage
 			myBtn.Clicked += async (s, e) => // SALON
 			{
 				this.shoplink = shoplink;
-				BookNowClicked(s, e);
+				MySalonClicked(s, e);
 			};
 			return myBtn;
 		}
@@ -296,7 +296,7 @@ public partial class MainPage2 : BasePage
 			giftBtn.Clicked += async (s, e) => // GIFT CARDS
 			{
 				this.shoplink = shoplink;
-				OnTileTapped(s, e);
+				OnGiftCardTileTapped(s, e);
 			};
 			return giftBtn;
 		}
@@ -564,7 +564,7 @@ public partial class MainPage2 : BasePage
 			btn.Clicked += async (s, e) =>
 			{
 				this.shoplink = shoplink;
-				OnFeatureTapped8(s, e);
+				OnOffersTileTapped(s, e);
 			};
 			return btn;
 		}
@@ -583,7 +583,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				OnFeatureTapped2(s, e);
+				OnColourClubTileTapped(s, e);
 			};
 			return btn;
 		}
@@ -602,7 +602,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				OnFeatureTapped2(s, e);
+				OnColourClubTileTapped(s, e);
 			};
 			return btn;
 		}
@@ -686,9 +686,9 @@ public partial class MainPage2 : BasePage
 			{
 				this.shoplink = shoplink;
 				if (App.AccountCode == "gie001")
-					OnFeatureTapped(s, e);
+					OnExternalInAppTileTapped(s, e);
 				else
-					OnFeatureTapped3(s, e);
+					OnExternalTileTapped(s, e);
 			};
 			return btn;
 		}
@@ -762,7 +762,7 @@ public partial class MainPage2 : BasePage
 			btn.Clicked += async (s, e) =>
 			{
 				this.shoplink = shoplink;
-				OnFeatureTapped6(s, e);
+				OnCoursesTileTapped(s, e);
 			};
 			return btn;
 		}
@@ -888,7 +888,7 @@ public partial class MainPage2 : BasePage
 					await Launcher.OpenAsync("https://thanku.app/?tuid=00000001380");
 					return;
 				}
-				ButtonDelay_Clicked(s, e, isCllTips, isWooTips, isLeo, shoplink);
+				BookNowClicked(s, e, isCllTips, isWooTips, isLeo, shoplink);
 			};
 
 			return btn;

@@ -22,7 +22,7 @@ public partial class MainPage2 : BasePage
         if (shoplink.ToLower().Contains("hob")) shoptile.ImageSrc = "hob_logo.png";
     }
 
-    private async void OnTileTapped(object? s, EventArgs e)
+    private async void OnGiftCardTileTapped(object? s, EventArgs e)
 	{
 		if(App.IsJALMETRAApp)
 		{

@@ -61,7 +61,7 @@ public partial class MainPage2 : BasePage
         }
     }
 
-    async void BookNowClicked(object s, EventArgs e) {
+    async void MySalonClicked(object s, EventArgs e) {
         if (App.AccountCode == "gie001" && !string.IsNullOrEmpty(shoplink)) {
             if ((await LocalStorageService.SelectedSalonIDStorage.Get()) == shoplink) {
                 await Navigation.PushAsync(new ServicesPage(ViewModel.Base, new BoolPlusString { Success = false, Message = "" }));

@@ -35,7 +35,7 @@ namespace melvoza.Views
 		MainPageTile giftCardTile, shoptile, loyaltyTile;
 		string shoplink;
 		bool isHob = App.AccountCode.StartsWith ("hob"), isHobMan = App.AccountCode == "hob004", isCll = App.AccountCode == "cll001";
-		EXAppViewModel CoreData => ViewModel.Base;
+		EXAppViewModel AppViewModel => ViewModel.Base;
 
 		public MainPage2 (EXAppViewModel basePageViewModel, bool fromNotification = false) : base(new BasePageData
 		{

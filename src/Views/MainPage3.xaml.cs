@@ -179,7 +179,7 @@ namespace melvoza.Views;
 				MainGrid.Add(nameLabel, 0, 0);
 			}
 			
-			if(!data.HasOnlineShop && ((melvoza.Models.GiftCardType)ViewModel.Base.CoreData.Settings.GiftCardType == GiftCardType.DISABLED || data.SalonGiftCards.Denomination.Count > 1))
+			if(!data.HasOnlineShop && (ViewModel.Base.CoreData.Settings.GiftCardType == GiftCardType.DISABLED || data.SalonGiftCards.Denomination.Count > 1))
 			{
 				MainGrid.RowDefinitions.Add(new RowDefinition(){Height = GridLength.Auto});
 				MainGrid.Add(GetButton(ButtonType.MY_SALON), 0, MainGrid.Children.Count);
@@ -212,7 +212,7 @@ namespace melvoza.Views;
             MainGrid.RowDefinitions.Add(new RowDefinition(){Height = GridLength.Auto});
             MainGrid.Add(GetButton(ButtonType.BOOK_NOW), 0, MainGrid.Children.Count);			
             
-            if(data.HasOnlineShop && (melvoza.Models.GiftCardType)ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
+            if(data.HasOnlineShop && ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
             {
                 var grid3 = new Grid
                 {
@@ -235,14 +235,14 @@ namespace melvoza.Views;
                 MainGrid.RowDefinitions.Add(new RowDefinition(){Height = GridLength.Auto});
                 MainGrid.Add(GetButton(ButtonType.SHOP, data.OnlineShopLink), 0, MainGrid.Children.Count);
             }
-            else if((melvoza.Models.GiftCardType)ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
+            else if(ViewModel.Base.CoreData.Settings.GiftCardType != GiftCardType.DISABLED && data.SalonGiftCards.Denomination.Count > 0)
             {
                 MainGrid.RowDefinitions.Add(new RowDefinition(){Height = GridLength.Auto});
                 MainGrid.Add(GetButton(ButtonType.GIFTCARDS), 0, MainGrid.Children.Count);
             }
 
 
-            if(!data.HasOnlineShop && ((melvoza.Models.GiftCardType)ViewModel.Base.CoreData.Settings.GiftCardType == GiftCardType.DISABLED || data.SalonGiftCards.Denomination.Count > 1))
+            if(!data.HasOnlineShop && (ViewModel.Base.CoreData.Settings.GiftCardType == GiftCardType.DISABLED || data.SalonGiftCards.Denomination.Count > 1))
 			{
 				MainGrid.RowDefinitions.Add(new RowDefinition(){Height = GridLength.Auto});
 				MainGrid.Add(GetButton(data.Client.IsLoggedIn ? ButtonType.MY_ACCOUNT : ButtonType.LOGIN), 0, MainGrid.Children.Count);
