@@ -157,7 +157,7 @@ public partial class BasketTile : ContentView
         //On a Sundries empty basket, go back onto Sundries page
         if (ViewModel.Base.Basket.Data.Type == Basket_Type.Sundries && totalPrice == 0)
         {
-            await App.PushPage(new SundriesPage() { RunCyclesOnLoad = false });
+            await App.PushPage(new SundriesPage() { ReloadSundries = false });
         }
 
         string dateString, startString, endString, toAddString;

@@ -218,7 +218,7 @@ namespace melvoza.Services
                         var n = new NotificationRequest
                         {
                             NotificationId = nextNotificationID,
-                            Title = $"Your appointment starts soon",
+                            Title = "Your appointment starts soon",
                             Description = melvoza.App.AccountCode == "hrt001" ? "" : "Don't forget to check in when you are in the salon",
                             ReturningData = booking.BookingID, // Returning data when tapped on notification.
                         };

@@ -50,12 +50,12 @@ public partial class BasketPage : BasePage {
         if (ViewModel.Base.CoreData.HomeSalon.Salon.EnablePayment) {
             ViewModel.Base.Basket.Data.IsKlarnaPayment = false;
             var p = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentFull, "");
-            p.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.Payment);
+            p.Completed += (s, ea) => OnPaymentCompleted(s, ea, MakePaymentType.Payment);
             await Navigation.PushAsync(p);
         }
         else {
             var p = new MakePaymentPage(ViewModel.Base, MakePaymentType.AppointmentFull, "");
-            p.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.Payment);
+            p.Completed += (s, ea) => OnPaymentCompleted(s, ea, MakePaymentType.Payment);
             await Navigation.PushAsync(p);
         }
     }
@@ -64,12 +64,12 @@ public partial class BasketPage : BasePage {
         if (ViewModel.Base.CoreData.HomeSalon.Salon.EnablePayment) {
             ViewModel.Base.Basket.Data.IsKlarnaPayment = false;
             var p = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentDeposit, "");
-            p.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.AppointmentDeposit);
+            p.Completed += (s, ea) => OnPaymentCompleted(s, ea, MakePaymentType.AppointmentDeposit);
             await Navigation.PushAsync(p);
         }
         else {
             var p = new MakePaymentPage(ViewModel.Base, MakePaymentType.AppointmentDeposit, "");
-            p.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.AppointmentDeposit);
+            p.Completed += (s, ea) => OnPaymentCompleted(s, ea, MakePaymentType.AppointmentDeposit);
             await Navigation.PushAsync(p);
         }
     }

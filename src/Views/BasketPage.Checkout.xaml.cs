@@ -13,7 +13,7 @@ namespace melvoza.Views
 	public partial class BasketPage : BasePage
 	{
 
-		private async void OnCardItemChanged(object se, BoolPlusString ea, MakePaymentType type)
+		private async void OnPaymentCompleted(object se, BoolPlusString ea, MakePaymentType type)
 		{
 			if (ea.Success)
 			{
@@ -30,10 +30,10 @@ namespace melvoza.Views
 			try
 			{
 				SetLoading(true);
-				BoolPlusString klarnaID = await ViewModel.GetNewSundriesOrderID();
-				if (!klarnaID.Success) 	
+				BoolPlusString orderID = await ViewModel.GetNewSundriesOrderID();
+				if (!orderID.Success) 	
 				{
-					await DisplayMessage(klarnaID.Message);
+					await DisplayMessage(orderID.Message);
 				}
 				else
 				{
@@ -82,7 +82,7 @@ namespace melvoza.Views
 		{
 			ViewModel.Base.Basket.Data.IsKlarnaPayment = true;
 			StripeExpressCheckoutPage payPage = new StripeExpressCheckoutPage(ViewModel.Base, MakePaymentType.AppointmentFull);
-			payPage.Completed += (s, ea) => OnCardItemChanged(s, ea, MakePaymentType.Payment);
+			payPage.Completed += (s, ea) => OnPaymentCompleted(s, ea, MakePaymentType.Payment);
 			await Navigation.PushAsync(payPage);
 		}
 

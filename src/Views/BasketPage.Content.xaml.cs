@@ -29,7 +29,7 @@ public partial class BasketPage : BasePage
         }
         else
         {
-            this.TitleLbl.Text = $"Your basket";
+            this.TitleLbl.Text = "Your basket";
         }
 
         AppColors colors = AppConstants.GetColors();
@@ -203,7 +203,7 @@ public partial class BasketPage : BasePage
                 };
                 subtotalGrid.Add(new Label()
                 {
-                    Text = $"Subtotal: ",
+                    Text = "Subtotal: ",
                     VerticalTextAlignment = TextAlignment.Start,
                     HorizontalTextAlignment = TextAlignment.Start,
                     FontSize = fontSizes.Large,
@@ -223,7 +223,6 @@ public partial class BasketPage : BasePage
 
 
                 MainGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
-                double discount = autoDiscount;
                 Grid discountGrid = new Grid()
                 {
                     Margin = new Thickness(0, 7),
@@ -235,7 +234,7 @@ public partial class BasketPage : BasePage
                 };
                 discountGrid.Add(new Label()
                 {
-                    Text = $"Applied promotion: ",
+                    Text = "Applied promotion: ",
                     VerticalTextAlignment = TextAlignment.Start,
                     HorizontalTextAlignment = TextAlignment.Start,
                     FontSize = fontSizes.Medium,
@@ -244,7 +243,7 @@ public partial class BasketPage : BasePage
                 }, 0, 0);
                 discountGrid.Add(new Label()
                 {
-                    Text = $"-{AppConstants.GetCurrency()}{discount.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}",
+                    Text = $"-{AppConstants.GetCurrency()}{autoDiscount.ToString("F", System.Globalization.CultureInfo.InvariantCulture)}",
                     VerticalTextAlignment = TextAlignment.Start,
                     FontSize = fontSizes.Medium,
                     HorizontalTextAlignment = TextAlignment.End,
@@ -270,7 +269,7 @@ public partial class BasketPage : BasePage
 
             totalGrid.Add(new Label()
             {
-                Text = $"Total: ",
+                Text = "Total: ",
                 VerticalTextAlignment = TextAlignment.Start,
                 HorizontalTextAlignment = TextAlignment.Start,
                 FontSize = fontSizes.Large,

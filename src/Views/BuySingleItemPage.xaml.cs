@@ -59,7 +59,7 @@ public partial class BuySingleItemPage : BasePage
                     PurchaseBtn.BorderWidth = 1;
                 }
 
-                Grid GCGrid = new();
+                Grid giftCardGrid = new();
                 if (type == MakePaymentType.GiftCard)
                 {
                     var imgCard = new CachedImage()
@@ -70,11 +70,11 @@ public partial class BuySingleItemPage : BasePage
                         Aspect = Aspect.AspectFit
                     };
 
-                    GCGrid.Add(imgCard, 0, 0);
+                    giftCardGrid.Add(imgCard, 0, 0);
 
-                    API_SalonGiftCard GiftCard = (API_SalonGiftCard)item;
-                    Label strValueLbl = new() { Text = GiftCard.FormattedFaceValue, Margin = new Thickness(0, 30, 0, 0), VerticalOptions = LayoutOptions.Center, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center, TextColor = AppConstants.GetColors().TextOnPrimary };
-                    GCGrid.Add(strValueLbl, 0, 0);
+                    API_SalonGiftCard giftCard = (API_SalonGiftCard)item;
+                    Label strValueLbl = new() { Text = giftCard.FormattedFaceValue, Margin = new Thickness(0, 30, 0, 0), VerticalOptions = LayoutOptions.Center, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center, TextColor = AppConstants.GetColors().TextOnPrimary };
+                    giftCardGrid.Add(strValueLbl, 0, 0);
                 }
 
                 return;
@@ -120,8 +120,8 @@ public partial class BuySingleItemPage : BasePage
             if (type == MakePaymentType.GiftCard)
             {
                 ViewModel.PageTitle = "Buy a Gift Card";
-                RoundedSingleItemView RSIV = new(new RoundedSingleItemData(ViewModel.GiftCard, null), ViewModel.Base.PageWidth - 30, false) { Margin = new Thickness(15, 15, 15, 15) };
-                ItemInnerGrid.Add(RSIV, 0, 0);
+                RoundedSingleItemView itemView = new(new RoundedSingleItemData(ViewModel.GiftCard, null), ViewModel.Base.PageWidth - 30, false) { Margin = new Thickness(15, 15, 15, 15) };
+                ItemInnerGrid.Add(itemView, 0, 0);
                 if (!string.IsNullOrEmpty(ViewModel.GiftCard.Description))
                 {
                     ViewModel.CourseTitleVisible = true;
@@ -131,12 +131,12 @@ public partial class BuySingleItemPage : BasePage
             else if (type == MakePaymentType.Courses)
             {
                 ViewModel.PageTitle = "Buy a course";
-                APICourse AC = (item as APICourse);
-                RoundedSingleItemView RSIV = new(new RoundedSingleItemData(null, AC), ViewModel.Base.PageWidth - 30, false) { Margin = new Thickness(15, 15, 15, 15) };
-                ItemInnerGrid.Add(RSIV, 0, 0);
-                if (!string.IsNullOrEmpty(AC.DetailedDescription))
+                APICourse course = (item as APICourse);
+                RoundedSingleItemView itemView = new(new RoundedSingleItemData(null, course), ViewModel.Base.PageWidth - 30, false) { Margin = new Thickness(15, 15, 15, 15) };
+                ItemInnerGrid.Add(itemView, 0, 0);
+                if (!string.IsNullOrEmpty(course.DetailedDescription))
                 {
-                    ViewModel.CourseTitle = AC.DetailedDescription;
+                    ViewModel.CourseTitle = course.DetailedDescription;
                     ViewModel.CourseTitleVisible = true;
                 }
                 else
@@ -160,9 +160,9 @@ public partial class BuySingleItemPage : BasePage
     {
         if (!UsernameFocused)
         {
-            ConfirmPopUp CPopUp = new("Changing your email address will update your details and you will be able to log in with the new email", "Ok", "Cancel");
-            CPopUp.Cancelled += (s, e) => EGCUserNameCompleted(null, null);
-            MopupService.Instance.PushAsync(CPopUp);
+            ConfirmPopUp confirmPopUp = new("Changing your email address will update your details and you will be able to log in with the new email", "Ok", "Cancel");
+            confirmPopUp.Cancelled += (s, e) => EGCUserNameCompleted(null, null);
+            MopupService.Instance.PushAsync(confirmPopUp);
             UsernameFocused = true;
         }
     }
@@ -253,8 +253,8 @@ public partial class BuySingleItemPage : BasePage
         {
             if (args.IsStripeExpressPayment)
             {
-                StripeExpressCheckoutPage SECPage = new(ViewModel.Base, ViewModel.GetPaymentType(), "");
-                SECPage.Completed += async (sender, e) =>
+                StripeExpressCheckoutPage checkoutPage = new(ViewModel.Base, ViewModel.GetPaymentType(), "");
+                checkoutPage.Completed += async (sender, e) =>
                 {
                     if (e.Success && args.Type == MakePaymentType.GiftCard)
                     {
@@ -264,7 +264,7 @@ public partial class BuySingleItemPage : BasePage
                             Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
                         }
 
-                        Navigation.InsertPageBefore(new MyGiftCardsPage(ViewModel.Base), SECPage);
+                        Navigation.InsertPageBefore(new MyGiftCardsPage(ViewModel.Base), checkoutPage);
                     }
                     else if (e.Success)
                     {
@@ -275,12 +275,12 @@ public partial class BuySingleItemPage : BasePage
                         DisplayMessage(e.Message);
                     }
                 };
-                Navigation.PushAsync(SECPage);
+                Navigation.PushAsync(checkoutPage);
             }
             else
             {
-                MakePaymentPage MPPage = new(ViewModel.Base, ViewModel.GetPaymentType(), "");
-                MPPage.Completed += (s, e) =>
+                MakePaymentPage paymentPage = new(ViewModel.Base, ViewModel.GetPaymentType(), "");
+                paymentPage.Completed += (s, e) =>
                 {
                     if (e.Success && args.Type == MakePaymentType.GiftCard)
                     {
@@ -301,7 +301,7 @@ public partial class BuySingleItemPage : BasePage
                         DisplayMessage(e.Message);
                     }
                 };
-                Navigation.PushAsync(MPPage);
+                Navigation.PushAsync(paymentPage);
             }
         }
         else
@@ -367,8 +367,8 @@ public partial class BuySingleItemPage : BasePage
 
     void AddressesRetrieved(AddressList e)
     {
-        SelectAddressPopUp SAPopUp = new(e);
-        SAPopUp.Completed += (s, ea) =>
+        SelectAddressPopUp addressPopUp = new(e);
+        addressPopUp.Completed += (s, ea) =>
         {
             if (ea != null)
             {
@@ -377,7 +377,7 @@ public partial class BuySingleItemPage : BasePage
             }
         };
 
-        MopupService.Instance.PushAsync(SAPopUp);
+        MopupService.Instance.PushAsync(addressPopUp);
     }
 
     void DisplayMessage(string message=null)

@@ -50,7 +50,7 @@ public partial class ForgotPasswordPage : BasePage
     {
         if (!string.IsNullOrEmpty(message))
         {
-            TitleLbl.Text = $"Forgot password" + Environment.NewLine + Environment.NewLine + message;
+            TitleLbl.Text = "Forgot password" + Environment.NewLine + Environment.NewLine + message;
             System.Timers.Timer timer = new System.Timers.Timer(5000);
             timer.Elapsed += (s, e) => { DisplayMessage(); };
             timer.AutoReset = false;
@@ -60,7 +60,7 @@ public partial class ForgotPasswordPage : BasePage
         {
             MainThread.BeginInvokeOnMainThread(() =>
             {
-                TitleLbl.Text = $"Forgot Password";
+                TitleLbl.Text = "Forgot Password";
             });
         }
     }

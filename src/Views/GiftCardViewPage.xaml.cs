@@ -63,7 +63,7 @@ public partial class GiftCardViewPage : BasePage
                 },
                 new Label()
                 {
-                    Text = $"Redemtions: [ ]",
+                    Text = "Redemtions: [ ]",
                     TextColor = GetColors().TextOnBackground,
                     FontFamily = GetFonts().Regular
                 }

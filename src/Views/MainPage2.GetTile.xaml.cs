@@ -707,7 +707,7 @@ public partial class MainPage2 : BasePage
 
 			btn.Clicked += async (s, e) =>
 			{
-				await Navigation.PushAsync(new SundriesPage() { RunCyclesOnLoad = false });
+				await Navigation.PushAsync(new SundriesPage() { ReloadSundries = false });
 			};
 			return btn;
 		}

@@ -182,25 +182,25 @@ public partial class MakePaymentPage : BasePage
     {
         SetLoading(true);
 
-        var paymentSuccess = await ViewModel.MakePayment(cardID);
+        var paymentResult = await ViewModel.MakePayment(cardID);
 
         await Task.Delay(2000);
 
-        if (paymentSuccess.Success == false)
+        if (paymentResult.Success == false)
         {
-            if (paymentSuccess.NavigateBack)
+            if (paymentResult.NavigateBack)
             {
-                await Complete(new BoolPlusString { Success = false, Message = paymentSuccess.Message });
+                await Complete(new BoolPlusString { Success = false, Message = paymentResult.Message });
             }
             else
             {
-                await MopupService.Instance.PushAsync(new AlertPopup(paymentSuccess.Message, "Ok"));
+                await MopupService.Instance.PushAsync(new AlertPopup(paymentResult.Message, "Ok"));
             }
             SetLoading(false);
         }
-        else if (string.IsNullOrEmpty(paymentSuccess.Message) == false)
+        else if (string.IsNullOrEmpty(paymentResult.Message) == false)
         {
-            var popup = new WebViewPopUp(paymentSuccess.Message, "3D AUTHENTICATION", "payments-example://stripe-redirect");
+            var popup = new WebViewPopUp(paymentResult.Message, "3D AUTHENTICATION", "payments-example://stripe-redirect");
             popup.Completed += async (s, url) =>
             {
                 bool authenticated = url.Contains("redirect_status=succeeded");
@@ -215,10 +215,10 @@ public partial class MakePaymentPage : BasePage
         }
     }
 
-    async Task Complete(BoolPlusString success)
+    async Task Complete(BoolPlusString result)
 	{
         await Navigation.PopAsync();
-        Completed?.Invoke(this, success);
+        Completed?.Invoke(this, result);
     }
 
     void SetLoading(bool loading)

@@ -541,7 +541,7 @@ public partial class MyBookingsPage : BasePage
                 mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 mainGrid.Add(new Label()
                 {
-                    Text = $"To manage your booking please",
+                    Text = "To manage your booking please",
                     FontFamily = fonts.Regular,
                     Margin = 10,
                     TextColor = colors.TextOnBackground,

@@ -28,13 +28,13 @@ public partial class ReviewPage : BasePage
         switch (type) {
             default:
             case MakePaymentType.Payment:
-                source = $"Thank you for your payment!".ToUpper() + Environment.NewLine + Environment.NewLine;
+                source = "Thank you for your payment!".ToUpper() + Environment.NewLine + Environment.NewLine;
                 break;
             case MakePaymentType.Booking:
-                source = $"Thank you for your booking!".ToUpper() + Environment.NewLine + Environment.NewLine;
+                source = "Thank you for your booking!".ToUpper() + Environment.NewLine + Environment.NewLine;
                 break;
             case MakePaymentType.AppointmentDeposit:
-                source = $"Thank you for your deposit!".ToUpper() + Environment.NewLine + Environment.NewLine;
+                source = "Thank you for your deposit!".ToUpper() + Environment.NewLine + Environment.NewLine;
                 break;
         }
 
@@ -44,10 +44,10 @@ public partial class ReviewPage : BasePage
     }
 
     private async Task ThumbSelected(bool e) {
-        TitleLbl.Text = e ? $"THANK YOU!" : string.Empty;
+        TitleLbl.Text = e ? "THANK YOU!" : string.Empty;
         await Task.Delay(200);
         if (e == true) {
-            ConfirmPopUp popup = new("Thank you for your feedback!" + Environment.NewLine + Environment.NewLine + $"Why not share your experience?", "Google Review", "Facebook Review");
+            ConfirmPopUp popup = new("Thank you for your feedback!" + Environment.NewLine + Environment.NewLine + "Why not share your experience?", "Google Review", "Facebook Review");
             popup.Confirmed += async (s, args) =>
             {
                 Application.Current.MainPage = new NavigationPage(new MainPage2(AppViewModel, false));

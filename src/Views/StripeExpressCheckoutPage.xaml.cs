@@ -40,9 +40,8 @@ public partial class StripeExpressCheckoutPage : BasePage
         SetState(null, new ServicesPageStateChangedArgs()  { State= PageStateType.Loading });
     }
 
-    async Task ContentWebViewNavigating(object s, string e)
+    async Task ContentWebViewNavigating(object s, string url)
     {
-        var url = e;
         if (url.StartsWith("http://payment"))
         {
             var result = await ViewModel.ProcessStripeResponse(url);

@@ -15,7 +15,7 @@ public partial class SundriesPage : BasePage
     EXAppViewModel ViewModel;
 
     // false: show the refreshments loaded with the salon's data at once, without loading them again
-    public bool RunCyclesOnLoad { get; set; } = true;
+    public bool ReloadSundries { get; set; } = true;
 
     public SundriesPage() : this(GetAppViewModel())
     {
@@ -50,7 +50,7 @@ public partial class SundriesPage : BasePage
 
     async Task Load()
     {
-        if (RunCyclesOnLoad)
+        if (ReloadSundries)
         {
             SetState(new SundriesPageStateChangedArgs() { State = PageStateType.Loading });
 
@@ -62,7 +62,7 @@ public partial class SundriesPage : BasePage
             }
 
             ViewModel.CoreData.HomeSalon.Sundries = sundries;
-            RunCyclesOnLoad = false;
+            ReloadSundries = false;
         }
 
         // on every appearing: the counters show what the basket holds now
