@@ -24,7 +24,7 @@ public partial class CLLTheSalonPage : BasePage
         HeaderGrid.BindingContext = _appViewModel = appViewModel;
         if (App.AccountCode == "hab002")
         {
-            Title.IsVisible = false;
+            TitleLbl.IsVisible = false;
         }
         if (App.AccountCode == "hab002")
         {
@@ -68,8 +68,8 @@ public partial class CLLTheSalonPage : BasePage
 
         if (App.AccountCode == "hob003")
         {
-            Title.IsVisible = false;
-            Title.Text = "";
+            TitleLbl.IsVisible = false;
+            TitleLbl.Text = "";
             this.ImgStk.RowSpacing = 0;
             for(int i = 1; i < 4; i++)
             {

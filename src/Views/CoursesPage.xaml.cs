@@ -36,12 +36,12 @@ public partial class CoursesPage : BasePage
 
         if (App.AccountCode == "bts002")
         {
-            Title.Text = "Promotions & Offers";
+            TitleLbl.Text = "Promotions & Offers";
         }
         else 
         if (App.AccountCode == "cho001")
         {
-            Title.Text = "Blow Dry Club";
+            TitleLbl.Text = "Blow Dry Club";
         }
     }
 

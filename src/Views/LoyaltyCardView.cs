@@ -263,7 +263,7 @@ public class LoyaltyStampView : Grid
     public View Content;
     int Size;
     bool HasReward;
-    public LoyaltyStampView(int stampNo, int size, bool isHrtBty, bool hasReward = false)
+    public LoyaltyStampView(int stampNo, int size, bool isHrtBeauty, bool hasReward = false)
     {
         Size = App.AccountCode == "cll001" ? size - 10 : size;
         HasReward = hasReward;
@@ -284,7 +284,7 @@ public class LoyaltyStampView : Grid
             WidthRequest = size,
             HorizontalOptions = LayoutOptions.FillAndExpand,
             StrokeShape = new RoundRectangle { CornerRadius = size / 2 },
-            Stroke = isHrtBty ? Color.FromArgb("#8eb9c9") : AppConstants.GetColors().Primary,
+            Stroke = isHrtBeauty ? Color.FromArgb("#8eb9c9") : AppConstants.GetColors().Primary,
             StrokeThickness = 1,
             BackgroundColor = Colors.Transparent
         }, 0, 0);
@@ -296,7 +296,7 @@ public class LoyaltyStampView : Grid
                 HeightRequest = Size,
                 WidthRequest = Size,
                 Source = App.AccountCode == "ico001" ? "loyaltystamp" : "logo_sq",
-                Colour = isHrtBty ? Color.FromArgb("#8eb9c9") : AppConstants.GetColors().Primary
+                Colour = isHrtBeauty ? Color.FromArgb("#8eb9c9") : AppConstants.GetColors().Primary
             };
         }
         else
@@ -309,7 +309,7 @@ public class LoyaltyStampView : Grid
                 HorizontalTextAlignment = TextAlignment.Center,
                 VerticalTextAlignment = TextAlignment.Center,
                 FontSize = size / 2,
-                TextColor = isHrtBty ? Color.FromArgb("#8eb9c9") : AppConstants.GetColors().Primary
+                TextColor = isHrtBeauty ? Color.FromArgb("#8eb9c9") : AppConstants.GetColors().Primary
             };
         }
 

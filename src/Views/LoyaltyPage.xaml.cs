@@ -32,13 +32,13 @@ public partial class LoyaltyPage : BasePage
         {
             Refresh.CommandParameter = "Points";
 
-            Title.Text = "";
-            Title.IsVisible = false;
+            TitleLbl.Text = "";
+            TitleLbl.IsVisible = false;
             ScanBtn.IsVisible = false;
         }
         else
         {
-            Title.Text = "Loyalty cards";
+            TitleLbl.Text = "Loyalty cards";
 
             if (App.AccountCode != "reg001")
             {
@@ -151,7 +151,7 @@ public partial class LoyaltyPage : BasePage
                     ScaleY = 0
                 };
 
-                Grid pointsStk = new()
+                Grid pointsGrid = new()
                 {
                     Margin = new(15),
                     RowSpacing = 0,
@@ -194,12 +194,12 @@ public partial class LoyaltyPage : BasePage
 
                 if (App.AccountCode != "hob003")
                 {
-                    pointsFrame.Content = pointsStk;
+                    pointsFrame.Content = pointsGrid;
                 }
 
-                pointsStk.Add(lbl1, 0, 0);
-                pointsStk.Add(lbl2, 0, 1);
-                pointsStk.Add(lbl3, 0, 2);
+                pointsGrid.Add(lbl1, 0, 0);
+                pointsGrid.Add(lbl2, 0, 1);
+                pointsGrid.Add(lbl3, 0, 2);
                 if (App.AccountCode == "lps002")
                 {
                     double pointsValue = ViewModel.Base.Client.PointsBalance * 0.03;
@@ -210,8 +210,8 @@ public partial class LoyaltyPage : BasePage
                         TextColor = AppConstants.GetColors().Background,
                     };
 
-                    pointsStk.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                    pointsStk.Add(lbl4, 0, 3);
+                    pointsGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                    pointsGrid.Add(lbl4, 0, 3);
                 }
 
                 if (App.AccountCode == "shb001")
@@ -222,8 +222,8 @@ public partial class LoyaltyPage : BasePage
                         TextColor = AppConstants.GetColors().Background,
                     };
 
-                    pointsStk.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                    pointsStk.Add(lbl4, 0, 3);
+                    pointsGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                    pointsGrid.Add(lbl4, 0, 3);
                 }
 
                 MainGrid.Add(pointsFrame, 0, 0);
@@ -332,7 +332,7 @@ public partial class LoyaltyPage : BasePage
                 }
                 else if (App.AccountCode == "hab002")
                 {
-                    Title.Text = "Comet stars";
+                    TitleLbl.Text = "Comet stars";
                     pointsFrame.IsVisible = true;
                     
                     MainGrid.RowDefinitions.Add(new RowDefinition
@@ -419,7 +419,7 @@ public partial class LoyaltyPage : BasePage
                 }
                 else if (App.AccountCode == "hob003")
                 {
-                    pointsStk.IsVisible = false;
+                    pointsGrid.IsVisible = false;
 
                     Grid pointHeader = new()
                     {

@@ -98,7 +98,7 @@ public partial class MyBookingsPage : BasePage
                         CornerRadius = 5,
                         Text = "try again",
                     };
-                    btn.Clicked += async (ssender, e) =>
+                    btn.Clicked += async (s, e) =>
                     {
                         await ViewModel.GetData("", true);
                     };
@@ -189,7 +189,7 @@ public partial class MyBookingsPage : BasePage
     {
         try
         {
-            int index = 0;
+            int emptySections = 0;
 
             MyBookingsGrid.Children.Clear();
             MyBookingsGrid.RowDefinitions.Clear();
@@ -240,12 +240,12 @@ public partial class MyBookingsPage : BasePage
             }
             else
             {
-                index++;
+                emptySections++;
             }
 
             if (data.FutureBookings.Count > 0)
             {
-                if (index < 1)
+                if (emptySections < 1)
                 {
                     MyBookingsGrid.RowDefinitions.Add(new RowDefinition { Height = 2 });
                     MyBookingsGrid.Add(new BoxView()
@@ -300,12 +300,12 @@ public partial class MyBookingsPage : BasePage
             }
             else
             {
-                index++;
+                emptySections++;
             }
 
             if (data.PastBookings.Count > 0)
             {
-                if (index < 2)
+                if (emptySections < 2)
                 {
                     MyBookingsGrid.RowDefinitions.Add(new RowDefinition { Height = 2 });
                     MyBookingsGrid.Add(new BoxView()
@@ -364,11 +364,11 @@ public partial class MyBookingsPage : BasePage
             }
             else
             {
-                index++;
+                emptySections++;
             }
 
 
-            if (index > 2)
+            if (emptySections > 2)
             {
                 MyBookingsGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 MyBookingsGrid.Add(GetNoBookingsStack(), 0, MyBookingsGrid.Children.Count);

@@ -20,7 +20,7 @@ namespace melvoza.Views
             this.InitializeComponent();
             if (App.AccountCode == "hab002")
             {
-                PageTitle.Text = "Good to know";
+                TitleLbl.Text = "Good to know";
             }
         }
 

@@ -17,7 +17,7 @@ public partial class ServicesPage : BasePage
     PageStateType State = new();
     ServicesPageViewModel ViewModel;
 
-    public ServicesPage(ViewModels.EXAppViewModel basePageViewModel, BoolPlusString fromServices)
+    public ServicesPage(ViewModels.EXAppViewModel basePageViewModel, BoolPlusString categoryOrSearch)
         : base(new()
         {
             BasePageViewModel = basePageViewModel,
@@ -27,14 +27,14 @@ public partial class ServicesPage : BasePage
         })
     {
         InitializeComponent();
-        if (fromServices.Success)
+        if (categoryOrSearch.Success)
         {
             //# save category name
-            CategoryName = fromServices.Message;
+            CategoryName = categoryOrSearch.Message;
         }
-        string searchExpr = fromServices.Success
+        string searchExpr = categoryOrSearch.Success
             ? ""
-            : fromServices.Message;
+            : categoryOrSearch.Message;
         BindingContext = ViewModel = new(basePageViewModel, searchExpr);
 
         HeaderGrid.BindingContext = ViewModel.Base;
@@ -224,7 +224,7 @@ public partial class ServicesPage : BasePage
                             }
                 };
 
-                Border catHeader = new()
+                Border categoryTitle = new()
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.StartAndExpand,
@@ -244,13 +244,13 @@ public partial class ServicesPage : BasePage
                 };
                 if (App.AccountCode == "leo001")
                 {
-                    catHeader.BackgroundColor = Colors.Transparent;
-                    ((Label)catHeader.Content).Text = ((Label)catHeader.Content).Text.ToLower();
-                    ((Label)catHeader.Content).FontSize = fontSizes.Medium;
+                    categoryTitle.BackgroundColor = Colors.Transparent;
+                    ((Label)categoryTitle.Content).Text = ((Label)categoryTitle.Content).Text.ToLower();
+                    ((Label)categoryTitle.Content).FontSize = fontSizes.Medium;
                 }
                 if (App.AccountCode != "bts002")
                 {
-                    outerContainerGrid.Add(catHeader, 0, 0);
+                    outerContainerGrid.Add(categoryTitle, 0, 0);
                 }
 
                 Grid innerContainerGrid = new()
@@ -537,7 +537,7 @@ public partial class ServicesPage : BasePage
     {
         if (service.MandatoryServices != null && service.MandatoryServices.Count > 0) //# critical if statement
         {
-            bool OK = true;
+            bool needsMandatoryService = true;
             if (ViewModel.Base.Basket.GetCount() > 0)
             {
                 foreach (Basket_AppointmentItem apptItem in ViewModel.Base.Basket.Data.Appointments.ApptItems)
@@ -546,32 +546,32 @@ public partial class ServicesPage : BasePage
                     {
                         if (item == apptItem.ServiceID)
                         {
-                            OK = false;
+                            needsMandatoryService = false;
                             ViewModel.Base.GetServiceForID(apptItem.ServiceID).MandataroryServiceFor = service.ServiceId;
                             break;
                         }
                     }
-                    if (!OK)
+                    if (!needsMandatoryService)
                     {
                         break;
                     }
                 }
             }
 
-            if (OK)
+            if (needsMandatoryService)
             {
                 if (service.MandatoryServices.Count == 1)
                 {
                     ViewModel.AddToBasket(teamMember, service, forced);
-                    APIService mService = ViewModel.Base.GetServiceForID(service.MandatoryServices[0]);
-                    if (!string.IsNullOrEmpty(mService.ServiceId))
+                    APIService mandatoryService = ViewModel.Base.GetServiceForID(service.MandatoryServices[0]);
+                    if (!string.IsNullOrEmpty(mandatoryService.ServiceId))
                     {
-                        mService.MandataroryServiceFor = service.ServiceId;
+                        mandatoryService.MandataroryServiceFor = service.ServiceId;
                         if (App.AccountCode == "fox002") //# online price
                         {
                             await ViewModel.AddExtraToBasket(
                                 teamMember,
-                                mService
+                                mandatoryService
                             );
                             BasketChanged();
                         }
@@ -581,7 +581,7 @@ public partial class ServicesPage : BasePage
                                 ViewModel.TeamMemberID == teamMember.TeamMemberID
                                     ? teamMember
                                     : ViewModel.Base.AnyTeamMember,
-                                mService,
+                                mandatoryService,
                                 true
                             );
                             BasketChanged();
@@ -626,11 +626,11 @@ public partial class ServicesPage : BasePage
                             service,
                             forced
                         );
-                        APIService mService = validMandatoryServices[0];
-                        mService.MandataroryServiceFor = service.ServiceId;
+                        APIService mandatoryService = validMandatoryServices[0];
+                        mandatoryService.MandataroryServiceFor = service.ServiceId;
                         if (App.AccountCode == "fox002") //# online price
                         {
-                            await ViewModel.AddExtraToBasket(teamMember, mService);
+                            await ViewModel.AddExtraToBasket(teamMember, mandatoryService);
                             BasketChanged();
                         }
                         else
@@ -639,7 +639,7 @@ public partial class ServicesPage : BasePage
                                 ViewModel.TeamMemberID == teamMember.TeamMemberID
                                     ? teamMember
                                     : ViewModel.Base.AnyTeamMember,
-                                mService,
+                                mandatoryService,
                                 true
                             );
                             BasketChanged();
@@ -664,13 +664,13 @@ public partial class ServicesPage : BasePage
                             {
                                 State = PageStateType.Loading
                             });
-                            foreach (APIService mService in mandatoryServices)
+                            foreach (APIService mandatoryService in mandatoryServices)
                             {
-                                foreach (TeamMember tm in await ViewModel.GetTmsForService(mService.ServiceId))
+                                foreach (TeamMember tm in await ViewModel.GetTmsForService(mandatoryService.ServiceId))
                                 {
                                     if (teamMember.TeamMemberID == tm.TeamMemberID)
                                     {
-                                        mService.DefaultPrice = tm.PriceDouble.ToString("F", CultureInfo.InvariantCulture);
+                                        mandatoryService.DefaultPrice = tm.PriceDouble.ToString("F", CultureInfo.InvariantCulture);
                                         break;
                                     }
                                 }
