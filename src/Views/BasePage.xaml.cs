@@ -47,9 +47,9 @@ public partial class BasePage : ContentPage
         // hide user image and show back arrow if view is a sub-page
         if (data.IsChild)
         {
-            TapGestureRecognizer test = new TapGestureRecognizer();
+            TapGestureRecognizer backTap = new TapGestureRecognizer();
 
-            test.Tapped += async (s, e) =>
+            backTap.Tapped += async (s, e) =>
             {
                 if (BackToRoot)
                 {
@@ -61,16 +61,16 @@ public partial class BasePage : ContentPage
                 }
             };
 
-            BackImage.GestureRecognizers.Add(test);
+            BackImage.GestureRecognizers.Add(backTap);
             UserImage.IsVisible = false;
             BackImage.IsVisible = true;
         }
         else
         {
             // add tap gesture to user image 
-            TapGestureRecognizer test = new TapGestureRecognizer();
-            test.Tapped += Button_Clicked;
-            UserImage.GestureRecognizers.Add(test);
+            TapGestureRecognizer userImageTap = new TapGestureRecognizer();
+            userImageTap.Tapped += Button_Clicked;
+            UserImage.GestureRecognizers.Add(userImageTap);
 
             BackImage.IsVisible = false;
         }
@@ -86,8 +86,8 @@ public partial class BasePage : ContentPage
             Home.IsVisible = false;
 
             // add tap gesture to basket image 
-            TapGestureRecognizer test2 = new TapGestureRecognizer();
-            test2.Tapped += async (s, e) =>
+            TapGestureRecognizer basketTap = new TapGestureRecognizer();
+            basketTap.Tapped += async (s, e) =>
             {
                 if (viewModel.BasketCount > 0 || App.AccountCode == "reg001")
                 {
@@ -101,20 +101,20 @@ public partial class BasePage : ContentPage
             };
 
             // add basket image to container
-            Basket.GestureRecognizers.Add(test2);
+            Basket.GestureRecognizers.Add(basketTap);
         }
         else
         {
             Home.IsVisible = true;
 
             // add tap gesture to home image 
-            TapGestureRecognizer test2 = new TapGestureRecognizer();
-            test2.Tapped += async (s, e) =>
+            TapGestureRecognizer homeTap = new TapGestureRecognizer();
+            homeTap.Tapped += async (s, e) =>
             {
                 await Navigation.PopToRootAsync();
             };
 
-            Home.GestureRecognizers.Add(test2);
+            Home.GestureRecognizers.Add(homeTap);
             Basket.IsVisible = false;
         }
 
@@ -265,10 +265,10 @@ public partial class BasePage : ContentPage
         if (viewModel != null && viewModel.CoreData.Settings != null && viewModel.CoreData.HomeSalon != null && viewModel.Client != null)
         {
             // show popup
-            AccountPopUp test = new AccountPopUp(viewModel, false);
+            AccountPopUp accountPopUp = new AccountPopUp(viewModel, false);
 
             // navigation
-            test.Completed += async (s, e) =>
+            accountPopUp.Completed += async (s, e) =>
             {
                 if (e != AccountPopUpActionType.Close)
                 {
@@ -325,14 +325,14 @@ public partial class BasePage : ContentPage
                             else
                             {
                                 // salon selection page
-                                SelectSalonPage test = new SelectSalonPage(viewModel);
-                                test.Completed += (se, ea) =>
+                                SelectSalonPage selectSalonPage = new SelectSalonPage(viewModel);
+                                selectSalonPage.Completed += (se, ea) =>
                                 {
                                     // resubscribe to any notifications
                                     viewModel.SalonChanged?.Invoke(null, null);
                                 };
 
-                                await Navigation.PushAsync(test);
+                                await Navigation.PushAsync(selectSalonPage);
                             }
                             break;
                         case AccountPopUpActionType.MyGiftCards:
@@ -353,7 +353,7 @@ public partial class BasePage : ContentPage
                 }
             };
 
-            await MopupService.Instance.PushAsync(test, true);
+            await MopupService.Instance.PushAsync(accountPopUp, true);
         }
     }
 

@@ -107,8 +107,8 @@ public partial class CoursesPage : BasePage
                         var tile = new CourseTile(data, false, false) { Margin = new Thickness(0, 0, 0, 10) };
                         tile.Clicked += async (s, e) =>
                         {
-                            var page2 = new BuySingleItemPage(ViewModel, MakePaymentType.Courses, course);
-                            await Navigation.PushAsync(page2);
+                            var buyPage = new BuySingleItemPage(ViewModel, MakePaymentType.Courses, course);
+                            await Navigation.PushAsync(buyPage);
                         };
 
                         CoursesGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
@@ -142,8 +142,8 @@ public partial class CoursesPage : BasePage
                     CoursesGrid.Padding = new Thickness(0, 20);
                     singleTile.CourseClicked += async (s, e) =>
                     {
-                        var page2 = new BuySingleItemPage(ViewModel, MakePaymentType.Courses, course);
-                        await Navigation.PushAsync(page2);
+                        var buyPage = new BuySingleItemPage(ViewModel, MakePaymentType.Courses, course);
+                        await Navigation.PushAsync(buyPage);
                     };
                     CoursesGrid.RowDefinitions.Add(new RowDefinition() { Height = (ViewModel.PageWidth - 30) * 0.5 });
                     CoursesGrid.Add(singleTile, 0, CoursesGrid.Children.Count);

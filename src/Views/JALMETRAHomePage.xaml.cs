@@ -33,7 +33,7 @@ public partial class JALMETRAHomePage : ContentPage
 
 	async Task ScanClicked()
 	{
-		string Errormessage = "";
+		string errorMessage = "";
 		try
 		{
 			await Navigation.PushAsync(new MainPage2(new EXAppViewModel(true), false));
@@ -41,13 +41,13 @@ public partial class JALMETRAHomePage : ContentPage
 		}
 		catch (Exception ex)
 		{
-			Errormessage = ex.Message;
+			errorMessage = ex.Message;
 		}
 		finally
 		{
-			if (!String.IsNullOrEmpty(Errormessage))
+			if (!String.IsNullOrEmpty(errorMessage))
 			{
-				AlertPopup popup = new AlertPopup(Errormessage, "Ok");
+				AlertPopup popup = new AlertPopup(errorMessage, "Ok");
 				await Mopups.Services.MopupService.Instance.PushAsync(popup);
 			}
 		}

@@ -51,16 +51,16 @@ public partial class MeetTheTeamPage : BasePage
 
         foreach (var teamMember in viewModel.CoreData.HomeSalon.Salon.Team)
         {
-            var disable = true;
+            var showMember = true;
             if (teamMember.Disablenewclientbookingonline)
             {
                 if (!viewModel.Client.IsLoggedIn || viewModel.Client.IsNewClient)
                 {
-                    disable = false;
+                    showMember = false;
                 }
             }
 
-            if (disable)
+            if (showMember)
             {
 
                 if (App.AccountCode == "hab002")
@@ -209,7 +209,7 @@ public partial class MeetTheTeamPage : BasePage
                     CornerRadius = 5
                 };
 
-                btn.Clicked += async (zender, args) =>
+                btn.Clicked += async (s, args) =>
                 {
                     await Navigation.PushAsync(new ServicesPage(viewModel, new BoolPlusString()
                     {

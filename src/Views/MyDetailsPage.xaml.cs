@@ -242,7 +242,7 @@ namespace melvoza.Views
                             PostCodeEntry.Focus();
                             break;
                         }
-                    case default(LoginFormFieldType):
+                    case LoginFormFieldType.NONE:
                         {
                             Navigation.PopToRootAsync();
                             return;

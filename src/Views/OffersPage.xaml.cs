@@ -41,25 +41,25 @@ namespace melvoza.Views
                     {
                         Title = "I ❤ MONDAYS" + Environment.NewLine + "(for new and existing clients)",
                         Description = "Enjoy 20% OFF your colour service when having a full price cut and blow dry and step into a brand new week with gorgeous looking hair.",
-                        TeeAndCees = "• Quote “I Love Mondays offer” when booking for discount to be applied" + Environment.NewLine + "• Discount is redeemable against all full-priced colour services." + Environment.NewLine + "• The offer is not valid on balayage, t-section of highlights, hairline and parting tints, toners and colour packages." + Environment.NewLine + "• A full price cut and finish must be had on the same day to receive the discount." + Environment.NewLine + "• Not valid in conjunction with any other offer" + Environment.NewLine + "• A skin test will be required 48 hours prior to your appointment if you have not had your colour done with us before or within the last 6 months."
+                        TermsAndConditions = "• Quote “I Love Mondays offer” when booking for discount to be applied" + Environment.NewLine + "• Discount is redeemable against all full-priced colour services." + Environment.NewLine + "• The offer is not valid on balayage, t-section of highlights, hairline and parting tints, toners and colour packages." + Environment.NewLine + "• A full price cut and finish must be had on the same day to receive the discount." + Environment.NewLine + "• Not valid in conjunction with any other offer" + Environment.NewLine + "• A skin test will be required 48 hours prior to your appointment if you have not had your colour done with us before or within the last 6 months."
                     },
                     new Offer()
                     {
                         Title = "20% OFF YOUR FIRST COLOUR SERVICE (for new clients)",
                         Description = "We believe no cut is complete without a great colour. Enjoy 20% OFF your first colour service",
-                        TeeAndCees = "• A skin test will be required 48 hours prior to your appointment. This can be booked via the Maple Salons booking app or by phone." + Environment.NewLine + "• This offer is not valid on hair line parting tints, toners or pre discounted services such as colour packages."
+                        TermsAndConditions = "• A skin test will be required 48 hours prior to your appointment. This can be booked via the Maple Salons booking app or by phone." + Environment.NewLine + "• This offer is not valid on hair line parting tints, toners or pre discounted services such as colour packages."
                     },
                     new Offer()
                     {
                         Title = "RECOMMEND US AND WE’LL REWARD YOU" + Environment.NewLine + Environment.NewLine + "FOR HER",
                         Description = "Recommend your friends to your stylist/colourist and we will offer them 25% off their first appointment. Plus, we will reward you with 25% off your next colour or cut and blow dry as a thank you for your recommendation-win, win!",
-                        TeeAndCees = "• Offer valid 7 days a week, subject to availability." + Environment.NewLine + "• There is no limit to the discount. The more friends you recommend, the more discount you will be rewarded with." + Environment.NewLine + "• Offer not valid on kids and teenage services as these services are already discounted." + Environment.NewLine + "• Offer not valid on blow dry services." + Environment.NewLine + "• Not valid in conjunction with any other offer."
+                        TermsAndConditions = "• Offer valid 7 days a week, subject to availability." + Environment.NewLine + "• There is no limit to the discount. The more friends you recommend, the more discount you will be rewarded with." + Environment.NewLine + "• Offer not valid on kids and teenage services as these services are already discounted." + Environment.NewLine + "• Offer not valid on blow dry services." + Environment.NewLine + "• Not valid in conjunction with any other offer."
                     },
                     new Offer()
                     {
                         Title = "FOR HIM",
                         Description = "Recommend your friends to your stylist and we will offer them £5 off their first appointment. Plus, we will reward you with £5 off your next cut and finish as a thank you for your recommendation- win,win!",
-                        TeeAndCees = "• Offer valid on a full price cut and finish service only, 7 days a week, subject to availability." + Environment.NewLine + "• There is no limit to the discount. The more friends you recommend, the more discount you will be rewarded with." + Environment.NewLine + "• Offer not valid on kids and teenage services as these services are already discounted." + Environment.NewLine + "• Not valid in conjunction with any other offer."
+                        TermsAndConditions = "• Offer valid on a full price cut and finish service only, 7 days a week, subject to availability." + Environment.NewLine + "• There is no limit to the discount. The more friends you recommend, the more discount you will be rewarded with." + Environment.NewLine + "• Offer not valid on kids and teenage services as these services are already discounted." + Environment.NewLine + "• Not valid in conjunction with any other offer."
                     },
                 };
                 }
@@ -71,7 +71,7 @@ namespace melvoza.Views
                     {
                         Title = "MAPLE MAN VIP MEMBERSHIP CARD",
                         Description = "Become a Maple Man VIP, perfect for treating yourself or any hair lover to great value for money, extra hairdressing services and the best loyalty rewards." + Environment.NewLine + Environment.NewLine + "SPEND £200" + Environment.NewLine + "SAVE £45 (22% saving)" + Environment.NewLine + Environment.NewLine + "WHAT DO I GET?" + Environment.NewLine + "",
-                        TeeAndCees = "• £30 GIFTED to you and added to your membership card totalling your VIP card to £230 that can be used towards all hairdressing services and retail products." + Environment.NewLine + "• £10 OFF any NIOXIN Loyalty pack 300ml (shampoo, conditioner and leave-in hair treatment) for thicker fuller looking hair." + Environment.NewLine + "• £5 OFF towards all retail products including ghds." + Environment.NewLine + "• 20% OFF all retail products excluding ghds."
+                        TermsAndConditions = "• £30 GIFTED to you and added to your membership card totalling your VIP card to £230 that can be used towards all hairdressing services and retail products." + Environment.NewLine + "• £10 OFF any NIOXIN Loyalty pack 300ml (shampoo, conditioner and leave-in hair treatment) for thicker fuller looking hair." + Environment.NewLine + "• £5 OFF towards all retail products including ghds." + Environment.NewLine + "• 20% OFF all retail products excluding ghds."
                     },
                     new Offer()
                     {
@@ -209,12 +209,12 @@ namespace melvoza.Views
 
                     // add T&Cs
 
-                    if (!String.IsNullOrEmpty(item.TeeAndCees))
+                    if (!String.IsNullOrEmpty(item.TermsAndConditions))
                     {
                         grid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
                         grid.Add(new Label()
                         {
-                            Text = item.TeeAndCees,
+                            Text = item.TermsAndConditions,
                             TextColor = AppConstants.GetColors().TextOnBackground
                         }, 0, 2);
                     }
@@ -237,7 +237,7 @@ namespace melvoza.Views
     {
         public object Title { get; set; }
         public object Description { get; set; }
-        public String TeeAndCees { get; set; }
+        public String TermsAndConditions { get; set; }
         public FormattedString FormattedDesc { get; set; }
     }
 }

@@ -22,7 +22,7 @@ public class SalonsNearbyView : Grid
     private readonly AnimButton FirstBtn, PrevBtn, NextBtn, LastBtn;
     private Label StatusLbl;
     private readonly Grid PageView;
-    private int actualPage;
+    private int currentPage;
 
     private readonly int SalonsPerPage, totalSalons;
 
@@ -54,9 +54,9 @@ public class SalonsNearbyView : Grid
                 int pageCount = salonList.Count / salonsPerPage;
                 bool needsLastPage = salonList.Count % salonsPerPage > 0;
 
-                for (int actualPage = 0; actualPage < pageCount; actualPage++)
+                for (int pageIndex = 0; pageIndex < pageCount; pageIndex++)
                 {
-                    if (actualPage == 0)
+                    if (pageIndex == 0)
                     {
                         this.Data = new SalonsNearbyViewData
                         {
@@ -77,13 +77,13 @@ public class SalonsNearbyView : Grid
                         this.Data.Pages.Add(new SalonsNearbyViewPageData { PageSalons = new List<JALMETRA_SalonNearby>() });
                     }
 
-                    for (int actualSalon = 1; actualSalon <= salonsPerPage; actualSalon++)
+                    for (int salonNumber = 1; salonNumber <= salonsPerPage; salonNumber++)
                     {
-                        if (actualPage == 0 && actualSalon == salonsPerPage)
+                        if (pageIndex == 0 && salonNumber == salonsPerPage)
                             break;
 
-                        int listIndex = actualPage == 0 ? actualSalon : actualSalon - 1 + actualPage * salonsPerPage;
-                        this.Data.Pages[actualPage].PageSalons.Add(salonList[listIndex]);
+                        int listIndex = pageIndex == 0 ? salonNumber : salonNumber - 1 + pageIndex * salonsPerPage;
+                        this.Data.Pages[pageIndex].PageSalons.Add(salonList[listIndex]);
                     }
                 }
 
@@ -107,7 +107,7 @@ public class SalonsNearbyView : Grid
 
         if (this.Data.Success)
         {
-            actualPage = 1;
+            currentPage = 1;
             totalSalons = (salonsPerPage * (this.Data.Pages.Count - 1)) + this.Data.Pages.Last().PageSalons.Count();
 
             PageList = new List<Grid>();
@@ -216,10 +216,10 @@ public class SalonsNearbyView : Grid
     {
         switch (type)
         {
-            case ControlBtnType.FIRST: actualPage = 1; break;
-            case ControlBtnType.LAST: actualPage = this.Data.Pages.Count; break;
-            case ControlBtnType.NEXT: actualPage++; break;
-            case ControlBtnType.PREV: actualPage--; break;
+            case ControlBtnType.FIRST: currentPage = 1; break;
+            case ControlBtnType.LAST: currentPage = this.Data.Pages.Count; break;
+            case ControlBtnType.NEXT: currentPage++; break;
+            case ControlBtnType.PREV: currentPage--; break;
         }
 
         PageChanging?.Invoke(null, null);
@@ -232,7 +232,7 @@ public class SalonsNearbyView : Grid
         SetStatusLbl();
 
 
-        if (actualPage == 1)
+        if (currentPage == 1)
         {
             if (FirstBtn != null)
             {
@@ -245,7 +245,7 @@ public class SalonsNearbyView : Grid
             }
             NextBtn.IsVisible = true;
         }
-        else if (actualPage == this.PageList.Count)
+        else if (currentPage == this.PageList.Count)
         {
             if (FirstBtn != null)
             {
@@ -272,14 +272,14 @@ public class SalonsNearbyView : Grid
             NextBtn.IsVisible = true;
         }
 
-        this.PageView.Children.Add(this.PageList[actualPage - 1]);
+        this.PageView.Children.Add(this.PageList[currentPage - 1]);
     }
 
     private void SetStatusLbl()
     {
-        int showFrom = this.SalonsPerPage * (actualPage - 1);
-        int showTo = actualPage == this.Data.Pages.Count ? this.totalSalons : this.SalonsPerPage * actualPage;
-        StatusLbl.Text = $"Page: {(actualPage)} / {this.Data.Pages.Count}, " +
+        int showFrom = this.SalonsPerPage * (currentPage - 1);
+        int showTo = currentPage == this.Data.Pages.Count ? this.totalSalons : this.SalonsPerPage * currentPage;
+        StatusLbl.Text = $"Page: {currentPage} / {this.Data.Pages.Count}, " +
             $"Showing: {showFrom} " +
             $"- {showTo} / {this.totalSalons}";
     }
@@ -372,7 +372,7 @@ public class SalonsNearbyView : Grid
                 Aspect = Microsoft.Maui.Aspect.AspectFill
             }
         }, 0, 0);
-        string oktato = salon.Address4 ?? salon.Address3 ?? salon.Address2 ?? salon.Address1;
+        string addressText = salon.Address4 ?? salon.Address3 ?? salon.Address2 ?? salon.Address1;
         grid.Add(
             new StackLayout
             {
@@ -407,7 +407,7 @@ public class SalonsNearbyView : Grid
                             {
                                 HorizontalTextAlignment = TextAlignment.End,
                                 HorizontalOptions = LayoutOptions.EndAndExpand,
-                                Text = oktato,
+                                Text = addressText,
                                 TextColor = AppConstants.GetColors().TextOnBackground,
                                 FontSize = AppConstants.GetLabelFontSizes().Small
                             },

@@ -144,9 +144,9 @@ public partial class SelectSalonPage : BasePage
                 {
                     SalonsGrid.RowDefinitions.Add(new RowDefinition() { Height = 2 });
 
-                    var btn = new BoxView() { HeightRequest = 2, HorizontalOptions = LayoutOptions.FillAndExpand, BackgroundColor = AppConstants.GetColors().Primary.AddAlpha(40) };
+                    var separator = new BoxView() { HeightRequest = 2, HorizontalOptions = LayoutOptions.FillAndExpand, BackgroundColor = AppConstants.GetColors().Primary.AddAlpha(40) };
 
-                    SalonsGrid.Add(btn, 0, SalonsGrid.Children.Count);
+                    SalonsGrid.Add(separator, 0, SalonsGrid.Children.Count);
                 }
             }
         }
@@ -176,9 +176,9 @@ public partial class SelectSalonPage : BasePage
 
             await Navigation.PopAsync();
         };
-        var res = new Grid() { ColumnSpacing = 0, GestureRecognizers = { gr } };
+        var salonView = new Grid() { ColumnSpacing = 0, GestureRecognizers = { gr } };
 
-        res.ColumnDefinitions = new ColumnDefinitionCollection()
+        salonView.ColumnDefinitions = new ColumnDefinitionCollection()
         {
             new ColumnDefinition() { Width = 70 },
             new ColumnDefinition() { Width = GridLength.Star },
@@ -189,17 +189,17 @@ public partial class SelectSalonPage : BasePage
         var imgB = new Border() { HeightRequest = 70, WidthRequest = 70, VerticalOptions = LayoutOptions.Start, StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(5) }, BackgroundColor = (!string.IsNullOrEmpty(salon.ImageLink) && !salon.ImageLink.Contains("noimage")) ? Colors.Transparent : AppConstants.GetColors().Primary };
         var img = new CachedImage() { Source = App.AccountCode == "reg001" ? "MYSALON" : (!string.IsNullOrEmpty(salon.ImageLink) && !salon.ImageLink.Contains("noimage")) ? salon.ImageLink : placeholder, LoadingPlaceholder = placeholder, ErrorPlaceholder = placeholder, WidthRequest = 70, HeightRequest = 70, Margin = salon.ImageLink?.Contains("noimage") == true ? new Thickness(10) : 0, Aspect = Aspect.AspectFill };
         imgB.Content = img;
-        res.Add(imgB, 0, 0);
+        salonView.Add(imgB, 0, 0);
 
         var lbn = new StackLayout() { Orientation = StackOrientation.Vertical, VerticalOptions = LayoutOptions.FillAndExpand, Padding = new Thickness(5) };
         lbn.Children.Add(new Label() { Text = salon.Name, TextColor = AppConstants.GetColors().TextOnBackground });
-        res.Add(lbn, 1, 0);
+        salonView.Add(lbn, 1, 0);
 
         if (hasDistance)
         {
             lbn.Children.Add(new Label() { Text = $"{salon.DistanceFromUser} away", VerticalTextAlignment = TextAlignment.End, TextColor = AppConstants.GetColors().TextOnBackground, FontFamily = AppConstants.GetFonts().Italic, FontSize = AppConstants.GetLabelFontSizes().Small });
         }
 
-        return res;
+        return salonView;
     }
 }
