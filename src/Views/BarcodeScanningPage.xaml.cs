@@ -69,10 +69,10 @@ namespace melvoza.Views
 
             }
             else
-                await ScanAgain_Clicked();
+                await ScanAgain();
         }
 
-        private async Task ScanAgain_Clicked()
+        private async Task ScanAgain()
         {
             {
                 toggleTorchButton.IsVisible = true;

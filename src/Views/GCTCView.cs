@@ -49,7 +49,7 @@ public class GCTCView : Border
         }
         if (Text.StartsWith("http"))
         {
-            var AntBtn = new AnimButton
+            var linkButton = new AnimButton
             {
                 Text = TitleString,
                 Padding = new Thickness(7),
@@ -57,14 +57,14 @@ public class GCTCView : Border
                 TextColor = AppConstants.GetColors().TextOnBackground,
                 CornerRadius = 5
             };
-            AntBtn.Clicked += async(s, e) =>
+            linkButton.Clicked += async(s, e) =>
             {
                 var page = new WebViewPopUp(Text, TitleString, "");
                 await MopupService.Instance.PushAsync(page);
             };
             Padding = new Thickness(0);
             BackgroundColor = AppConstants.GetColors().Background;
-            Content = AntBtn;
+            Content = linkButton;
             IsVisible = true;
             return;
         }
@@ -76,7 +76,7 @@ public class GCTCView : Border
             GetExpander();
             return;
         }
-        var v = new StackLayout
+        var stack = new StackLayout
         {
             Spacing = 6,
             Orientation = StackOrientation.Vertical,
@@ -99,18 +99,18 @@ public class GCTCView : Border
             }
         };
         IsVisible = true;
-        Content = v;
+        Content = stack;
     }
     void GetExpander()
     {
-        var l = new Label
+        var titleLabel = new Label
         {
             Text = TitleString,
             TextColor = AppConstants.GetColors().TextOnBackground,
             FontFamily = AppConstants.GetFonts().Bold,
             FontSize = AppConstants.GetLabelFontSizes().Medium
         };
-        var Grd = new Grid
+        var grid = new Grid
         {
             RowDefinitions = new RowDefinitionCollection
             {
@@ -120,59 +120,59 @@ public class GCTCView : Border
             },
             Children =
             {
-                l
+                titleLabel
             }
         };
-        var ll = "";
-        int i = Text.Length;
+        var shownText = "";
+        int cutIndex = Text.Length;
         if (!IsExpanderOpen)
         {
-            for (var s = 100; s < Text.Length; s++)
+            for (var index = 100; index < Text.Length; index++)
             {
-                if (Text[s] == ' '){
-                    i = s;
+                if (Text[index] == ' '){
+                    cutIndex = index;
                     break;
                 }
             }
-            ll = Text.Substring(0, i) + "...";
+            shownText = Text.Substring(0, cutIndex) + "...";
         }
         else
         {
-            ll = Text;
+            shownText = Text;
         }
-        var v = new Label {
-            Text = ll,
+        var textLabel = new Label {
+            Text = shownText,
             TextColor = AppConstants.GetColors().TextOnBackground,
             FontFamily = AppConstants.GetFonts().Regular,
             FontSize = AppConstants.GetLabelFontSizes().Medium
         };
-        Grd.Add(v, 0, 1);
-        var ss = new Label
+        grid.Add(textLabel, 0, 1);
+        var toggleLabel = new Label
         {
             Text = IsExpanderOpen ? "Read less" : "Read more",
             TextColor = AppConstants.GetColors().TextOnBackground,
             FontFamily = AppConstants.GetFonts().Bold,
             FontSize = AppConstants.GetLabelFontSizes().Medium
         };
-        var TapGesture = new TapGestureRecognizer();
-        TapGesture.Tapped += (s, e) =>
+        var tapGesture = new TapGestureRecognizer();
+        tapGesture.Tapped += (s, e) =>
         {
             IsExpanderOpen = !IsExpanderOpen;
             GetExpander();
         };
-        var BxV = new BoxView
+        var tapArea = new BoxView
         {
             BackgroundColor = Colors.Transparent,
             HorizontalOptions = LayoutOptions.FillAndExpand,
             VerticalOptions = LayoutOptions.FillAndExpand,
             GestureRecognizers =
                         {
-                            TapGesture
+                            tapGesture
                         }
         };
-        Grd.Add(ss, 0, 2);
-        Grd.Add(BxV, 0, 2);
+        grid.Add(toggleLabel, 0, 2);
+        grid.Add(tapArea, 0, 2);
         IsVisible = true;
-        Content = Grd;
+        Content = grid;
     }
 }

@@ -120,12 +120,12 @@ public JALMETRAFindSalonsPage(double topPadding)
         InfoLbl.Text = "";
         PageScroll.IsVisible = true;
         ListGrid.Children.Clear();
-        SalonsNearbyView snv = new SalonsNearbyView(SalonList, 10);
-        snv.PageChanging += async (sender, e) => 
+        SalonsNearbyView salonsView = new SalonsNearbyView(SalonList, 10);
+        salonsView.PageChanging += async (sender, e) => 
         {
             await PageScroll.ScrollToAsync(0, 0, true);
         };
-        ListGrid.Add(snv);
+        ListGrid.Add(salonsView);
     }
 
     protected override async void OnAppearing()

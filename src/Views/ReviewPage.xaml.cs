@@ -23,30 +23,30 @@ public partial class ReviewPage : BasePage
         BindingContext = AppViewModel = appViewModel;
         HeaderGrid.BindingContext = AppViewModel;
 
-        string source = string.Empty;
+        string thanks = string.Empty;
 
         switch (type) {
             default:
             case MakePaymentType.Payment:
-                source = "Thank you for your payment!".ToUpper() + Environment.NewLine + Environment.NewLine;
+                thanks = "Thank you for your payment!".ToUpper() + Environment.NewLine + Environment.NewLine;
                 break;
             case MakePaymentType.Booking:
-                source = "Thank you for your booking!".ToUpper() + Environment.NewLine + Environment.NewLine;
+                thanks = "Thank you for your booking!".ToUpper() + Environment.NewLine + Environment.NewLine;
                 break;
             case MakePaymentType.AppointmentDeposit:
-                source = "Thank you for your deposit!".ToUpper() + Environment.NewLine + Environment.NewLine;
+                thanks = "Thank you for your deposit!".ToUpper() + Environment.NewLine + Environment.NewLine;
                 break;
         }
 
-        TitleLbl.Text = $"{source}How did we do today?".ToUpper();
+        TitleLbl.Text = $"{thanks}How did we do today?".ToUpper();
 
         ThumbsView.ThumbSelected += async (s, e) => await ThumbSelected(e);
     }
 
-    private async Task ThumbSelected(bool e) {
-        TitleLbl.Text = e ? "THANK YOU!" : string.Empty;
+    private async Task ThumbSelected(bool thumbsUp) {
+        TitleLbl.Text = thumbsUp ? "THANK YOU!" : string.Empty;
         await Task.Delay(200);
-        if (e == true) {
+        if (thumbsUp == true) {
             ConfirmPopUp popup = new("Thank you for your feedback!" + Environment.NewLine + Environment.NewLine + "Why not share your experience?", "Google Review", "Facebook Review");
             popup.Confirmed += async (s, args) =>
             {
