@@ -38,7 +38,7 @@ namespace melvoza.Controls
                 }
             };
             var textContainer = new Grid { HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, RowDefinitions = { new RowDefinition { Height = GridLength.Auto } } };
-            var label = new Label
+            var valueLabel = new Label
             {
                 FontSize = AppConstants.GetLabelFontSizes().Large,
                 FontFamily = AppConstants.GetFonts().Bold,
@@ -48,20 +48,20 @@ namespace melvoza.Controls
             };
             if (data.Type == RoundedSingleItemDataType.GIFTCARD && !data.GCHasDifferentValues)
             {
-                label.FontSize = data.Value.Length < 7 ? 50 : 42;
+                valueLabel.FontSize = data.Value.Length < 7 ? 50 : 42;
             }
             else if (data.Type == RoundedSingleItemDataType.GIFTCARD)
             {
-                label.FontSize = 30;
+                valueLabel.FontSize = 30;
             }
             else
             {
-                label.FontSize = 20;
+                valueLabel.FontSize = 20;
             }
-            textContainer.Add(label, 0, 0);
+            textContainer.Add(valueLabel, 0, 0);
             if (!string.IsNullOrEmpty(data.Name))
             {
-                var labelOne = new Label
+                var nameLabel = new Label
                 {
                     FontSize = AppConstants.GetLabelFontSizes().Medium,
                     FontFamily = AppConstants.GetFonts().Regular,
@@ -70,7 +70,7 @@ namespace melvoza.Controls
                     Text = data.Name,
                 };
                 textContainer.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-                textContainer.Add(labelOne, 0, 1);
+                textContainer.Add(nameLabel, 0, 1);
             }
             var image = new Image
             {

@@ -35,7 +35,7 @@ namespace melvoza.Controls
             if (service.Price > 0)
             {
             
-                var label2 = new Label()
+                var priceLabel = new Label()
                 {
                     FontSize = AppConstants.GetLabelFontSizes().Small,
                     FontFamily = AppConstants.GetFonts().Regular,
@@ -49,7 +49,7 @@ namespace melvoza.Controls
                 BtnGrid.Add(label, 0, 0);
 
                 BtnGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
-                BtnGrid.Add(label2, 0, 1);
+                BtnGrid.Add(priceLabel, 0, 1);
             }
             else
             {
