@@ -459,27 +459,27 @@ public partial class BasketPage : BasePage
                         //create calendar event
                         var desc = "";
                         var title = "";
-                        var a = new List<Dictionary<string, string>>();
+                        var appointments = new List<Dictionary<string, string>>();
                         foreach (var appt in ViewModel.Base.Basket.Data.Appointments.ApptItems)
                         {
                             var as_name = ViewModel.Base.GetServiceForID(appt.ServiceID).Service;
                             var tm_name = ViewModel.Base.GetTeamMemberForID(appt.TeamMemberID).FirstName;
-                            a.Add(new Dictionary<string, string> { { "service", as_name }, { "teamMember", tm_name } });
+                            appointments.Add(new Dictionary<string, string> { { "service", as_name }, { "teamMember", tm_name } });
                             if (string.IsNullOrEmpty(title))
                             {
                                 title = as_name;
                             }
                         }
-                        if (a.Count > 1)
+                        if (appointments.Count > 1)
                         {
-                            foreach (var e in a)
+                            foreach (var e in appointments)
                             {
                                 desc += e["service"] + " with " + e["teamMember"] + "\\n";
                             }
                         }
                         else
                         {
-                            desc = a[0]["service"] + " with " + a[0]["teamMember"];
+                            desc = appointments[0]["service"] + " with " + appointments[0]["teamMember"];
                         }
 
 
@@ -491,15 +491,13 @@ public partial class BasketPage : BasePage
                         title += ViewModel.Base.CoreData.HomeSalon.Salon.Name;
                         desc += Environment.NewLine + Environment.NewLine + Environment.NewLine + ViewModel.Base.CoreData.Settings.WebsiteLink;
 
-                        string st = "";
+                        string startText = ViewModel.Base.Basket.Data.Appointments.SelectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + " " + ViewModel.Base.Basket.Data.Appointments.ApptItems[0].StartTimeString;
+                        string endText = ViewModel.Base.Basket.Data.Appointments.SelectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + " " + ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString;
                         
-                        st = ViewModel.Base.Basket.Data.Appointments.SelectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + " " + ViewModel.Base.Basket.Data.Appointments.ApptItems[0].StartTimeString;
-                        string et = ViewModel.Base.Basket.Data.Appointments.SelectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + " " + ViewModel.Base.Basket.Data.Appointments.ApptItems.Last().EndTimeString;
-                        
-                        DateTime.TryParse(st, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime d1);
-                        DateTime.TryParse(et, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime d2);
-                        var startTimeOffset = new DateTimeOffset(d1);
-                        var endTimeOffset = new DateTimeOffset(d2);
+                        DateTime.TryParse(startText, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime start);
+                        DateTime.TryParse(endText, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime end);
+                        var startTimeOffset = new DateTimeOffset(start);
+                        var endTimeOffset = new DateTimeOffset(end);
 
                         var calendars = await CalendarStore.Default.GetCalendars();
 
