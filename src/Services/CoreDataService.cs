@@ -273,7 +273,7 @@ public static class CoreDataService
                         {
                             for (int i = 1; i < nocList.Count; i++)
                             {
-                                coreDataModel.Settings.NocPointMessage = nocList[i];
+                                coreDataModel.Settings.NocPointMessage += (i > 1 ? "\n" : "") + nocList[i];
                             }
                         }
                     }
@@ -362,6 +362,10 @@ public static class CoreDataService
         catch (Exception ex)
         {
             coreDataModel.Error = ex.Message;
+
+            // the hub's new data did not all load: the next load fetches it again, not the stored copy
+            if (shouldGetAPIData && ex.Message != "update")
+                await LocalStorageService.APIRefreshedOnStorage.Save("");
         }
 
         return coreDataModel;
@@ -2576,7 +2580,7 @@ public static class CoreDataService
 
                     foreach (var item in array)
                     {
-                        if (double.TryParse(item, out double result))
+                        if (double.TryParse(item, NumberStyles.Float, CultureInfo.InvariantCulture, out double result))
                         {
                             values.Add(result);
                         }

@@ -18,6 +18,12 @@ namespace melvoza.ViewModels
                 GetData(null, null);
         }
 
+        // the popup has closed: it no longer follows the client
+        public void Release()
+        {
+            Base.ClientChanged -= GetData;
+        }
+
         private void GetData(object sender, EventArgs e)
         {            
             IsClientLoggedIn = Base.Client.IsLoggedIn;

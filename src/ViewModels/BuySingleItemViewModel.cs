@@ -33,7 +33,7 @@ namespace melvoza.ViewModels
                 if (App.AccountCode == "hab002")
                     PageTitle = "BUY HOUSE MONEY";
 
-                if (App.AccountCode != "leo001")
+                if (App.AccountCode != "leo001" && GiftCard.FormattedFaceValue == GiftCard.FormattedActualValue)
                     PageTitle += Environment.NewLine + Environment.NewLine + "Worth: " + GiftCard.FormattedFaceValue;
 
                 if (GiftCard.FormattedFaceValue != GiftCard.FormattedActualValue)

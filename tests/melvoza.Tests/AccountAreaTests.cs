@@ -1,3 +1,4 @@
+using System.Reflection;
 using BookingHub;
 using melvoza.Models;
 using melvoza.Services;
@@ -218,6 +219,23 @@ namespace melvoza.Tests
             Assert.StartsWith("== AboutPage ==", phone.Send("tap 5"));
             Assert.Contains("[launcher] https://fabrikam.example/privacy/", phone.Send("tap 4"));
             Assert.Contains("[launcher] https://fabrikam.example/terms/", phone.Send("tap 5"));
+        }
+
+        [Fact]
+        public void Closed_account_menus_stop_following_the_client()
+        {
+            var app = NewPhone();
+            var viewModel = new EXAppViewModel(false);
+            var phone = new PhoneSession(TextWriter.Null);
+            using var _p = phone;
+            phone.Start(() => { app.MainPage = new NavigationPage(new MainPage2(viewModel, false)); return app; });
+            int Following(string clientEvent) => ((Delegate)typeof(EXAppViewModel).GetField(clientEvent, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewModel))?.GetInvocationList().Length ?? 0;
+            var before = Following("ClientChanged");
+
+            for (var i = 0; i < 2; i++)
+                phone.Send("tap " + Num(phone.Send("tap 1"), "\"CLOSE\""));
+
+            Assert.Equal(before, Following("ClientChanged"));
         }
 
         [Fact]

@@ -1,4 +1,7 @@
+using System.Globalization;
+using System.Text.Json.Nodes;
 using melvoza.Services;
+using Microsoft.Maui.Controls;
 using Xunit;
 
 namespace melvoza.Tests
@@ -55,6 +58,52 @@ namespace melvoza.Tests
             var cached = await CoreDataService.Get();
             Assert.True(string.IsNullOrEmpty(cached.Error), cached.Error);
             Assert.Equal("Demo Salon", cached.HomeSalon.Salon.Name);
+        }
+
+        [Fact]
+        public async Task New_hub_data_that_failed_to_load_is_fetched_on_the_next_load()
+        {
+            TestHub.NewPhone("dem001");
+            Assert.Equal("Demo Salon", (await CoreDataService.Get()).HomeSalon.Salon.Name);
+
+            // the hub's data is updated days later: at first its salon does not load, then it comes renamed
+            Environment.SetEnvironmentVariable("BOOKINGHUB_URL", TestHub.StartHub(d => { d["tenants"][0]["refreshedOn"] = "2026/12/05 09:00:00"; d["tenants"][0]["salons"] = new JsonArray(); }));
+            Assert.False(string.IsNullOrEmpty((await CoreDataService.Get()).Error));
+
+            Environment.SetEnvironmentVariable("BOOKINGHUB_URL", TestHub.StartHub(d => { d["tenants"][0]["refreshedOn"] = "2026/12/05 09:00:00"; d["tenants"][0]["salons"][0]["Name"] = "Demo Salon Bath"; }));
+            Assert.Equal("Demo Salon Bath", (await CoreDataService.Get()).HomeSalon.Salon.Name);
+        }
+
+        [Fact]
+        public async Task Noc_points_message_keeps_every_line_after_its_title()
+        {
+            TestHub.NewPhone("noc001", TestHub.StartHub(d => d["tenants"].AsArray().Add(new JsonObject
+            {
+                ["token"] = "<API_TOKEN_NOC001>", ["accountCode"] = "noc001", ["like"] = "dem001",
+                ["salons"] = new JsonArray(new JsonObject { ["SalonID"] = "d1a7c0de-0001-4000-8000-000000000001", ["AboutUs"] = "Earn points\nOne a visit\nTen for a free cut" }),
+            })));
+
+            var settings = (await CoreDataService.Get()).Settings;
+
+            Assert.Equal(("Earn points", "One a visit\nTen for a free cut"), (settings.NocPointTitle, settings.NocPointMessage));
+        }
+
+        [Fact]
+        public void Legacy_colour_keeps_its_opacity_on_a_phone_in_German()
+        {
+            TestHub.NewPhone();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                CoreDataService.SetAppColor("Primary", "rgba(255,0,0,0.5)");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(0.5f, ((Microsoft.Maui.Graphics.Color)Application.Current.Resources["Primary"]).Alpha, 2);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using melvoza.Models;
 using melvoza.Services;
+using melvoza.ViewModels;
 using Microsoft.Maui.Controls;
 using Phone;
 using Xunit;
@@ -74,6 +75,17 @@ namespace melvoza.Tests
             var cards = phone.Send("tap 2");                                // maybe later
             Assert.StartsWith("== MyGiftCardsPage ==", cards);
             Assert.Contains($"Label \"Expires: {DateTime.Today.AddDays(365).ToString("dd MMMM yyyy", CultureInfo.InvariantCulture)}\"", cards);
+        }
+
+        [Fact]
+        public async Task A_gift_card_that_costs_less_than_it_is_worth_says_what_it_is_worth_once()
+        {
+            TestHub.NewPhone();
+            var appViewModel = new EXAppViewModel(false) { CoreData = await CoreDataService.Get() };
+
+            var title = new BuySingleItemViewModel(appViewModel, MakePaymentType.GiftCard, new API_SalonGiftCard { FaceValue = 60, ActualValue = 50 }).PageTitle;
+
+            Assert.Equal(["Buy a gift card", "Worth: £60.00", "Costs: £50.00"], title.Split(Environment.NewLine));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 using BookingHub;
 using Microsoft.Maui.StandIn;
 using Phone;
@@ -26,6 +27,16 @@ namespace melvoza.Tests
         }
 
         public static List<string> Reports { get; } = new();
+
+        /// <summary>Starts a hub of its own on the data file as <paramref name="change"/> leaves it, and gives its base URL.</summary>
+        public static string StartHub(Action<JsonNode> change)
+        {
+            var data = JsonNode.Parse(File.ReadAllText(HubServer.DefaultDataFile));
+            change(data);
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, data.ToJsonString());
+            return HubServer.StartOnFreePortAsync(file).GetAwaiter().GetResult().Url;
+        }
 
         /// <summary>Starts the app as the phone does and gives its first screen.</summary>
         public static PhoneSession StartApp(out string screen)

@@ -467,7 +467,7 @@ public static class ClientDataAPIService
                 ByteArrayContent byteContent = new ByteArrayContent(image ?? new byte[] { });
                 using (HttpClient client = new HttpClient())
                 {
-                    byteContent.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("text/csv");
+                    byteContent.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("application/octet-stream");
                     byteContent.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("attachment");
                     byteContent.Headers.ContentDisposition.FileName = filename;
                     byteContent.Headers.ContentDisposition.DispositionType = "attachment";

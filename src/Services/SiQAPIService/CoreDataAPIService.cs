@@ -269,7 +269,7 @@ namespace melvoza.Services.SiQAPIService
                     {
                         if (!string.IsNullOrEmpty(model.Message))
                         {
-                            if (model.Message.ToLower() == "success" && model.Data.Services.Count == 0)
+                            if (model.Message.ToLower() == "success" && model.Data?.Services.Count == 0)
                             {
                                 model.Message = "There are no services available to book via the app. Please try again later.";
                             }

@@ -93,6 +93,7 @@ namespace melvoza.Views.PopUps
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            ViewModel.Release();
             Completed?.Invoke(this, Chosen);
         }
     }
