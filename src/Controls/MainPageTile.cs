@@ -46,7 +46,7 @@ namespace melvoza.Controls
                     data.Height,
                     WidthRequest = data.Width,
                     Aspect = App.AccountCode == "hob003" && data.ImageSrc == "giftcard_sq" ? Aspect.AspectFit : Aspect.AspectFill,
-                    Source = "colourclub.gif",
+                    Source = data.ImageSrc,
                     IsAnimationPlaying = false,
                     AutomationId = "gifImage"
                 };
@@ -80,11 +80,12 @@ namespace melvoza.Controls
                         else
                         {
                             Title = "";
-                            foreach(string s in split)
+                            for (int i = 0; i < split.Length; i++)
                             {
+                                string s = split[i];
                                 var fmt = s.Remove(0 ,1);
                                 Title = Title + s[0] + fmt.ToLower();
-                                if(s != split.Last())
+                                if(i < split.Length - 1)
                                 {
                                     Title = Title + " ";
                                 }

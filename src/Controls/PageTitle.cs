@@ -31,7 +31,7 @@ namespace melvoza.Controls
                 {
                     this.IsVisible = !string.IsNullOrEmpty(Text);
                     TitleLabel.Text = ((App.AccountCode.StartsWith("hob")) || App.AccountCode == "sak003") ? Text.ToUpper() : Text;
-                    TitleLabel.TextColor = AppConstants.GetColors().TextOnPrimary;
+                    TitleLabel.TextColor = App.AccountCode == "ots002" && this.BackgroundColor == AppConstants.GetColors().TextOnBackground ? AppConstants.GetColors().Background : AppConstants.GetColors().TextOnPrimary;
 
                 });
 

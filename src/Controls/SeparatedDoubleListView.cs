@@ -67,6 +67,9 @@ public class SeparatedDoubleListView : Grid
     {
         LeftGrid.Children.Clear();
         RightGrid.Children.Clear();
+        LeftGrid.RowDefinitions.Clear();
+        RightGrid.RowDefinitions.Clear();
+        Views.Clear();
     }
 
     public async Task AddViews(double PageWidth, string leftTitle, List<DoubleListItemViewModel> leftColumn, string rightTitle, List<DoubleListItemViewModel> rightColumn, bool animated=true)

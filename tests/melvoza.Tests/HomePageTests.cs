@@ -1,3 +1,4 @@
+using melvoza.Controls;
 using melvoza.Services;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.StandIn;
@@ -19,6 +20,16 @@ namespace melvoza.Tests
             Assert.Contains("TintedImage basket_alt", screen);          // BasePage's header
             foreach (var tile in new[] { "MY SALON", "BOOK NOW", "GIFT CARDS", "COURSES", "LOGIN" })
                 Assert.Contains($"Label \"{tile}\"", screen);
+        }
+
+        [Fact]
+        public void Mad003_tile_title_is_in_title_case_with_a_space_after_each_word()
+        {
+            TestHub.NewPhone("mad003");
+
+            var tile = new MainPageTile(new MainPageTile.MainPageTileData { HasTitle = true, Title = "SALON TO SALON", ImageSrc = "mysalon", Height = 100, Width = 100 });
+
+            Assert.Equal("Salon To Salon", tile.Title);
         }
 
         [Fact]
