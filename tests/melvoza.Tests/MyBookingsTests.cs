@@ -3,9 +3,11 @@ using System.Text.Json.Nodes;
 using BookingHub;
 using melvoza.Models;
 using melvoza.Services;
+using melvoza.Views.PopUps;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.StandIn;
+using Mopups.Services;
 using Phone;
 using Xunit;
 
@@ -252,6 +254,32 @@ namespace melvoza.Tests
             Assert.Contains("Label \"Thank you for your feedback!\"", phone.Send("tap 5"));
             Thread.Sleep(5200);                                                 // the toast goes after 5 s
             Assert.StartsWith("== MainPage2 ==", phone.Send("screen"));
+        }
+
+        [Fact]
+        public void A_toast_closes_itself_and_no_other_popup()
+        {
+            TestHub.NewPhone();
+            using var phone = TestHub.StartApp(out _);
+
+            // a popup opens over the toast
+            ToastPopUpService.Toast("Thank you for your feedback!", 200).Wait();
+            MopupService.Instance.PushAsync(new AlertPopup("Over the toast", "Ok")).Wait();
+            Thread.Sleep(400);
+            Assert.StartsWith("== popup AlertPopup ==", phone.Send("screen"));
+            Assert.DoesNotContain(MopupService.Instance.PopupStack, p => p is ToastPopUp);
+
+            // the toast is closed by other code before its time, then a popup opens
+            MopupService.Instance.PopAllAsync().Wait();
+            ToastPopUpService.Toast("Thank you for your feedback!", 200).Wait();
+            MopupService.Instance.PopAllAsync().Wait();
+            MopupService.Instance.PushAsync(new AlertPopup("After the toast", "Ok")).Wait();
+            Thread.Sleep(400);
+            Assert.StartsWith("== popup AlertPopup ==", phone.Send("screen"));
+
+            ToastPopUpService.Toast("Thank you for your feedback!", 200).Wait();
+            Assert.Contains(MopupService.Instance.PopupStack, p => p is ToastPopUp);
+            MopupService.Instance.PopAllAsync().Wait();
         }
     }
 }

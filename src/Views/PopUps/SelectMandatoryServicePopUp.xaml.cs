@@ -56,7 +56,8 @@ public partial class SelectMandatoryServicePopUp : PopupPage
                 };
             sv.Clicked += async ( object sender , EventArgs e ) =>
               {
-                  this.ServiceIDSelected.SetResult( service.ServiceId );
+                  if( !this.ServiceIDSelected.TrySetResult( service.ServiceId ) )
+                      return;
                   await ServiceSelected( service );
               };
 

@@ -57,7 +57,8 @@ public partial class SelectTMPopUp
             };
             view.Clicked += async (sender, e) =>
             {
-                TeamMemberIDSelected.SetResult(tm.TeamMemberID);
+                if (!TeamMemberIDSelected.TrySetResult(tm.TeamMemberID))
+                    return;
                 await TMSelected(tm);
             };
 

@@ -85,26 +85,25 @@ namespace melvoza.Views.PopUps
                     AutoReset = false
                 };
 
-                timer.Elapsed += async (s, e) =>
+                ElapsedEventHandler close = async (s, e) =>
                 {
-                    await Close();
+                    await Close(popup);
                 };
+                timer.Elapsed += close;
 
                 popup.Disappeared += (sender, ea) =>
                 {
-                    timer.Elapsed -= async (s, e) =>
-                    {
-                        await Close();
-                    };
+                    timer.Elapsed -= close;
+                    IsActive = false;
                 };
             }           
         }
 
-        private static async Task Close()
+        private static async Task Close(ToastPopUp popup)
         {
-            if (MopupService.Instance.PopupStack.Count > 0)
+            if (MopupService.Instance.PopupStack.Contains(popup))
             {              
-                await MopupService.Instance.PopAsync();
+                await MopupService.Instance.RemovePageAsync(popup);
             }
 
             IsActive = false;
