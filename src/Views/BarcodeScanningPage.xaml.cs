@@ -9,6 +9,9 @@ namespace melvoza.Views
     {
         public EventHandler<string> ScanningSuccessful;
 
+        // set by the first frame that reads a code: frames read before detection stops are not taken again
+        int Scanned;
+
         public BarcodeScanningPage(EXAppViewModel appViewModel) : base(new BasePageData { BasePageViewModel = appViewModel, BackToRoot = false, HideBasket = true, IsChild = true })
         {
             InitializeComponent();
@@ -53,7 +56,7 @@ namespace melvoza.Views
             if (e.Results.Length > 0)
             {
                 var result = e.Results.FirstOrDefault();
-                if (result != null)
+                if (result != null && Interlocked.Exchange(ref Scanned, 1) == 0)
                 {
                     var x = Navigation.NavigationStack;
                     MainThread.BeginInvokeOnMainThread(async () =>

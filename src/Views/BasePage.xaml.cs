@@ -253,10 +253,20 @@ public partial class BasePage : ContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
+        // the header follows the client again while the page is shown, from what changed while it was not
+        viewModel.ClientInitiated -= ClientChanged;
+        viewModel.ClientInitiated += ClientChanged;
+        ClientChanged(null, null);
         if(App.AccountCode == "ggh001" || App.AccountCode == "wkb001")
         {
             SetAltLogo();
         }
+    }
+
+    protected override void OnDisappearing()
+    {
+        base.OnDisappearing();
+        viewModel.ClientInitiated -= ClientChanged;
     }
 
     // user button clicked

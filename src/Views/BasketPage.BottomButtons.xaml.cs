@@ -474,7 +474,7 @@ public partial class BasketPage : BasePage
                         {
                             foreach (var e in appointments)
                             {
-                                desc += e["service"] + " with " + e["teamMember"] + "\\n";
+                                desc += e["service"] + " with " + e["teamMember"] + Environment.NewLine;
                             }
                         }
                         else
@@ -507,7 +507,7 @@ public partial class BasketPage : BasePage
                         }
 
                         Plugin.Maui.CalendarStore.Calendar? cal = null;
-                        if (calendars.Count() == 1)
+                        if (calendars.Count() == 1 && calendars.First().IsReadOnly is false)
                         {
                             cal = calendars.First();
                         }
@@ -524,7 +524,7 @@ public partial class BasketPage : BasePage
                         }
                         if (cal is null)
                         {
-                            throw new Exception("There are no public calendars on your device.");
+                            throw new Exception("There are no calendars on your device that can be written to.");
                         }
 
                         var loc = ViewModel.Base.CoreData.HomeSalon.Salon.Address1 + ", ";

@@ -56,7 +56,7 @@ namespace melvoza.Views
 			catch (Exception ex)
 			{
 				Services.Constants.DEBUG.WriteLine(new DebugMessage { Location = "OnSundryOrder", Message = ex.Message, Type = DebugMessageType.Exception });
-		
+				await DisplayMessage(ex.Message);
 			}
 			finally
 			{

@@ -75,6 +75,8 @@ public partial class BuySingleItemPage : BasePage
                     API_SalonGiftCard giftCard = (API_SalonGiftCard)item;
                     Label strValueLbl = new() { Text = giftCard.FormattedFaceValue, Margin = new Thickness(0, 30, 0, 0), VerticalOptions = LayoutOptions.Center, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center, TextColor = AppConstants.GetColors().TextOnPrimary };
                     giftCardGrid.Add(strValueLbl, 0, 0);
+                    ItemImage.IsVisible = false;
+                    ItemInnerGrid.Add(giftCardGrid, 0, 0);
                 }
 
                 return;

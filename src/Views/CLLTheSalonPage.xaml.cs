@@ -12,6 +12,8 @@ public partial class CLLTheSalonPage : BasePage
     double PageWidth = 0;
     List<CachedImage> habimages = new List<CachedImage>();
     EXAppViewModel _appViewModel = null;
+    // the web view mapping is the app's: it is added once, not again for each page
+    static bool PdfMappingAdded;
     public CLLTheSalonPage(EXAppViewModel appViewModel) : base(new BasePageData
     {
         BackToRoot = false,
@@ -31,14 +33,18 @@ public partial class CLLTheSalonPage : BasePage
             string url = "";
             string pdf = _appViewModel.CoreData.HomeSalon.Salon.Name.ToLower().Contains("esher") ? "prices_esher.pdf" : "prices.pdf";
 
-            Microsoft.Maui.Handlers.WebViewHandler.Mapper.AppendToMapping("pdfjs", (handler, view) =>
+            if (!PdfMappingAdded)
             {
-                var androidWebView = handler.PlatformView;
-                androidWebView.Settings.JavaScriptEnabled = true;
-                androidWebView.Settings.AllowFileAccess = true;
-                androidWebView.Settings.AllowFileAccessFromFileURLs = true;
-                androidWebView.Settings.AllowUniversalAccessFromFileURLs = true;
-            });
+                PdfMappingAdded = true;
+                Microsoft.Maui.Handlers.WebViewHandler.Mapper.AppendToMapping("pdfjs", (handler, view) =>
+                {
+                    var androidWebView = handler.PlatformView;
+                    androidWebView.Settings.JavaScriptEnabled = true;
+                    androidWebView.Settings.AllowFileAccess = true;
+                    androidWebView.Settings.AllowFileAccessFromFileURLs = true;
+                    androidWebView.Settings.AllowUniversalAccessFromFileURLs = true;
+                });
+            }
 
             url = "file:///android_asset/pdfjs/web/viewer.html?file=file:///android_asset/" + Uri.EscapeDataString(pdf);
 

@@ -229,6 +229,9 @@ public partial class CoursesPage : BasePage
                             break;
                         }
                     }
+
+                    if (serv.CategoryID != "empty")
+                        break;
                 }
             }
         }

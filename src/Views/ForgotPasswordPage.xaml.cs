@@ -46,6 +46,9 @@ public partial class ForgotPasswordPage : BasePage
         await ViewModel.ProcessForgotPassword();
     }
     
+    // the timer of the message on show: a newer message takes its place
+    System.Timers.Timer MessageTimer;
+
     void DisplayMessage(string message = null)
     {
         if (!string.IsNullOrEmpty(message))
@@ -55,6 +58,8 @@ public partial class ForgotPasswordPage : BasePage
             timer.Elapsed += (s, e) => { DisplayMessage(); };
             timer.AutoReset = false;
             timer.Enabled = true;
+            MessageTimer?.Dispose();
+            MessageTimer = timer;
         }
         else
         {

@@ -50,7 +50,7 @@ public JALMETRAFindSalonsPage(double topPadding)
                 {
                     DataEntry.Text = "Your location";
 
-                    var res = await SiQAPIService.BSGAPIService.API_GetSalonsNearby("", location.Longitude.ToString(), location.Latitude.ToString(), "");
+                    var res = await SiQAPIService.BSGAPIService.API_GetSalonsNearby("", location.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture), location.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), "");
                     if(string.IsNullOrEmpty(res.Error) && res.Salons.Count > 0)
                     {
                         SalonList = res.Salons.OrderBy(x => x.DistanceM).ToList();

@@ -429,7 +429,7 @@ public partial class MainPage2 : BasePage
 			if (App.IsJALMETRAApp)
 			{
 				tileData.Title = "MY ACCOUNT";
-				hasTileOverlay = true;
+				tileData.IsTileOverlay = true;
 			}
 
 			MainPageTile btn = new(tileData, (App.AccountCode == "bar001" && !App.IsJALMETRAApp));

@@ -117,7 +117,7 @@ namespace melvoza.Views
 							{
 								logoImage.ShouldTint = false;
 							}
-							else if (App.AccountCode != "hai074" && App.AccountCode != "thg001" && App.AccountCode != "ico001")
+							else if (App.AccountCode != "hai074" && App.AccountCode != "thg001" && App.AccountCode != "ico001" && App.AccountCode != "olo001" && App.AccountCode != "hrt001" && App.AccountCode != "jac002")
 							{
 								logoImage.Colour = AppConstants.GetColors().TextOnBackground;
 							}

@@ -267,9 +267,10 @@ namespace melvoza.Views
                         Title = "Please capture a photo"
                     });
 
-                    if (pic is null) throw new Exception();
+                    // the user cancelled
+                    if (pic is null) return;
 
-                    var stream = await pic.OpenReadAsync();
+                    using var stream = await pic.OpenReadAsync();
 
                     byte[] imgBytes;
 
@@ -283,7 +284,7 @@ namespace melvoza.Views
                 }
                 catch (Exception ex)
                 {
-                    // user clicked cancel
+                    // the photo could not be taken, read or uploaded
                     DisplayMessage(ex.Message);
                 }
             }
@@ -299,9 +300,10 @@ namespace melvoza.Views
                         Title = "Please select a photo"
                     });
 
-                    if (pic is null) throw new Exception();
+                    // the user cancelled
+                    if (pic is null) return;
 
-                    var stream = await pic.OpenReadAsync();
+                    using var stream = await pic.OpenReadAsync();
 
                     byte[] imgBytes;
 
@@ -316,7 +318,7 @@ namespace melvoza.Views
                 }
                 catch (Exception ex)
                 {
-                    // user clicked cancel
+                    // the photo could not be taken, read or uploaded
                     DisplayMessage(ex.Message);
                 }
             }

@@ -277,7 +277,7 @@ public class SalonsNearbyView : Grid
 
     private void SetStatusLbl()
     {
-        int showFrom = this.SalonsPerPage * (currentPage - 1);
+        int showFrom = this.SalonsPerPage * (currentPage - 1) + 1;
         int showTo = currentPage == this.Data.Pages.Count ? this.totalSalons : this.SalonsPerPage * currentPage;
         StatusLbl.Text = $"Page: {currentPage} / {this.Data.Pages.Count}, " +
             $"Showing: {showFrom} " +
@@ -366,7 +366,7 @@ public class SalonsNearbyView : Grid
             {
                 Source = salon.HasImage ? salon.ImageLink : "SALONPLACEHOLDER",
                 LoadingPlaceholder = "SALONPLACEHOLDER",
-                ErrorPlaceholder = "SALONPLACEEHOLDER",
+                ErrorPlaceholder = "SALONPLACEHOLDER",
                 WidthRequest = 70,
                 HeightRequest = 70,
                 Aspect = Microsoft.Maui.Aspect.AspectFill

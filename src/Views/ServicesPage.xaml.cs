@@ -342,7 +342,7 @@ public partial class ServicesPage : BasePage
                         serviceHeader.Add(
                         new Label
                         {
-                            Text = service.DefaultPrice.StartsWith("0")
+                            Text = service.Price == 0
                                 ? ""
                                 : ViewModel.Base.CoreData.Settings.FromPriceEnabledOnline
                                 ? "From " + AppConstants.GetCurrency() + service.DefaultPrice
@@ -709,6 +709,8 @@ public partial class ServicesPage : BasePage
                                 );
                                 BasketChanged();
                             }
+                            if (App.AccountCode == "rhb003")
+                                await Navigation.PushAsync(new BasketPage(ViewModel.Base));
                         };
                         if (MopupService.Instance.PopupStack.Count > 0)
                         {
@@ -747,7 +749,8 @@ public partial class ServicesPage : BasePage
             BasketChanged();
         }
 
-        if (App.AccountCode == "rhb003")
+        // with a mandatory service to pick in the popup first, the basket opens once it is picked
+        if (App.AccountCode == "rhb003" && MopupService.Instance.PopupStack.Count == 0)
         {
             await Task.Delay(500);
             await Navigation.PushAsync(new BasketPage(ViewModel.Base));

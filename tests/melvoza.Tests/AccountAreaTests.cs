@@ -119,6 +119,23 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public void Forgot_password_shows_a_newer_message_for_its_own_five_seconds()
+        {
+            var (phone, screen, _) = Home();
+            using var _p = phone;
+            phone.Send("tap " + Num(screen, "\"LOGIN\""));
+            phone.Send("tap 7");
+
+            phone.Send("type 4 jane");
+            Assert.Contains("Please enter a valid email address", phone.Send("tap 5"));
+            Thread.Sleep(3000);
+            var newer = phone.Send("tap 5");
+            Thread.Sleep(2500);                                    // the first message's five seconds are over
+
+            Assert.Equal(newer, phone.Send("screen"));
+        }
+
+        [Fact]
         public void Saved_details_are_there_after_logging_out_and_in_again()
         {
             var (phone, screen, client) = Home(newClient: true);
@@ -185,6 +202,8 @@ namespace melvoza.Tests
 
             phone.Send("tap " + Num(screen, "\"MY ACCOUNT\""));
             phone.Send("tap 4");                                  // the pencil
+            Assert.Contains("== MyDetailsPage ==", phone.Send("tap 2"));     // nothing picked: no message
+            phone.Send("tap 4");
             phone.Send("photo " + photo);
             Assert.Matches("CircleImage http://.*/hubapp/ClientImages/.*\\.png", phone.Send("tap 2"));   // BROWSE PHOTOS
 
@@ -222,7 +241,7 @@ namespace melvoza.Tests
         }
 
         [Fact]
-        public void Closed_account_menus_stop_following_the_client()
+        public void Closed_account_menus_and_left_pages_stop_following_the_client()
         {
             var app = NewPhone();
             var viewModel = new EXAppViewModel(false);
@@ -230,12 +249,16 @@ namespace melvoza.Tests
             using var _p = phone;
             phone.Start(() => { app.MainPage = new NavigationPage(new MainPage2(viewModel, false)); return app; });
             int Following(string clientEvent) => ((Delegate)typeof(EXAppViewModel).GetField(clientEvent, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewModel))?.GetInvocationList().Length ?? 0;
-            var before = Following("ClientChanged");
+            var before = (Following("ClientChanged"), Following("ClientInitiated"));
 
             for (var i = 0; i < 2; i++)
+            {
                 phone.Send("tap " + Num(phone.Send("tap 1"), "\"CLOSE\""));
+                phone.Send("tap " + Num(phone.Send("screen"), "\"LOGIN\""));
+                phone.Send("back");
+            }
 
-            Assert.Equal(before, Following("ClientChanged"));
+            Assert.Equal(before, (Following("ClientChanged"), Following("ClientInitiated")));
         }
 
         [Fact]

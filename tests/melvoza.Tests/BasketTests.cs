@@ -17,6 +17,12 @@ namespace melvoza.Tests
         internal static (PhoneSession Phone, string Screen) LoggedInAt(string accountCode, params (string Service, string TeamMember)[] services)
         {
             TestHub.NewPhone(accountCode);
+            return LoggedIn(services);
+        }
+
+        /// <summary>The app from the home of the phone's brand and hub, logged in as jane, with the given services added from BOOK NOW.</summary>
+        static (PhoneSession Phone, string Screen) LoggedIn(params (string Service, string TeamMember)[] services)
+        {
             var phone = TestHub.StartApp(out var screen);
             if (screen.Contains("Label \"LOGIN\""))
                 phone.Send("tap " + N(screen, "LOGIN"));
@@ -128,6 +134,18 @@ namespace melvoza.Tests
             {
                 (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture) = (culture, threadCulture);
             }
+        }
+
+        [Fact]
+        public void Two_services_go_into_the_calendar_event_a_line_each()
+        {
+            TestHub.NewPhone("dem001", TestHub.StartHub(d => d["tenants"][0]["salons"][0]["Services"][8]["DefaultPrice"] = "0.00"));   // a free treatment
+            var (phone, screen) = LoggedIn(("Skin Test", "Chloe"), ("Conditioning Treatment", "Chloe"));
+            using var _ = phone;
+            screen = WithDate(phone, phone.Send("tap " + N(screen, "GO TO BASKET (2)")));
+            phone.Send("tap " + N(screen, "COMPLETE BOOKING"));
+
+            Assert.Contains("Skin Test with Chloe" + Environment.NewLine + "Conditioning Treatment with Chloe" + Environment.NewLine, phone.Send("tap 1"));
         }
 
         [Fact]

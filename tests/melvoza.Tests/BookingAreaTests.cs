@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using melvoza.ViewModels;
 using melvoza.Views;
@@ -88,6 +89,33 @@ namespace melvoza.Tests
             var basket = phone.Send("tap " + TestHub.Input(phone.Send("tap " + TestHub.Input(choice, "Label \"Gloss\"")), "GO TO BASKET (2)"));
             Assert.Contains("Label \"Root Tint\"\nLabel \"£50.00\"", basket);
             Assert.Contains("Label \"Gloss\"\nLabel \"£18.00\"", basket);
+        }
+
+        [Fact]
+        public void Rhb003_opens_the_basket_once_the_add_on_is_picked()
+        {
+            TestHub.NewPhone("rhb003", TestHub.StartHub(d => d["tenants"].AsArray().Add(new JsonObject { ["token"] = "<API_TOKEN_RHB003>", ["accountCode"] = "rhb003", ["like"] = "reg001" })));
+            using var phone = TestHub.StartApp(out var home);
+            var services = phone.Send("tap " + TestHub.Input(home, "Image booknow"));
+
+            phone.Send("tap " + Regex.Match(services[services.IndexOf("Label \"Root Tint\"")..], @"\[(\d+)\] AnimButton ""BOOK""").Groups[1].Value);
+            phone.Send("tap 2");                                                // No
+            var choice = phone.Send("tap " + TestHub.Input(phone.Send("tap 3"), "Alice"));
+            Assert.StartsWith("== popup SelectMandatoryServicePopUp ==", choice);
+            Assert.IsNotType<BasketPage>(Screen.CurrentPage(Application.Current));
+
+            var basket = phone.Send("tap " + TestHub.Input(choice, "Label \"Gloss\""));
+            Assert.StartsWith("== BasketPage ==", basket);
+            Assert.Contains("Label \"Gloss\"\nLabel \"£18.00\"", basket);
+        }
+
+        [Fact]
+        public void A_service_under_a_pound_shows_its_price()
+        {
+            TestHub.NewPhone("dem001", TestHub.StartHub(d => d["tenants"][0]["salons"][0]["Services"][1]["DefaultPrice"] = "0.50"));
+            using var phone = TestHub.StartApp(out var home);
+
+            Assert.Contains("Label \"Gents Cut\"\nLabel \"£0.50\"", phone.Send("tap " + TestHub.Input(home, "Image booknow")));
         }
 
         [Fact]

@@ -89,6 +89,19 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public async Task Leo001_s_gift_card_shows_its_value_on_its_picture()
+        {
+            var (phone, home) = await Home(false, accountCode: "leo001");
+            using var _p = phone;
+            phone.Send("tap 2");                                                  // NOT NOW: the update prompt
+
+            var buy = phone.Send("tap " + TestHub.Input(phone.Send("tap 9"), "£25 Gift Card"));
+
+            Assert.Contains("CachedImage giftcard_sq\nLabel \"£25.00\"", buy);
+            Assert.DoesNotContain("Image giftcard\n", buy);
+        }
+
+        [Fact]
         public async Task Pay_with_Klarna_opens_the_Klarna_checkout_for_a_gift_card()
         {
             var (phone, _) = await Home(loggedIn: true);

@@ -1,4 +1,8 @@
+using System.Globalization;
 using melvoza.Controls;
+using melvoza.Models;
+using melvoza.Views;
+using Microsoft.Maui.Controls;
 using melvoza.Services;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.StandIn;
@@ -82,6 +86,39 @@ namespace melvoza.Tests
                 Assert.DoesNotContain("Cardiff", home);
             }
             finally { App.IsJALMETRAApp = false; PhoneHost.Location = null; }
+        }
+
+        [Fact]
+        public void Directory_finds_the_salons_near_a_phone_in_German()
+        {
+            TestHub.NewPhone("");
+            App.IsJALMETRAApp = true;
+            PhoneHost.Location = new Location(51.48, -3.18);
+            var (culture, threadCulture) = (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture);
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // 51,48
+            try
+            {
+                using var phone = TestHub.StartApp(out var screen);
+                phone.Send("tap " + TestHub.Input(screen, "SEARCH DIRECTORY"));
+
+                Assert.Contains("Label \"SIQ Hair Cardiff\"\n  Label \"0.12 miles away\"", phone.Send("tap 2"));
+            }
+            finally
+            {
+                App.IsJALMETRAApp = false;
+                PhoneHost.Location = null;
+                (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture) = (culture, threadCulture);
+            }
+        }
+
+        [Fact]
+        public void Directory_pages_count_the_salons_they_show_from_one()
+        {
+            TestHub.NewPhone("");
+
+            var view = new SalonsNearbyView(Enumerable.Range(1, 12).Select(i => new JALMETRA_SalonNearby { Name = $"Salon {i}" }).ToList(), 10);
+
+            Assert.Contains(view.Children.OfType<Label>(), l => l.Text == "Page: 1 / 2, Showing: 1 - 10 / 12");
         }
 
         [Fact]

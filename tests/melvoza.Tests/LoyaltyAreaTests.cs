@@ -59,6 +59,23 @@ namespace melvoza.Tests
         }
 
         [Fact]
+        public void A_code_read_on_two_frames_adds_one_stamp()
+        {
+            TestHub.NewPhone("dem001");
+            using var phone = TestHub.StartApp(out var home);
+            var card = phone.Send("tap " + TestHub.Input(LogInThrough(phone, home, "LOYALTY"), "Label \"LOYALTY\""));
+            var stamps = Stamps();
+            phone.Send("tap " + TestHub.Input(card, "SCAN QR CODE"));
+
+            // the camera's thread reads the code again before the page stops detecting
+            var camera = Screen.Of(Application.Current).Shown.OfType<ZXing.Net.Maui.Controls.CameraBarcodeReaderView>().Single();
+            Task.Run(() => { camera.SendBarcodeDetected("DEMO-STAMP"); camera.SendBarcodeDetected("DEMO-STAMP"); }).Wait();
+
+            Assert.StartsWith("== LoyaltyPage ==", phone.Send("screen"));
+            Assert.Equal(stamps + 1, Stamps());
+        }
+
+        [Fact]
         public void Points_asks_to_log_in_then_shows_the_clients_balance()
         {
             TestHub.NewPhone("dem001");

@@ -100,7 +100,7 @@ public partial class SelectMandatoryServicePopUp : PopupPage
                 {
                 Margin = new Thickness( 10, 0 ),
                 Name = service.Service ,
-                Price = service.DefaultPrice.StartsWith("0") ? "" : "From " + AppConstants.GetCurrency() + service.DefaultPrice ,
+                Price = service.Price == 0 ? "" : "From " + AppConstants.GetCurrency() + service.DefaultPrice ,
                 Duration = service.ServiceDescription
                 };
             sv.Clicked += async ( object sender , EventArgs e ) =>
