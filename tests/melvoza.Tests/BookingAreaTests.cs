@@ -74,16 +74,21 @@ namespace melvoza.Tests
             Assert.Contains("Label \"From £135.00\"", basket);
         }
 
+        /// <summary>From BOOK NOW, a Root Tint with Alice after its skin-test question: the screen that follows.</summary>
+        static string RootTintWithAlice(PhoneSession phone, string home, string addButton)
+        {
+            var services = phone.Send("tap " + TestHub.Input(home, "Image booknow"));
+            phone.Send("tap " + Regex.Match(services[services.IndexOf("Label \"Root Tint\"")..], $@"\[(\d+)\] AnimButton ""{addButton}""").Groups[1].Value);
+            phone.Send("tap 2");                                                // No
+            return phone.Send("tap " + TestHub.Input(phone.Send("tap 3"), "Alice"));
+        }
+
         [Fact]
         public void A_colour_with_two_add_ons_asks_which_one_goes_with_it()
         {
             TestHub.NewPhone("reg001");                   // its Root Tint takes a Toner or a Gloss
             using var phone = TestHub.StartApp(out var home);
-            var services = phone.Send("tap " + TestHub.Input(home, "Image booknow"));
-
-            phone.Send("tap " + Regex.Match(services[services.IndexOf("Label \"Root Tint\"")..], @"\[(\d+)\] AnimButton ""ADD""").Groups[1].Value);
-            phone.Send("tap 2");                                                // No
-            var choice = phone.Send("tap " + TestHub.Input(phone.Send("tap 3"), "Alice"));
+            var choice = RootTintWithAlice(phone, home, "ADD");
             Assert.StartsWith("== popup SelectMandatoryServicePopUp ==", choice);
             Assert.Contains("Label \"Toner\"", choice);
             var basket = phone.Send("tap " + TestHub.Input(phone.Send("tap " + TestHub.Input(choice, "Label \"Gloss\"")), "GO TO BASKET (2)"));
@@ -96,11 +101,7 @@ namespace melvoza.Tests
         {
             TestHub.NewPhone("rhb003", TestHub.StartHub(d => d["tenants"].AsArray().Add(new JsonObject { ["token"] = "<API_TOKEN_RHB003>", ["accountCode"] = "rhb003", ["like"] = "reg001" })));
             using var phone = TestHub.StartApp(out var home);
-            var services = phone.Send("tap " + TestHub.Input(home, "Image booknow"));
-
-            phone.Send("tap " + Regex.Match(services[services.IndexOf("Label \"Root Tint\"")..], @"\[(\d+)\] AnimButton ""BOOK""").Groups[1].Value);
-            phone.Send("tap 2");                                                // No
-            var choice = phone.Send("tap " + TestHub.Input(phone.Send("tap 3"), "Alice"));
+            var choice = RootTintWithAlice(phone, home, "BOOK");
             Assert.StartsWith("== popup SelectMandatoryServicePopUp ==", choice);
             Assert.IsNotType<BasketPage>(Screen.CurrentPage(Application.Current));
 
